@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CameraFOVByIPhoneX : MonoBehaviour
+{
+    public float vFOV;
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class _BehaviourTemplate : MonoBehaviour {
+    void Start() {
+    }
+}

@@ -1,0 +1,6 @@
+using CombatJson;
+
+public abstract class PPIABValue
+{
+    public abstract void Parse(JSONObject pJsonObject);
+}

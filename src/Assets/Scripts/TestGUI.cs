@@ -1,0 +1,9 @@
+using GameUnit;
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class TestGUI : MonoBehaviour
+{
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class ButtonLogOut : ButtonMain {
+
+    protected override void ButtonAction()
+    {
+        LobbyClassBridge.lobbyControl.DoLogOut();
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class FpsGuiText : MonoBehaviour {
+    public GUIText vGUIText;
+
+	void Start () {
+        if (vGUIText == null)
+            Debug.LogError("vGUIText is empty - " + this);
+	}
+
+	void Update () {
+        GetComponent<GUIText>().text = "FPS " + 1.0f / Time.smoothDeltaTime;
+	}
+}
