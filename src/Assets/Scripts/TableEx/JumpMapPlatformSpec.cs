@@ -2,6 +2,8 @@ using UnityEngine;
 
 public class JumpMapPlatformSpec
 {
+	public enum PrefabNamePart { Up = 0, Down = 1 }
+
 	private static JumpMapPlatformTrapType[] sTrapTypes;
 	private static bool[] sBlockHorizontalMoveFlags;
 

@@ -1,0 +1,87 @@
+// What the player's typed commands do to the running scene: taps on named objects, the play-area touch, typing
+// into an input field, and a dump of the scene's objects with the text of their labels.
+using System;
+using System.Linq;
+using System.Reflection;
+using Object = UnityEngine.Object;
+using Pointer = UnityEngine.EventSystems.Pointer;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+	public static class Host
+	{
+		// The object that takes the play-area touch in the scene that is running (set by the scene declarations).
+		public static string sPlayAreaName = "";
+
+		public static GameObject FindActive(string pName)
+		{
+			GameObject lObject = GameObject.Find(pName);
+			if (lObject != null) return lObject;
+			return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(o => o.name == pName || _Path(o).EndsWith("/" + pName));
+		}
+
+		public static bool Click(string pName)
+		{
+			GameObject lObject = FindActive(pName);
+			if (lObject == null) return false;
+			Pointer.Click(lObject);
+			Engine.RunFrame();
+			return true;
+		}
+
+		public static void Press(bool pPressed)
+		{
+			Input.SetKey(KeyCode.Mouse0, pPressed);
+			GameObject lArea = sPlayAreaName.Length > 0 ? FindActive(sPlayAreaName) : null;
+			PointerEventData lData = new PointerEventData { pointerPress = lArea, position = Input.mousePosition };
+			if (lArea != null) { if (pPressed) Pointer.Down(lArea, lData); else Pointer.Up(lArea, lData); }
+			Engine.RunFrame();
+		}
+
+		public static bool Type(string pName, string pText)
+		{
+			GameObject lObject = FindActive(pName);
+			if (lObject == null) return false;
+			foreach (Component lComponent in lObject.GetComponents<Component>())
+			{
+				PropertyInfo lProperty = lComponent.GetType().GetProperty("text") ?? lComponent.GetType().GetProperty("value");
+				if (lProperty == null || lProperty.PropertyType != typeof(string) || !lProperty.CanWrite || !lComponent.GetType().Name.Contains("Input")) continue;
+				lProperty.SetValue(lComponent, pText);
+				lComponent.SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
+				Engine.RunFrame();
+				return true;
+			}
+			return false;
+		}
+
+		public static string Dump()
+		{
+			StringBuilder lText = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
+			foreach (GameObject lRoot in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
+				_Dump(lRoot, 0, lText);
+			return lText.ToString().TrimEnd();
+		}
+		static void _Dump(GameObject pObject, int pDepth, StringBuilder pText)
+		{
+			if (!pObject.activeInHierarchy) return;
+			pText.Append(new string(' ', pDepth * 2)).Append(pObject.name);
+			foreach (Component lComponent in pObject.GetComponents<Component>())
+			{
+				if (lComponent is Transform) continue;
+				PropertyInfo lProperty = lComponent.GetType().GetProperty("text", typeof(string));
+				string lValue = lProperty != null && lProperty.CanRead ? lProperty.GetValue(lComponent) as string : null;
+				pText.Append(" [").Append(lComponent.GetType().Name).Append(string.IsNullOrEmpty(lValue) ? "" : ": \"" + lValue.Replace("\n", "\\n") + "\"").Append(']');
+			}
+			pText.Append('\n');
+			foreach (Transform lChild in pObject.transform) _Dump(lChild.gameObject, pDepth + 1, pText);
+		}
+		static string _Path(GameObject pObject)
+		{
+			return pObject.transform.parent == null ? pObject.name : _Path(pObject.transform.parent.gameObject) + "/" + pObject.name;
+		}
+	}
+}

@@ -1,0 +1,163 @@
+// Stand-in for Unity's Transform and RectTransform (Unity is not available here): the hierarchy with
+// local and world position, rotation and scale.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space { World, Self }
+
+	public partial class Transform : Component, IEnumerable
+	{
+		internal Transform mParent;
+		internal readonly List<Transform> mChildren = new List<Transform>();
+		Vector3 mLocalPosition = Vector3.zero;
+		Quaternion mLocalRotation = Quaternion.identity;
+		Vector3 mLocalScale = Vector3.one;
+
+		internal void CopyFrom(Transform pOther)
+		{
+			mParent = pOther.mParent;
+			if (mParent != null) mParent.mChildren[mParent.mChildren.IndexOf(pOther)] = this;
+			mChildren.AddRange(pOther.mChildren);
+			foreach (Transform lChild in mChildren) lChild.mParent = this;
+			mLocalPosition = pOther.mLocalPosition; mLocalRotation = pOther.mLocalRotation; mLocalScale = pOther.mLocalScale;
+		}
+
+		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
+		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
+		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
+		public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
+
+		public Vector3 position
+		{
+			get { return mParent == null ? mLocalPosition : mParent.TransformPoint(mLocalPosition); }
+			set { mLocalPosition = mParent == null ? value : mParent.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation; }
+			set { mLocalRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
+		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+
+		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 lScale = lossyScale, lLocal = Quaternion.Inverse(rotation) * (p - position);
+			return new Vector3(_Div(lLocal.x, lScale.x), _Div(lLocal.y, lScale.y), _Div(lLocal.z, lScale.z));
+		}
+		static float _Div(float a, float b) { return b == 0f ? 0f : a / b; }
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+		public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
+
+		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+		public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection(translation) : translation; }
+		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
+		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+		public void Rotate(Vector3 eulers, Space relativeTo)
+		{
+			Quaternion lRotation = Quaternion.Euler(eulers);
+			if (relativeTo == Space.Self) mLocalRotation = mLocalRotation * lRotation;
+			else rotation = lRotation * rotation;
+		}
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
+		public void Rotate(Vector3 axis, float angle) { mLocalRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis); }
+		public void RotateAround(Vector3 point, Vector3 axis, float angle)
+		{
+			Quaternion lRotation = Quaternion.AngleAxis(angle, axis);
+			position = point + lRotation * (position - point);
+			rotation = lRotation * rotation;
+		}
+		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		{
+			Vector3 lForward = worldPosition - position;
+			if (lForward != Vector3.zero) rotation = Quaternion.LookRotation(lForward, worldUp);
+		}
+
+		public Transform parent { get { return mParent; } set { SetParent(value, true); } }
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform pParent, bool worldPositionStays)
+		{
+			if (pParent == mParent) return;
+			Vector3 lPosition = position; Quaternion lRotation = rotation; Vector3 lScale = lossyScale;
+			bool lWasActive = gameObject.activeInHierarchy;
+			if (mParent != null) mParent.mChildren.Remove(this);
+			mParent = pParent;
+			if (pParent != null) pParent.mChildren.Add(this);
+			else { gameObject.mScene = Engine.sActiveScene; gameObject.mIsAsset = Engine.sBuildingAsset; }
+			if (worldPositionStays)
+			{
+				position = lPosition; rotation = lRotation;
+				Vector3 lParentScale = mParent == null ? Vector3.one : mParent.lossyScale;
+				mLocalScale = new Vector3(_Div(lScale.x, lParentScale.x), _Div(lScale.y, lParentScale.y), _Div(lScale.z, lParentScale.z));
+			}
+			if (lWasActive != gameObject.activeInHierarchy) Engine.OnHierarchyActiveChanged(gameObject, !lWasActive);
+		}
+		public Transform root { get { Transform lTransform = this; while (lTransform.mParent != null) lTransform = lTransform.mParent; return lTransform; } }
+		public int childCount { get { return mChildren.Count; } }
+		public Transform GetChild(int index) { return mChildren[index]; }
+		public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
+		public void SetSiblingIndex(int index)
+		{
+			if (mParent == null) return;
+			mParent.mChildren.Remove(this);
+			mParent.mChildren.Insert(Math.Max(0, Math.Min(index, mParent.mChildren.Count)), this);
+		}
+		public void SetAsFirstSibling() { SetSiblingIndex(0); }
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+		public void DetachChildren() { foreach (Transform lChild in mChildren.ToArray()) lChild.SetParent(null); }
+		public bool IsChildOf(Transform p) { for (Transform lTransform = this; lTransform != null; lTransform = lTransform.mParent) if (lTransform == p) return true; return false; }
+		public Transform Find(string n)
+		{
+			Transform lTransform = this;
+			foreach (string lPart in n.Split('/'))
+			{
+				Transform lFound = null;
+				foreach (Transform lChild in lTransform.mChildren) if (lChild.name == lPart) { lFound = lChild; break; }
+				if (lFound == null) return null;
+				lTransform = lFound;
+			}
+			return lTransform;
+		}
+		[Obsolete] public Transform FindChild(string n) { return Find(n); }
+		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
+		public bool hasChanged { get; set; }
+	}
+
+	public partial class RectTransform : Transform
+	{
+		public enum Axis { Horizontal, Vertical }
+		public enum Edge { Left, Right, Top, Bottom }
+		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+		public Vector2 offsetMin { get; set; }
+		public Vector2 offsetMax { get; set; }
+		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+		public void SetSizeWithCurrentAnchors(Axis axis, float size) { sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size); }
+		public void GetWorldCorners(Vector3[] fourCornersArray)
+		{
+			Rect lRect = rect;
+			fourCornersArray[0] = TransformPoint(new Vector3(lRect.xMin, lRect.yMin));
+			fourCornersArray[1] = TransformPoint(new Vector3(lRect.xMin, lRect.yMax));
+			fourCornersArray[2] = TransformPoint(new Vector3(lRect.xMax, lRect.yMax));
+			fourCornersArray[3] = TransformPoint(new Vector3(lRect.xMax, lRect.yMin));
+		}
+	}
+}
