@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using FingerNetworkModule;
 using Xunit;
 
 namespace Game.Tests
@@ -21,6 +23,27 @@ namespace Game.Tests
 				Assert.Equal(lValue, lThird.Range(1000));
 				Assert.Equal(lValue, lSecond.Range(1000));
 			}
+		}
+	
+
+		// A battle packet packed (header + encrypted body) reads back through InPacket with the same key.
+		[Fact]
+		public void FingerPacketPacksAndUnpacksWithTheSequenceKey()
+		{
+			OutPacket lOut = new OutPacket(FingerPacket.ECLIENTINTER.CI_EnterRoom);
+			lOut.Encode4(123456u);
+			lOut.EncodeStr("Jumper");
+			lOut.EncodeFloat(1.5f);
+			List<byte[]> lFrames = new List<byte[]>();
+			lOut.Pack(lFrames, 19, 0xBEEF1234u);
+			Assert.Single(lFrames);
+			InPacket lIn = new InPacket(lFrames[0]);
+			lIn.unPack(0xBEEF1234u);
+			Assert.Equal(0u, lIn.Decode4());
+			Assert.Equal((ushort)FingerPacket.ECLIENTINTER.CI_EnterRoom, lIn.Decode2());
+			Assert.Equal(123456u, lIn.Decode4());
+			Assert.Equal("Jumper", lIn.DecodeStr());
+			Assert.Equal(1.5f, lIn.DecodeFloat());
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace FingerNetworkModule
 		}
 
 		public static UInt16 INITIAL_BUFFSIZE = 128; // 128byte
-		public static Byte HEADER_SIZE = 6;
+		public const Byte HEADER_SIZE = 6;
 		public static int HEADERSIZE = 6;
 		public static int SOCKET_BUFFSIZE = 1460;
 		// 수신용 패킷의 최대 사이즈

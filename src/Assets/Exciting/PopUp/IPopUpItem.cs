@@ -1,0 +1,5 @@
+public interface IPopUpItem
+{
+    void ClosePopUp();
+    bool TryClosePopUp();
+}
