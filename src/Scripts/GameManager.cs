@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using GameNetworkProtocol;
+using static GameNetworkProtocol;
 using PP.Framework;
 using System;
 using System.Collections.Generic;
@@ -454,7 +454,7 @@ public class GameManager : MonoBehaviour
     /// 앱 종료 요청
     /// </summary>
     /// <param name="pDelay">종료 지연 시간</param>
-    public void QuitApp(float pDelay)
+    public void QuitApp(float pDelay = 0f)
     {
         StartCoroutine(_QuitApp(pDelay));
     }

@@ -187,6 +187,7 @@ namespace UnityEngine
 	{
 		public static bool PlayFullScreenMovie(string path) { Debug.Log("[Handheld] movie " + path); return true; }
 		public static bool PlayFullScreenMovie(string path, Color bgColor) { return PlayFullScreenMovie(path); }
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return PlayFullScreenMovie(path); }
 		public static void Vibrate() { }
 	}
 

@@ -328,7 +328,7 @@ public class LoadingControl : MonoBehaviour
                         PlayerPrefs.SetInt(cKoreaFirstPlay, 1);
 
                         //푸시 동의
-                        LocalNotificationManager localNotificationMgr = GameManager.main.vLocalNotificationMgr;
+                        LocalNotificationMgr localNotificationMgr = GameManager.main.vLocalNotificationMgr;
                         localNotificationMgr.aIsPushAllow = true;
 
                         vPushStateInfo.Init(true);

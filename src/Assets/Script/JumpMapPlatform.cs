@@ -163,9 +163,8 @@ public class JumpMapPlatform : PoolingObject
 			return;
 		}
 		
-		aType = mRevertType;
-		
 		if(mChangeCount <= 0) {
+			aType = mRevertType;
 			_UpdateTypeAttributes(aRoundTripTime > 0);
 		}
 	}

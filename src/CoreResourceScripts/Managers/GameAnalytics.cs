@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameNetworkProtocol;
+using static GameNetworkProtocol;
 
 
 public class GameAnalytics : MonoBehaviour

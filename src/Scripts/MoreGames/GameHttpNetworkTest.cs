@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameNetworkProtocol;
+using static GameNetworkProtocol;
 
 public class GameHttpNetworkTest : MonoBehaviour
 {

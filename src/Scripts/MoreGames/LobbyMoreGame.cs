@@ -3,7 +3,7 @@ using System.Collections;
 
 using UnityEngine;
 
-using GameNetworkProtocol;
+using static GameNetworkProtocol;
 
 #if UNITY_EDITOR
 using UnityEditor;

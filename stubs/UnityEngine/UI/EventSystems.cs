@@ -18,6 +18,7 @@ namespace UnityEngine.EventSystems
 		public Vector2 position { get; set; }
 		public Vector2 pressPosition { get; set; }
 		public Vector2 delta { get; set; }
+		public Vector2 scrollDelta { get; set; }
 		public int pointerId { get; set; }
 		public int clickCount { get; set; } = 1;
 		public GameObject pointerPress { get; set; }

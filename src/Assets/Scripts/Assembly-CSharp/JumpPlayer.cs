@@ -303,7 +303,7 @@ public class JumpPlayer : PoolingObject
 		this.aIsContinue = true;
 		this.aGameOverState = JumpPlayer.GameOverState.None;
 		this.aPlayTime = GameConfig.get.aTimeAttackModeTimeLimit - 30000;
-		if (this.aCharacterSpec.aComboSkillSpecs.Length > 0)
+		if (this.aCharacterSpec.aComboSkillSpecs.Length > 0 && this.aCharacterSpec.aComboSkillSpecs[0] != null)
 		{
 			this._PlaySkill(this.aCharacterSpec.aComboSkillSpecs[0]);
 		}
@@ -315,7 +315,7 @@ public class JumpPlayer : PoolingObject
 
 	public int GetChargePercent()
 	{
-		if (GameConfig.get.aGameInputType == GameConfig.GameInputTypes.OneTouch)
+		if (GameConfig.get.aGameInputType == GameInputType.Touch)
 		{
 			return 100;
 		}

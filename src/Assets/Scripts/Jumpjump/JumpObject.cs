@@ -8,7 +8,8 @@ public class JumpObject : PoolingObject
 		None,
 		NormalJump,
 		SkillJump,
-		Fall
+		Fall,
+		ItemSpring
 	}
 
 	public delegate void OnJumpingDelegate(JumpSkillSpec pSkillSpec, int pJumpCount);

@@ -842,7 +842,7 @@ public class GameUserData : MonoBehaviour
 				_CharSpec2 = ( (_CharacterSpecNum + 1) * 1000 ) + 2;
 			}
 			
-			if( _CharPerState > 0 )
+			if( _CharPerState % 2 > 0 )
 			{
 				_CharSpec = ( (_CharacterSpecNum + 1) * 1000 ) + 1;
 			}

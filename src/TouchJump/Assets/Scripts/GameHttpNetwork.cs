@@ -185,6 +185,7 @@ public class GameHttpNetwork : MonoBehaviour, IGameNetworkProtocol
 
         if(mIsServerOnline == false)
         {
+            pResponseDelegate("ERROR : No Server Online", null);
             return;
         }
 

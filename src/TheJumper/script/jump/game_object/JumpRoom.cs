@@ -72,7 +72,7 @@ public class JumpRoom
 
 	public void Init(int[] pRandomStates, int pRandomSeed)
 	{
-		if (pRandomStates != null && pRandomStates.Length != 16)
+		if (pRandomStates != null && pRandomStates.Length == 16)
 		{
 			aSyncRandom.RandomizeSync(pRandomStates, pRandomSeed);
 		}

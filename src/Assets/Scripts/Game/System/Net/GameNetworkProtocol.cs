@@ -56,6 +56,12 @@ public class GameNetworkProtocol
         IAB = 1
     }
 
+    public enum OsVersionType
+    {
+        ANDROID,
+        WEB
+    }
+
     public delegate void OnOnlineResponseDelegate(string pError, object pResult);
 }
 

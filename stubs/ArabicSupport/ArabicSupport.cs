@@ -1,0 +1,5 @@
+// Stand-in for the ArabicSupport plug-in (not available here): the game only names its namespace.
+namespace ArabicSupport
+{
+	public static class ArabicFixer { }
+}

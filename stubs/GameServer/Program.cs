@@ -1,0 +1,47 @@
+// Stands in for the game's server machines: starts the HTTP game server and the Finger battle server on loopback.
+// Usage: GameServer [httpPort (JUMP_HTTP_PORT, 38300)] [fingerPort (JUMP_FINGER_PORT, 7335)] [--seconds N]; stops on Ctrl-C/SIGTERM.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+namespace GameServer
+{
+	public static class Program
+	{
+		public static int Main(string[] pArgs)
+		{
+			List<string> lArgs = new List<string>(pArgs);
+			int lSeconds = -1;
+			int lIdx = lArgs.IndexOf("--seconds");
+			if (lIdx >= 0)
+			{
+				lSeconds = (int)(double.Parse(lArgs[lIdx + 1], CultureInfo.InvariantCulture) * 1000);
+				lArgs.RemoveRange(lIdx, 2);
+			}
+
+			HttpServer lHttp = new HttpServer();
+			lHttp.Start(_Port(lArgs, 0, "JUMP_HTTP_PORT", 38300));
+			FingerServer lFinger = new FingerServer();
+			lFinger.Start(_Port(lArgs, 1, "JUMP_FINGER_PORT", 7335));
+			Console.WriteLine("GameServer: http://127.0.0.1:" + lHttp.aPort + "/  finger 127.0.0.1:" + lFinger.aPort);
+
+			ManualResetEventSlim lStop = new ManualResetEventSlim();
+			using PosixSignalRegistration lInt = PosixSignalRegistration.Create(PosixSignal.SIGINT, c => { c.Cancel = true; lStop.Set(); });
+			using PosixSignalRegistration lTerm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; lStop.Set(); });
+			lStop.Wait(lSeconds);
+
+			lHttp.Stop();
+			lFinger.Stop();
+			Console.WriteLine("GameServer: stopped");
+			return 0;
+		}
+
+		static int _Port(List<string> pArgs, int pIdx, string pEnv, int pDefault)
+		{
+			string lText = pArgs.Count > pIdx ? pArgs[pIdx] : Environment.GetEnvironmentVariable(pEnv);
+			return string.IsNullOrEmpty(lText) ? pDefault : int.Parse(lText);
+		}
+	}
+}
