@@ -12,10 +12,44 @@ namespace Player
 	{
 		static readonly Assembly sGame = Assembly.Load("Game");
 
+		static bool sIsDeclared;
+
+		// The scenes in build order (the first is the game's first scene) and the prefabs the code loads by path.
 		public static void Declare(string[] pOptions)
 		{
-			Engine.DeclareScene("Launch", () => Obj("LaunchControl", "LaunchControl"));
+			sOptions = pOptions ?? new string[0];
+			if (sIsDeclared) return;
+			sIsDeclared = true;
+			DeclareStart();
+			DeclareLobby();
+			DeclareStage();
+			if (!Engine.IsSceneDeclared("Launch")) Engine.DeclareScene("Launch", () => Obj("LaunchControl", "LaunchControl"));
+			// Config's AssetManagerPath: the asset manager in resource mode, with the bundles the tables and prefabs live in.
+			Engine.DeclarePrefab("Prefabs/AssetManager", () =>
+			{
+				GameObject lObject = Obj("AssetManager", "AssetManager", "AssetBundleLoader");
+				Set(Get(lObject, "AssetManager"), "vAssetBundleLoader", Get(lObject, "AssetBundleLoader"));
+				Set(Get(lObject, "AssetManager"), "vIsResourceMode", true);
+				Type lInfoType = FindType("AssetBundleLoader+AssetBundleInfo");
+				Array lInfos = Array.CreateInstance(lInfoType, 4);
+				string[] lNames = { "Tables0", "Prefabs0", "Images0", "Sounds0" };
+				for (int i = 0; i < lNames.Length; i++)
+				{
+					object lInfo = Activator.CreateInstance(lInfoType);
+					Set(lInfo, "vName", lNames[i]);
+					lInfos.SetValue(lInfo, i);
+				}
+				Set(Get(lObject, "AssetBundleLoader"), "vAssetBundleInfos", lInfos);
+				return lObject;
+			});
+			// Config's PlayTimePath.
+			Engine.DeclarePrefab("Prefabs/PlayTime", () => Obj("PlayTime", "PlayTime"));
 		}
+		// The player's options after the scene name (e.g. the battle protocol).
+		public static string[] sOptions = new string[0];
+		static partial void DeclareStart();
+		static partial void DeclareLobby();
+		static partial void DeclareStage();
 
 		// ---- helpers ----
 		public static Type FindType(string pName)

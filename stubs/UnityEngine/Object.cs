@@ -127,6 +127,8 @@ namespace UnityEngine
 			if (type == typeof(Transform)) return transform;
 			if (type == typeof(RectTransform) || typeof(EventSystems.UIBehaviour).IsAssignableFrom(type)) _MakeRect();
 			if (type == typeof(RectTransform)) return transform;
+			foreach (RequireComponent lRequire in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type lRequired in lRequire.mTypes) if (GetComponent(lRequired) == null) AddComponent(lRequired);
 			Component lComponent = (Component)Activator.CreateInstance(type, true);
 			lComponent.mGameObject = this;
 			mComponents.Add(lComponent);
