@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
 using FingerNetworkModule;
 using Xunit;
 
@@ -6,6 +8,7 @@ namespace Game.Tests
 {
 	// The libraries the jobs rest on: the map's random numbers must repeat from a seed (both battle players build
 	// the same map from it).
+	[Collection("Engine")]
 	public class LibraryTests
 	{
 		[Fact]
@@ -44,6 +47,28 @@ namespace Game.Tests
 			Assert.Equal(123456u, lIn.Decode4());
 			Assert.Equal("Jumper", lIn.DecodeStr());
 			Assert.Equal(1.5f, lIn.DecodeFloat());
+		}
+	
+
+		// The account's options survive a restart: they are kept in PlayerPrefs (a new account reads the defaults).
+		[Fact]
+		public void PPFAccountKeepsItsOptionsInPlayerPrefs()
+		{
+			string lPath = Path.Combine(Path.GetTempPath(), "jump-prefs-" + Path.GetRandomFileName() + ".json");
+			PlayerPrefs.UseFile(lPath);
+			PPFAccount lAccount = new PPFAccount();
+			Assert.Equal(1, lAccount.GetEffectOption());
+			Assert.Equal(0, lAccount.GetAirplaneModeOption());
+			Assert.Equal(PPFAccount.ACCOUNT_TYPE.LOCAL, lAccount.GetAccountType());
+			lAccount.SetEffectOption(0);
+			lAccount.SetAirplaneModeOption(1);
+			lAccount.SetAccountType(PPFAccount.ACCOUNT_TYPE.ONLINE);
+			PlayerPrefs.UseFile(lPath);
+			PPFAccount lRestarted = new PPFAccount();
+			Assert.Equal(0, lRestarted.GetEffectOption());
+			Assert.Equal(1, lRestarted.GetAirplaneModeOption());
+			Assert.Equal(PPFAccount.ACCOUNT_TYPE.ONLINE, lRestarted.GetAccountType());
+			File.Delete(lPath);
 		}
 	}
 }

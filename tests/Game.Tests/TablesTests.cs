@@ -108,5 +108,31 @@ namespace Game.Tests
 			Assert.Equal("العربية", lTable.GetLocalizingText("OptionPanel_LanguageName"));
 			Assert.Equal("Start", new LocalizingTable("LaunchLocalizingTableCSV").GetLocalizingText("Launch_Start", LocalizingLanguage.English));
 		}
+
+		[Fact]
+		public void CharacterAndSkillTablesAnswerTheirLookups()
+		{
+			JumpCharacterSpecTable lTable = JumpCharacterSpecTable.get;
+			Assert.Equal(5, lTable.aSpecCount);
+			JumpCharacterSpec lGiven = lTable.FindSpec(GameConfig.get.aGivenCharacterSpecNames[0]);
+			Assert.Equal(1001, lGiven.aSpecNo);
+			Assert.Equal(JumpCharacterSpec.UnlockMethod.None, lGiven.aUnlockMethod);
+			Assert.Same(lTable.FindSpec(2001), lTable.FindSpecByCharacterCode(21));
+			Assert.Equal("Runner_Costume", lTable.FindSpecByAOSStoreId("jump.character.2002").aSpecName);
+			Assert.Equal(JumpCharacterSpec.UnlockMethod.Cash, lTable.FindSpecByIOSStoreId("jump.character.2002").aUnlockMethod);
+			Assert.Equal(1000, lTable.FindSpec("DefaultPlayerCharacter_Costume").aPriceGold);
+			Assert.Null(lTable.TryFindSpec("Nobody"));
+
+			JumpSkillSpec lSkill = JumpSkillSpecTable.get.FindSpec(3);
+			Assert.Same(lSkill, lGiven.aComboSkillSpecs[0]);
+			Assert.Equal(JumpSkillActivationType.Combo, lSkill.aActivationType);
+			Assert.Equal(10000 + 2 * 2000, lSkill.aSkillJumpParam.GetJumpUpDistance(3));
+			Assert.Equal(3000, lSkill.aSkillJumpParam.GetTotalJumpUpTime(3));
+			Assert.Equal(500, JumpSkillSpecTable.get.FindSpec("QuickFeet").aJumpSpeedAddParam.aJumpSpeedAdd);
+
+			// a jump at no charge (v^2 / 2g) rises above the farthest next platform
+			long lSpeed = lGiven.aNormalJumpSpeedMin, lGravity = -(long)GameConfig.get.aGravityAccel * lGiven.aMass / 1000;
+			Assert.InRange(JumpMapPlatformSpecTable.get.aSpecs[2].aNextPlatformHeightMax, 1, lSpeed * lSpeed / (2 * lGravity));
+		}
 	}
 }

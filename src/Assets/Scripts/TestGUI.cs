@@ -1,4 +1,3 @@
-using GameUnit;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,6 @@
 using System.Diagnostics; // visual studio
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 public class DebugUtil
 {

@@ -85,6 +85,7 @@ public class PopUpManager : MonoBehaviour
         if ((mItemStack.Count <= 0) || (mItemStack.Peek() != pItem))
         {
             Debug.LogError("RemoveItem() invalid item");
+            return;
         }
 
         mItemStack.Pop();

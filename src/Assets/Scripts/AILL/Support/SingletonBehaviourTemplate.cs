@@ -6,7 +6,7 @@ public class _SingletonBehaviourTemplate : MonoBehaviour {
     public static _SingletonBehaviourTemplate get {
         get {
             if (sInstance == null) {
-                sInstance = ObjectUtil.CreateSingletonComponentObject<_SingletonBehaviourTemplate>();
+                sInstance = ObjectUtil.CreateSingletonComponentObject<_SingletonBehaviourTemplate>("_SingletonBehaviourTemplate", false);
                 // editor
                 if (Application.isPlaying == false) {
                     sInstance.OnCreate();

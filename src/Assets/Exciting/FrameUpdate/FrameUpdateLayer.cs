@@ -1,0 +1,4 @@
+public enum FrameUpdateLayer
+{
+    Layer0
+}

@@ -1,0 +1,6 @@
+public interface IFrameObject : IGuidObject
+{
+    int aUpdateFrameSliceIdx { get; }
+
+    int aTaskCount { get; set; }
+}

@@ -1,0 +1,6 @@
+public interface IGuidObject
+{
+    uint aGuid { get; }
+
+    void ResetGuid();
+}

@@ -1,0 +1,5 @@
+public enum VirtualStickButtonAction
+{
+    None,
+    Jump
+}

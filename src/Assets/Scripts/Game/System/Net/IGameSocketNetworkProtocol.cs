@@ -1,0 +1,6 @@
+public interface IGameSocketNetworkProtocol
+{
+    void InitNetwork();
+    void ConnectNetwork();
+    void DisconnectNetwork();
+}

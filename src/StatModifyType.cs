@@ -1,0 +1,6 @@
+public enum StatModifyType {
+	None,
+	Ratio,
+	Add,
+	Overwrite,
+}
