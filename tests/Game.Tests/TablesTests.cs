@@ -6,6 +6,7 @@ namespace Game.Tests
 {
 	// The data jobs: the CSV loader's value rules, and every table loading from the shipped data under
 	// src/Assets/Resources/Tables0 and answering the lookups its callers make.
+	[Collection("Engine")]
 	public class TablesTests
 	{
 		static TablesTests()

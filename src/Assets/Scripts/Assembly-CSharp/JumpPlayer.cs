@@ -11,6 +11,12 @@ public class JumpPlayer : PoolingObject
 	public delegate void OnDieDelegate();
 	public delegate void OnUpdateRewardGoldDelegate(int pRewardGold);
 	
+	public enum ActionType
+	{
+		SkillA,
+		SkillB
+	}
+	
 	public enum BuffRemoveType
 	{
 		JustRemove,

@@ -1002,7 +1002,7 @@ public class StagePlayer : MonoBehaviour
 		}
 
 		aStage.vFxManager.CreatePlayerFx(mItemGetAssetKey, this, 0);
-		aStage.vFxManager.CreatePlayerFx(lAssetKey, this, 0);
+		if (lAssetKey != null) aStage.vFxManager.CreatePlayerFx(lAssetKey, this, 0);
 
 		aStage.PlayItemCaptureSound(pMapItem.aType);
 

@@ -185,26 +185,12 @@ public class JumpMap
 	public void ChangePlatformsType(int pMinCoordY, int pMaxCoordY, JumpMapPlatformType pPlatformType)
 	{
 		Construct(pMaxCoordY);
-		for (JumpMapPlatform lPlatform = SearchHighestPlatform(pMaxCoordY); lPlatform.aIdx > 0 && lPlatform.aHeightY >= pMinCoordY; lPlatform = aPlatformList[lPlatform.aIdx - 1])
-		{
-			lPlatform.ChangeType(pPlatformType);
-			if (aOnChangeToSpringDelegate != null)
-			{
-				aOnChangeToSpringDelegate(lPlatform);
-			}
-		}
+		_ChangePlatformsType(pMinCoordY, pMaxCoordY, pPlatformType, false);
 	}
 
 	public void RevertPlatformsType(int pMinCoordY, int pMaxCoordY)
 	{
-		for (JumpMapPlatform lPlatform = SearchHighestPlatform(pMaxCoordY); lPlatform.aIdx > 0 && lPlatform.aHeightY >= pMinCoordY; lPlatform = aPlatformList[lPlatform.aIdx - 1])
-		{
-			lPlatform.RevertType();
-			if (aOnChangeToSpringDelegate != null)
-			{
-				aOnChangeToSpringDelegate(lPlatform);
-			}
-		}
+		_ChangePlatformsType(pMinCoordY, pMaxCoordY, JumpMapPlatformType.Normal, true);
 	}
 
 	public CoordXY GetPlayerSpawnMinCoord(JumpCharacterSpec pCharacterSpec)
@@ -232,6 +218,30 @@ public class JumpMap
 			JumpMapItem lItem = new JumpMapItem(aItemList.Count, lPlatform, lItemSpec, lRandom);
 			aItemList.Add(lItem);
 			lPlatform.SetDropItem(lItem);
+		}
+	}
+
+	// 지면을 뺀 높이 범위 안의 발판들
+	private void _ChangePlatformsType(int pMinCoordY, int pMaxCoordY, JumpMapPlatformType pPlatformType, bool pIsRevert)
+	{
+		for (int i = aPlatformList.Count - 1; i > 0 && aPlatformList[i].aHeightY >= pMinCoordY; i--)
+		{
+			if (aPlatformList[i].aHeightY > pMaxCoordY)
+			{
+				continue;
+			}
+			if (pIsRevert)
+			{
+				aPlatformList[i].RevertType();
+			}
+			else
+			{
+				aPlatformList[i].ChangeType(pPlatformType);
+			}
+			if (aOnChangeToSpringDelegate != null)
+			{
+				aOnChangeToSpringDelegate(aPlatformList[i]);
+			}
 		}
 	}
 
