@@ -23,6 +23,7 @@ namespace Player
 			DeclareStart();
 			DeclareLobby();
 			DeclareStage();
+			DeclareBattle();
 			if (!Engine.IsSceneDeclared("Launch")) Engine.DeclareScene("Launch", () => Obj("LaunchControl", "LaunchControl"));
 			// Config's AssetManagerPath: the asset manager in resource mode, with the bundles the tables and prefabs live in.
 			Engine.DeclarePrefab("Prefabs/AssetManager", () =>
@@ -50,6 +51,7 @@ namespace Player
 		static partial void DeclareStart();
 		static partial void DeclareLobby();
 		static partial void DeclareStage();
+		static partial void DeclareBattle();
 
 		// ---- helpers ----
 		public static Type FindType(string pName)

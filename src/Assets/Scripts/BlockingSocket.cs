@@ -292,8 +292,8 @@ public class BlockingSocket
 		}
 		// sequence not received yet, we still have to wait for it
 		// or we don't have sufficient data about receiver and sender seq number
-		else if (m_RecvBuffer.Length < 12) {
-			ProcessPacket();
+		else if (m_RecvBuffer.Length < 16) {
+			return;
 		}
 		// 최초 시퀀스 패킷으로 여긴다.
 		// 서버에서 보내줌
@@ -325,6 +325,9 @@ public class BlockingSocket
 			// 핸들러 연결
 			if( null != ReceivedSeqInfoHandler )
 				ReceivedSeqInfoHandler();
+
+			// 시퀀스 뒤에 같이 온 패킷
+			ProcessPacket();
 		}
 	}
 	
