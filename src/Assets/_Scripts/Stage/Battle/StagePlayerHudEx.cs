@@ -332,7 +332,7 @@ public class StagePlayerHudEx : MonoBehaviour
 				}
 				yield return new WaitForSeconds (skillTransitionDelay);
 			} else {
-				if (vComboAAnim.isActiveAndEnabled) {
+				if (vComboBRoot.isActiveAndEnabled) {
 					vComboBRoot.SetTrigger ("Active");
 				}
 				yield return new WaitForSeconds (skillTransitionDelay);
