@@ -1808,6 +1808,7 @@ public class LobbyControl : MonoBehaviour
 
 	public void AccountMapping()
 	{
+		GameManager.main.vUserData.SetAccountChoice(false);
 		if (string.Compare(mSyncTarget.ToString(), LobbyClassBridge.AccountType.Server.ToString()) == 0)
 		{
 			GameManager.main.SetPlayerData(GameManager.main.vUserData.aTempUserInfo);

@@ -95,7 +95,7 @@ public class StageFxManager : MonoBehaviour
 
 
   #region [ PUBLIC METHODS ]
-  public StageFx CreatePlayerFx(AssetKey pFxAssetKey, StagePlayer pPlayer, int pFxLinkPointIdx)
+  public StageFx CreatePlayerFx(AssetKey pFxAssetKey, StagePlayer pPlayer, int pFxLinkPointIdx = 0)
   {
     StageFx lStageFx = _AllocateFx(pFxAssetKey);
     Vector3 lSpawnPosition;
@@ -222,7 +222,7 @@ public class StageFxManager : MonoBehaviour
   } // func : DestroyFx()
 
 
-  public AssetKey ValidateFxAssetKey(AssetInfo pFxAssetInfo, bool pPreLoading)
+  public AssetKey ValidateFxAssetKey(AssetInfo pFxAssetInfo, bool pPreLoading = false)
   {
     AssetKey lAssetKey = AssetManager.get.CreateAssetKey(pFxAssetInfo);
     if (pPreLoading == true)

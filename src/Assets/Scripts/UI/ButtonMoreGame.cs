@@ -7,7 +7,7 @@ public class ButtonMoreGame : ButtonMain {
 
     protected override void ButtonAction()
     {
-        LobbyClassBridge.lobbyControl.OnMoreGameButtonClick(LobbyControl.MoreGameButton.LeftTop);
+        LobbyClassBridge.lobbyControl.OnMoreGameButtonClick(currentMoreBtn);
 
         LobbyClassBridge.lobbyManager.currentMoreBtn = currentMoreBtn;
 

@@ -520,7 +520,7 @@ public class StagePlayer : MonoBehaviour
 		pAudioSource.PlayOneShot(pAudioClip, pVolume);
 	}
 
-	public void SetDurationFx(ref StageFx rFx, AssetKey pAssetKey, int pLinkPointIdx)
+	public void SetDurationFx(ref StageFx rFx, AssetKey pAssetKey, int pLinkPointIdx = 0)
 	{
 		if (rFx != null)
 		{
@@ -638,7 +638,7 @@ public class StagePlayer : MonoBehaviour
 		StopCutScene();
 	}
 
-	public void ShowControlUi(bool pIsShowGauge, bool pIsCutscene)
+	public void ShowControlUi(bool pIsShowGauge, bool pIsCutscene = false)
 	{
 		aHud.ShowGauge(pIsShowGauge);
 
@@ -1002,7 +1002,10 @@ public class StagePlayer : MonoBehaviour
 		}
 
 		aStage.vFxManager.CreatePlayerFx(mItemGetAssetKey, this, 0);
-		if (lAssetKey != null) aStage.vFxManager.CreatePlayerFx(lAssetKey, this, 0);
+		if (lAssetKey != null)
+		{
+			aStage.vFxManager.CreatePlayerFx(lAssetKey, this, 0);
+		}
 
 		aStage.PlayItemCaptureSound(pMapItem.aType);
 

@@ -220,7 +220,7 @@ public class StageView : MonoBehaviour
   }
 
 
-  public void UpdateScrollView(float pUpdateViewY, ScrollDirection pScrollDirection, bool pIsReset)
+  public void UpdateScrollView(float pUpdateViewY, ScrollDirection pScrollDirection, bool pIsReset = false)
   {
     float lScrollHeight = pUpdateViewY;
 

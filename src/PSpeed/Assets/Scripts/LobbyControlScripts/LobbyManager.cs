@@ -1411,6 +1411,17 @@ public class LobbyManager : MonoBehaviour
 	}
 
 
+	public enum Vfxlist
+	{
+		GradeUpC = 12,
+		ScoreUp = 13,
+	}
+
+	public IEnumerator VfxCaster(Vfxlist id, GameObject targetslot, Vector3 rotValue, float duration)
+	{
+		return VfxCaster((int)id, targetslot, rotValue, duration, false, true);
+	}
+
 	public IEnumerator VfxCaster(int id, GameObject targetslot, Vector3 rotValue, float duration, bool ishold, bool isOff)
 	{
 		if (GameManager.main.aIsEffectOn) {
@@ -1879,7 +1890,7 @@ public class LobbyManager : MonoBehaviour
 		PlayPanelSound(target);
 	}
 
-	public void SetPanelClose(LobbyManager.PanalType target, LobbyManager.RemoveType removeActionType, int removeCount)
+	public void SetPanelClose(LobbyManager.PanalType target, LobbyManager.RemoveType removeActionType = RemoveType.All, int removeCount = 0)
 	{
 		UIPanelControll targetControll = uiPanelControlls[target];
 		RemovePopup(removeActionType, removeCount);
@@ -1912,7 +1923,7 @@ public class LobbyManager : MonoBehaviour
 				break;
 			case LobbyManager.RemoveType.Count:
 				for(int i=0; i < count; i++) {
-					UIPanelControll target = activeUiPanels[activeUiPanels.Count - 1 - i];
+					UIPanelControll target = activeUiPanels[activeUiPanels.Count - 1];
 					if(target != null) {
 						target.ExitAction();
 						activeUiPanels.Remove(target);

@@ -116,7 +116,7 @@ public class LobbyButtons : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         GameObject particle = null;
         if (lobbyManager.delayTime <= 0f)
         {
-            if (lobbyManager.currentState == LobbyManager.UiState.Default || lobbyManager.currentState == LobbyManager.UiState.preLobby)
+            if (lobbyManager.currentState == LobbyManager.UiState.Lobby || lobbyManager.currentState == LobbyManager.UiState.preLobby)
             {
                 switch (currentType)
                 {

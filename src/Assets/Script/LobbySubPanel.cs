@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class LobbySubPanel : MonoBehaviour {
+
+    public List<LobbyButtonSprite> buttons = new List<LobbyButtonSprite>();
+    public GameObject popupRoot;
+    public Animator anim;
+}

@@ -1,0 +1,329 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+using FyberPlugin;
+using GameServer;
+using SelleDor.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	// The Stage jobs through the player's "Stage" scene (single play, local protocol): started alone as the editor
+	// starts it (offline), or online from the start scenes with the HTTP server stand-in in-process. A simple player taps
+	// a short jump whenever it stands and will come down over the next platform.
+	[Collection("Engine")]
+	public class StageTests : IDisposable
+	{
+		readonly string mPrefs = Path.Combine(Path.GetTempPath(), "stage-tests-" + Guid.NewGuid().ToString("N") + ".json");
+		HttpServer mServer;
+
+		public StageTests()
+		{
+			_DestroyAll();
+			PlayerPrefs.UseFile(mPrefs);
+			Application.systemLanguage = SystemLanguage.English;
+			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:1/";		// nothing listens there: offline
+		}
+
+		public void Dispose()
+		{
+			PPPlugController.sPurchaseResult = "20001";
+			Fyber.sIsAdAvailable = false;
+			mServer?.Stop();
+			_DestroyAll();
+			File.Delete(mPrefs);
+		}
+
+		// ---- jobs ----
+
+		[Fact]
+		public void TheFirstRunShowsTheTutorialPagesThenSavesTutorialLevel1()
+		{
+			_Boot(1, false);
+			Assert.True(_Active("TutorialPopUp"));
+			Assert.Equal(0f, Time.timeScale);
+			for (int i = 0; i < 3; i++) { Player.Host.Click("TutorialPopUp"); Engine.RunFrames(10); }
+			Assert.False(_Active("TutorialPopUp"));
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal(1, GameManager.main.vUserData.aTutorialLevel);
+
+			_Boot(1, false);
+			Assert.False(_Active("TutorialPopUp"));
+		}
+
+		[Fact]
+		public void ChargeAndJumpShowHeightGoldAndComboOnTheHud()
+		{
+			_Boot();
+			JumpPlayer lPlayer = _Player();
+			Assert.True(_Play(() => lPlayer.aComboCount >= 3));
+			Assert.Equal(lPlayer.aRecordHeight + "M", _Label("CurrentHeightLabel"));
+			Assert.Equal(lPlayer.aRewardGold.ToString(), _Label("GoldLabel"));
+			Assert.Equal(lPlayer.aComboCount.ToString(), _Label("ComboACountLabel"));
+			Assert.True(lPlayer.aRecordHeight > 0 && lPlayer.aRewardGold > 0);
+		}
+
+		[Fact]
+		public void StandingStillTheRisingFlameEndsTheGame()
+		{
+			_Boot();
+			Assert.True(_Play(() => _Active("GameOverPopUp"), false));
+			Assert.Equal(JumpPlayer.GameOverState.FlameTouch, _Player().aGameOverState);
+		}
+
+		[Fact]
+		public void MissingAPlatformEndsTheGameByFalling()
+		{
+			for (int lSeed = 0; lSeed < 10; lSeed++)
+			{
+				_Boot(lSeed);
+				Assert.True(_Play(() => _Active("GameOverPopUp")));
+				if (_Player().aGameOverState == JumpPlayer.GameOverState.Falling) return;
+			}
+			Assert.Fail("no run ended by falling");
+		}
+
+		[Fact]
+		public void InTimeAttackTheTimeRunsOut()
+		{
+			System.Reflection.PropertyInfo lLimit = typeof(GameConfig).GetProperty("aTimeAttackModeTimeLimit");
+			int lTimeLimit = GameConfig.get.aTimeAttackModeTimeLimit;
+			try
+			{
+				lLimit.SetValue(GameConfig.get, 8000);		// a short time attack
+				_Boot();
+				Assert.Equal(GameMode.TimeAttack, GameManager.main.aGameMode);
+				Assert.True(_Play(() => _Active("GameOverPopUp")));
+				Assert.Equal(JumpPlayer.GameOverState.TimeUp, _Player().aGameOverState);
+				Assert.Equal("000:00", _Label("LapTimeLabel"));
+			}
+			finally { lLimit.SetValue(GameConfig.get, lTimeLimit); }
+		}
+
+		[Fact]
+		public void TheResultPopUpRewardsTheRunAndSendsTheRecordToTheServer()
+		{
+			_BootOnline();
+			GameUserData lUser = GameManager.main.vUserData;
+			int lGold = lUser.aGold;
+			Assert.True(_Play(() => _Active("GameOverPopUp")));
+			JumpPlayer lPlayer = _Player();
+			Engine.RunFrames(300);		// the counting up
+			Assert.Equal(1, lUser.aPlayCount);
+			Assert.Equal(lGold + lPlayer.aRewardGold, lUser.aGold);
+			Assert.Equal(lPlayer.aRecordHeight, lUser.aPlayerRecord.aBestHeight);
+			Assert.Equal(lPlayer.aRecordHeight + "M", _Label("RecordHeightLabel"));
+			Assert.Equal(lPlayer.aRewardGold.ToString(), _Label("RewardGoldLabel"));
+			Assert.Equal(GameManager.main.aRankingDataTable.aPlayerData.aRanking, lUser.aRanking);
+			JsonElement lServer = _ServerUserInfo();
+			Assert.Equal("1", lServer.GetProperty("PLAY_COUNT").GetString());
+			Assert.Equal(lPlayer.aRecordHeight.ToString(), lServer.GetProperty("BEST_HEIGHT").GetString());
+			Assert.Equal(lUser.aGold.ToString(), lServer.GetProperty("GOLD").GetString());
+		}
+
+		[Fact]
+		public void PassingTheMissionTargetShowsTheMissionResult()
+		{
+			_Boot();
+			MissionUserInfo lTarget = GameMissionSimulator.get.aCurTarget;
+			int lTargetHeight = lTarget.aHeight;
+			try
+			{
+				lTarget.aHeight = 8;		// a rival the simple player beats
+				int lGold = GameManager.main.vUserData.aGold + GameMissionSimulator.get.GetRewardGold();
+				Assert.True(_Play(() => _Active("MissionResultPopUp")));
+				Assert.True(_Player().aRecordHeight > 8);
+				Assert.Equal(lTarget.aNickName, _Label("TargetName"));
+				Assert.Equal(lGold + _Player().aRewardGold, GameManager.main.vUserData.aGold);
+				Player.Host.Click("MissionResultOkButton");
+				Assert.True(_Active("NextMissionPopUp"));
+				Player.Host.Click("MissionCloseButton");
+				Assert.False(_Active("MissionResultPopUp"));
+			}
+			finally { lTarget.aHeight = lTargetHeight; }
+		}
+
+		[Fact]
+		public void TheRewardedVideoButtonGivesGoldOnceAnAdIsWatched()
+		{
+			_BootOnline();
+			Fyber.sIsAdAvailable = true;
+			Assert.True(_Play(() => _Active("RewardedVideoButton")));
+			int lGold = GameManager.main.vUserData.aGold;
+			Player.Host.Click("RewardedVideoButton");
+			Engine.RunFrames(30);
+			Assert.Equal(lGold + GameConfig.get.aStageRewardedVideoRewardGold, GameManager.main.vUserData.aGold);
+			Assert.False(_Active("RewardedVideoButton"));
+		}
+
+		[Fact]
+		public void TheFaceBookButtonAsksForALoginAndAlertsWhenItFails()
+		{
+			_BootOnline();
+			Assert.True(_Play(() => _Active("FaceBookPheedButton")));		// the first login's reward is offered
+			Assert.Equal("+" + GameManager.main.vGameFaceBook.vPPFFaceBook.GetFirstLoginReward(), _Label("FaceBookPheedRewardLabel"));
+			Player.Host.Click("FaceBookPheedButton");
+			Assert.True(_Active("PopupFaceBookAlert"));
+			Player.Host.Click("FaceBookAlertCloseButton");
+			Assert.False(_Active("PopupFaceBookAlert"));
+		}
+
+		[Fact]
+		public void AnUnpaidContinueEndsWithTheResultPopUp()
+		{
+			_Boot(3);
+			_Stage().vMinContinueRecordHeight = 10;
+			Assert.True(_Play(() => _Active("ContinuePopUp") || _Active("GameOverPopUp")));
+			Assert.True(_Active("ContinuePopUp"));
+			Player.Host.Click("ButtonContinue");
+			Assert.True(_Active("ContinueFailPopUp"));
+			Assert.Equal(LocalizingTable.get.GetLocalizingText("ContinueFail_Content"), _Label("LabelFail"));
+			Player.Host.Click("ButtonConfirm");
+			Engine.RunFrames(3);
+			Assert.True(_Active("GameOverPopUp"));
+			Assert.False(_Stage().aIsContinue);
+		}
+
+		[Fact]
+		public void APaidContinueBringsThePlayerBackOnce()
+		{
+			_BootOnline(3);
+			_Stage().vMinContinueRecordHeight = 10;
+			PPPlugController.sPurchaseResult = "0";
+			Assert.True(_Play(() => _Active("ContinuePopUp") || _Active("GameOverPopUp")));
+			Player.Host.Click("ButtonContinue");
+			Assert.True(_Play(() => _Stage().aIsContinue, false));
+			Assert.False(_Active("PopUpPanel"));
+			Assert.Equal(JumpPlayer.GameOverState.None, _Player().aGameOverState);
+			Assert.Contains(PPPlugController.Instance.aCalls, c => c.StartsWith("FinishPurchase"));
+			Assert.True(_Play(() => _Active("GameOverPopUp") || _Active("ContinuePopUp")));
+			Assert.True(_Active("GameOverPopUp"));
+		}
+
+		[Fact]
+		public void TheOptionPopUpPausesTheGame()
+		{
+			_Boot();
+			Engine.RunFrames(60);
+			Player.Host.Click("OptionButton");
+			Assert.True(_Active("OptionMenuPopUp"));
+			int lPlayTime = _Player().aPlayTime;
+			Engine.RunFrames(60);
+			Assert.Equal(lPlayTime, _Player().aPlayTime);
+			Player.Host.Click("ResumeButton");
+			Engine.RunFrames(30);
+			Assert.True(_Player().aPlayTime > lPlayTime);
+			Player.Program.Command("key Escape");
+			Assert.True(_Active("OptionMenuPopUp"));
+		}
+
+		[Fact]
+		public void RetryStartsANewRunAndTheLobbyButtonGoesBack()
+		{
+			_Boot();
+			Assert.True(_Play(() => _Active("GameOverPopUp")));
+			Player.Host.Click("GameOverRetryButton");
+			Engine.RunFrame();
+			Assert.Equal(GamePhase.RetryGame, GameManager.main.aGamePhase);
+			Assert.Equal(JumpPlayer.GameOverState.None, _Player().aGameOverState);
+			Assert.Equal(0, _Player().aRecordHeight);
+			Assert.True(_Play(() => _Active("GameOverPopUp")));
+			Player.Host.Click("GameOverLobbyButton");
+			Assert.True(_Play(() => SceneManager.GetActiveScene().name == "Lobby", false));
+		}
+
+		// ---- helpers ----
+
+		static Stage _Stage() { return Object.FindObjectOfType<Stage>(); }
+		static JumpPlayer _Player() { return _Stage().aControlPlayer.aJumpPlayer; }
+
+		// Starts the Stage scene as the player does; pSeed fixes the map. With pIsTutorialDone the first run's tutorial
+		// is passed and a new run started (the tutorial's run offers no continue).
+		static void _Boot(int pSeed = 1, bool pIsTutorialDone = true)
+		{
+			_DestroyAll();
+			Player.Scenes.Declare(new string[0]);
+			Engine.LoadSceneNow("Stage");
+			_StartRun(pSeed, pIsTutorialDone);
+		}
+
+		// Online: first launch through the start scenes to the lobby with the server, its first popups closed, then the
+		// lobby's start button.
+		void _BootOnline(int pSeed = 1)
+		{
+			mServer = new HttpServer();
+			mServer.Start(0);
+			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:" + mServer.aPort + "/";
+			Player.Program.Boot("Launch", new string[0]);
+			Player.Host.Click("StartButton");
+			for (int i = 0; i < 1500 && SceneManager.GetActiveScene().name != "Stage"; i++)
+			{
+				foreach (string lButton in new[] { "Popup_Attendance/ButtonClose", "Popup_Mission/ButtonClose", "GameStart" })
+					if (i % 30 == 29 && SceneManager.GetActiveScene().name == "Lobby" && _Active(lButton)) Player.Host.Click(lButton);
+				Engine.RunFrame();
+			}
+			_StartRun(pSeed, true);
+			Assert.True(GameManager.main.vHttpNetwork.aIsConnected);
+		}
+
+		static void _StartRun(int pSeed, bool pIsTutorialDone)
+		{
+			_Stage().vNetwork.vRandomSeed = pSeed;
+			Engine.RunFrame();
+			if (pIsTutorialDone && _Active("TutorialPopUp"))
+			{
+				for (int i = 0; i < 3; i++) { Player.Host.Click("TutorialPopUp"); Engine.RunFrames(10); }
+				Player.Host.Click("OptionButton");
+				Player.Host.Click("RetryButton");
+				_Stage().vNetwork.vRandomSeed = pSeed;
+				Engine.RunFrame();
+			}
+		}
+
+		// Frames until pUntil (at most about two minutes); with pIsJumping the simple player plays.
+		static bool _Play(Func<bool> pUntil, bool pIsJumping = true)
+		{
+			for (int i = 0; i < 4000 && !pUntil(); i++)
+			{
+				Stage lStage = _Stage();
+				JumpPlayer lPlayer = lStage == null || lStage.aControlPlayer == null ? null : lStage.aControlPlayer.aJumpPlayer;
+				if (pIsJumping && lPlayer != null && lPlayer.aIsPlaying && lPlayer.aGameOverState == JumpPlayer.GameOverState.None && Time.timeScale > 0f)
+				{
+					JumpObject lObject = lPlayer.aJumpObject;
+					JumpMapPlatform lNext = lStage.aJumpRoom.aMap.aPlatformList[lObject.aBottomPlatform.aIdx + 1];
+					if (lObject.aIsBottomLanding && lObject.aJumpState == JumpObject.JumpState.None && !lObject.aIsHoldingMove
+						&& Math.Abs(lObject.aCoordX + lObject.aVelocityX * 55 / 100 - lNext.aCenterX) < lNext.aHalfWidth - 150)
+					{
+						Player.Host.Press(true);
+						Player.Host.Press(false);
+						continue;
+					}
+				}
+				Engine.RunFrame();
+			}
+			return pUntil();
+		}
+
+		static bool _Active(string pName) { return Player.Host.FindActive(pName) != null; }
+
+		static string _Label(string pName) { return Player.Host.FindActive(pName).GetComponent<UILabel>().text; }
+
+		JsonElement _ServerUserInfo()
+		{
+			using HttpClient lClient = new HttpClient();
+			string lReply = lClient.PostAsync("http://127.0.0.1:" + mServer.aPort + "/onlineGameUserInfo", new StringContent("")).Result.Content.ReadAsStringAsync().Result;
+			return JsonDocument.Parse(lReply).RootElement.GetProperty("USER_INFO");
+		}
+
+		static void _DestroyAll()
+		{
+			foreach (GameObject lRoot in SceneManager.GetActiveScene().GetRootGameObjects().Concat(PPPlugController.Instance.gameObject.scene.GetRootGameObjects()))
+				Object.DestroyImmediate(lRoot);
+		}
+	}
+}

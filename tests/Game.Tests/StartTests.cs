@@ -1,0 +1,294 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServer;
+using SelleDor.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	// The start jobs through the player's scenes: first launch -> Patch -> Loading -> Lobby, online (the HTTP server
+	// stand-in in-process) and offline, the Korean terms and GDPR consent gates, the back key's quit popup, the offline
+	// log queue sent when the server is back; and the rules they rest on.
+	[Collection("Engine")]
+	public class StartTests : IDisposable
+	{
+		readonly string mPrefs = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N") + ".json");
+		HttpServer mServer;
+
+		public StartTests()
+		{
+			_DestroyAll();
+			PlayerPrefs.UseFile(mPrefs);
+			Application.systemLanguage = SystemLanguage.English;
+			PPPlugController.sLocale = "US";
+			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:1/";		// nothing listens there: offline
+		}
+
+		public void Dispose()
+		{
+			mServer?.Stop();
+			_DestroyAll();
+			File.Delete(mPrefs);
+		}
+
+		// ---- jobs ----
+
+		[Fact]
+		public void FirstLaunchOnlineReachesLobbyWithTheServersAccount()
+		{
+			_StartServer();
+			_Launch();
+			Assert.Equal("Launch", _Scene());
+			Player.Host.Click("StartButton");
+			Assert.Equal("Launched", PlayerPrefs.GetString("LaunchHistory"));
+			_RunUntil(() => _Scene() == "Lobby");
+
+			GameManager lManager = GameManager.main;
+			Assert.True(lManager.aNetworkProtocol.aIsConnected);
+			Assert.Equal("guest_" + SystemInfo.deviceUniqueIdentifier, lManager.aAccountGuid);
+			Assert.Equal("GUEST", PlayerPrefs.GetString("AccountType"));
+			Assert.Equal("Guest1", lManager.vUserData.aDisplayName);
+			Assert.Equal(GamePatcher.main.aInstalledVersionInfo.vAppVersionNumber, GamePatcher.main.aPatchVersionInfo.vAppVersionNumber);
+		}
+
+		[Fact]
+		public void WithoutServerALocalAccountReachesLobby()
+		{
+			_Launch();
+			Player.Host.Click("StartButton");
+			_RunUntil(() => _Scene() == "Lobby");
+
+			Assert.False(GameManager.main.aNetworkProtocol.aIsConnected);
+			Assert.Equal(SystemInfo.deviceUniqueIdentifier, GameManager.main.aAccountGuid);
+			Assert.Equal("LOCAL", PlayerPrefs.GetString("AccountType"));
+		}
+
+		[Fact]
+		public void KoreanFirstRunWaitsForBothTermsBeforeLogin()
+		{
+			Application.systemLanguage = SystemLanguage.Korean;
+			_Launch();
+			Player.Host.Click("StartButton");
+			_RunUntil(() => _Active("ClauseAgreePopup"));
+			Engine.RunFrames(150);
+			Assert.Equal("Loading", _Scene());
+			Player.Host.Click("AgreeNPlay");
+			Player.Host.Click("ChkEula");
+			Engine.RunFrames(30);
+			Assert.True(_Active("ClauseAgreePopup"));
+
+			Player.Host.Click("ChkPlicy");
+			Player.Host.Click("AgreeNPlay");
+			_RunUntil(() => _Scene() == "Lobby");
+			Assert.Equal(1, PlayerPrefs.GetInt("KOREA_FIRST_PLAY"));
+			Assert.Contains("SetAdvertisePolicyLocal True True", PPPlugController.Instance.aCalls);
+			Assert.True(GameManager.main.vLocalNotificationMgr.aIsPushAllow);
+		}
+
+		[Fact]
+		public void GDPRCountryWaitsForAgreementBeforeLogin()
+		{
+			PPPlugController.sLocale = "DE";
+			_Launch();
+			Player.Host.Click("StartButton");
+			_RunUntil(() => _Active("GDPRAgreePopup"));
+			Engine.RunFrames(150);
+			Assert.Equal("Loading", _Scene());
+			Assert.False(GameManager.main.vSelleDor.IsCheckGDPR());
+
+			Player.Host.Click("GDPRAgree");
+			_RunUntil(() => _Scene() == "Lobby");
+			Assert.True(GameManager.main.vSelleDor.IsCheckGDPR());
+			Assert.Equal(GameSelleDor.GDPR_CHECK_STATE.EU_YES, GameManager.main.vSelleDor.aGDPRState);
+		}
+
+		[Fact]
+		public void BackKeyOnLoadingTogglesTheQuitPopup()
+		{
+			_Launch();
+			Player.Host.Click("StartButton");
+			_RunUntil(() => GameManager.main != null && GameManager.main.gameObject.activeInHierarchy);
+			Player.Program.Command("key Escape");
+			Assert.True(_Active("PopupQuitLoading"));
+			Player.Host.Click("QuitCancelButton");
+			Assert.False(_Active("PopupQuitLoading"));
+			_RunUntil(() => _Scene() == "Lobby");
+		}
+
+		[Fact]
+		public void LogRecordMadeOfflineIsSentWhenTheServerIsBack()
+		{
+			int lPort = _StartServer();
+			_Launch();
+			Player.Host.Click("StartButton");
+			_RunUntil(() => _Scene() == "Lobby");
+
+			mServer.Stop();
+			GameManager.main.vHttpNetwork.Request_Change_Nickname("Neo", DateTime.Now, string.Empty, (pError, pInfo) => { });
+			_RunUntil(() => !GameManager.main.aNetworkProtocol.aIsConnected);
+			Assert.Equal(1, GameManager.main.vLogger.aLogDataCount);
+
+			_StartServer(lPort);
+			Engine.SendToAll("OnApplicationPause", false);
+			_RunUntil(() => GameManager.main.vLogger.aIsEmpty && GameManager.main.vUserData.aDisplayName == "Neo");
+			Assert.True(GameManager.main.aNetworkProtocol.aIsConnected);
+		}
+
+		[Fact]
+		public void UnfinishedPurchaseIsCheckedByTheServerThenFinished()
+		{
+			_StartServer();
+			PPUnfinishedPurchases.sPurchases.Add("{\"store_product_id\":\"jump.character.2002\",\"purchased_time\":0,\"is_already_purchased\":false,"
+				+ "\"developer_payload\":\"\",\"user_payload\":\"2002\",\"pay_id\":\"pay-9\",\"purchase_token\":\"token-9\",\"transaction_id\":\"transaction-9\",\"store_product_type\":\"inapp\"}");
+			try
+			{
+				_Launch();
+				Player.Host.Click("StartButton");
+				_RunUntil(() => PPPlugController.Instance.aCalls.Contains("FinishPurchase transaction-9 pay-9"));
+				_RunUntil(() => _Scene() == "Lobby" && GameManager.main.vUserData.CheckIsCharacterUnlocked(JumpCharacterSpecTable.get.FindSpec(2002)));
+			}
+			finally { PPUnfinishedPurchases.sPurchases.Clear(); }
+		}
+
+		// ---- rules ----
+
+		[Fact]
+		public void CompareAccountMapsALocalAccountOrOffersTheChoice()
+		{
+			int lPort = _StartServer();
+			mServer.Stop();
+			_Launch();
+			Player.Host.Click("StartButton");
+			_RunUntil(() => _Scene() == "Lobby");
+			GameManager lManager = GameManager.main;
+
+			// a local account and a known server account of another id: the lobby offers the choice
+			lManager.CompareAccount(_UserInfo("guest_other", "0", "Other"));
+			Assert.True(lManager.vUserData.aAccountChoice);
+			Assert.Equal("Other", lManager.vUserData.aTempNickname);
+			Assert.Equal(SystemInfo.deviceUniqueIdentifier, lManager.aAccountGuid);
+
+			// the server back and a new server account: the local data is mapped to it
+			_StartServer(lPort);
+			lManager.vUserData.SetDisplayName("Local");
+			lManager.StartLogin();
+			_RunUntil(() => lManager.aAccountGuid == "guest_" + SystemInfo.deviceUniqueIdentifier);
+			Assert.False(lManager.vUserData.aAccountChoice);
+			Assert.Equal("Local", lManager.vUserData.aDisplayName);
+			Assert.Equal("GUEST", PlayerPrefs.GetString("AccountType"));
+		}
+
+		[Fact]
+		public void OldSaveOrBalanceVersionWipesThePrefs()
+		{
+			PlayerPrefs.SetInt("SaveVersion", 2017041200);
+			PlayerPrefs.SetString("BalanceVersion", "1");
+			PlayerPrefs.SetString("Kept", "x");
+			_Launch();
+			Player.Host.Click("StartButton");
+			_RunUntil(() => _Scene() == "Lobby");
+			Assert.True(PlayerPrefs.HasKey("Kept"));
+
+			_DestroyAll();
+			PlayerPrefs.SetString("BalanceVersion", "0");
+			int lRule = PlayerPrefs.GetInt("ResetOnSamePlatform");
+			_Launch();
+			_RunUntil(() => _Scene() == "Lobby");
+			Assert.False(PlayerPrefs.HasKey("Kept"));
+			Assert.Equal(lRule, PlayerPrefs.GetInt("ResetOnSamePlatform"));
+		}
+
+		[Fact]
+		public void CharacterListEncodesOneDigitPerCharacterNumber()
+		{
+			_Launch();
+			Player.Host.Click("StartButton");
+			_RunUntil(() => _Scene() == "Lobby");
+			GameUserData lUserData = GameManager.main.vUserData;
+			Func<int, JumpCharacterSpec> lSpec = pNo => JumpCharacterSpecTable.get.FindSpec(pNo);
+
+			Assert.Equal(23, lUserData.EncodeCharacterSpecList(new List<JumpCharacterSpec> { lSpec(1001), lSpec(1002), lSpec(2002) }));
+			lUserData.DecodeCharacterSpecList(23);
+			lUserData.Load();
+			Assert.Equal(new[] { 1001, 1002, 2002 }, lUserData.aCharacterSpecList.Select(s => s.aSpecNo).ToArray());
+			lUserData.DecodeCharacterSpecList(21);
+			lUserData.Load();
+			Assert.Equal(new[] { 1001, 2002 }, lUserData.aCharacterSpecList.Select(s => s.aSpecNo).ToArray());
+		}
+
+		[Fact]
+		public void LoggerQueueKeepsRecordsInOrderAcrossRestarts()
+		{
+			GameLogger lLogger = new GameObject("Logger").AddComponent<GameLogger>();
+			lLogger.EnqueueLogData(new GameLogger.ChangeNicknameData { vNickname = "A", vLogTime = new DateTime(2020, 1, 2, 3, 4, 5) });
+			lLogger.EnqueueLogData(new GameLogger.CheckAliveData());
+			lLogger.EnqueueLogData(new GameLogger.RecordGoldData { vChangeGold = 50, vGoldChangeType = GameNetworkProtocol.GoldChangeType.Shop, vLogTime = DateTime.Now });
+			Assert.Equal(2, lLogger.aLogDataCount);
+
+			GameLogger lRestarted = new GameObject("Logger2").AddComponent<GameLogger>();
+			Assert.Equal(2, lRestarted.aLogDataCount);
+			GameLogger.ChangeNicknameData lFirst = (GameLogger.ChangeNicknameData)lRestarted.DequeueLogData();
+			Assert.Equal("A", lFirst.vNickname);
+			Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5), lFirst.vLogTime);
+			Assert.Equal(50, ((GameLogger.RecordGoldData)lRestarted.DequeueLogData()).vChangeGold);
+			Assert.True(lRestarted.aIsEmpty);
+			Assert.Null(lRestarted.DequeueLogData());
+		}
+
+		// ---- helpers ----
+
+		int _StartServer(int pPort = 0)
+		{
+			mServer = new HttpServer();
+			mServer.Start(pPort);
+			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:" + mServer.aPort + "/";
+			return mServer.aPort;
+		}
+
+		static void _Launch()
+		{
+			Player.Program.Boot("Launch", new string[0]);
+		}
+
+		static string _Scene()
+		{
+			return SceneManager.GetActiveScene().name;
+		}
+
+		static bool _Active(string pName)
+		{
+			GameObject lObject = Player.Host.FindActive(pName);
+			return lObject != null && lObject.activeInHierarchy;
+		}
+
+		static void _RunUntil(Func<bool> pDone)
+		{
+			for (int i = 0; i < 900 && !pDone(); i++) Engine.RunFrame();
+			Assert.True(pDone(), "still in " + _Scene());
+		}
+
+		// Everything left by the previous run, kept objects too.
+		static void _DestroyAll()
+		{
+			foreach (GameObject lRoot in SceneManager.GetActiveScene().GetRootGameObjects().Concat(PPPlugController.Instance.gameObject.scene.GetRootGameObjects()))
+				Object.DestroyImmediate(lRoot);
+		}
+
+		static Dictionary<string, object> _UserInfo(string pLoginId, string pNewAccount, string pNickname)
+		{
+			Dictionary<string, object> lInfo = new Dictionary<string, object>
+			{
+				["BRIBEVEL_LOGIN_ID"] = pLoginId, ["NEW_ACCOUNT"] = pNewAccount, ["ACCOUNT_TYPE"] = "1", ["GSN"] = "7", ["NICKNAME"] = pNickname,
+				["GOLD"] = "10", ["GRADE"] = "30", ["CHAR_SELECTION"] = "1001", ["CHAR_STATE"] = "1", ["PLAY_COUNT"] = "0", ["BEST_HEIGHT"] = "0",
+				["FIRST_SKILL_COUNT"] = "0", ["SECOND_SKILL_COUNT"] = "0", ["GAME_VERSION"] = "100", ["OS"] = "0",
+			};
+			foreach (string lKey in new[] { "REG_DATE", "LAST_LOGIN_TIME", "LAST_LOGIN_TIME_LOCAL" }) lInfo[lKey] = "2020-01-01T00:00:00";
+			return lInfo;
+		}
+	}
+}
