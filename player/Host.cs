@@ -58,6 +58,22 @@ namespace Player
 			return false;
 		}
 
+		// Moves a slider (uGUI Slider or NGUI UISlider) to a value, as a drag would.
+		public static bool SetValue(string pName, float pValue)
+		{
+			GameObject lObject = FindActive(pName);
+			if (lObject == null) return false;
+			foreach (Component lComponent in lObject.GetComponents<Component>())
+			{
+				PropertyInfo lProperty = lComponent.GetType().GetProperty("value", typeof(float));
+				if (lProperty == null || !lProperty.CanWrite) continue;
+				lProperty.SetValue(lComponent, pValue);
+				Engine.RunFrame();
+				return true;
+			}
+			return false;
+		}
+
 		public static string Dump()
 		{
 			StringBuilder lText = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");

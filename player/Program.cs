@@ -52,10 +52,20 @@ namespace Player
 			case "type":
 				string[] lNameText = lArg.Split(new[] { ' ' }, 2);
 				return Host.Type(lNameText[0], lNameText.Length > 1 ? lNameText[1] : "") ? null : "no input named '" + lNameText[0] + "'";
+			case "message":
+				string[] lMessage = lArg.Split(new[] { ' ' }, 3);
+				GameObject lTarget = lMessage.Length > 1 ? Host.FindActive(lMessage[0]) : null;
+				if (lTarget == null) return "no active object named '" + lMessage[0] + "'";
+				lTarget.SendMessage(lMessage[1], lMessage.Length > 2 ? lMessage[2] : null, SendMessageOptions.DontRequireReceiver);
+				Engine.RunFrame();
+				return null;
+			case "set":
+				string[] lNameValue = lArg.Split(new[] { ' ' }, 2);
+				return lNameValue.Length > 1 && Host.SetValue(lNameValue[0], float.Parse(lNameValue[1], System.Globalization.CultureInfo.InvariantCulture)) ? null : "no slider named '" + lNameValue[0] + "'";
 			case "dump": return Host.Dump();
 			case "scene": return SceneManager.GetActiveScene().name;
 			case "quit": Application.Quit(); return null;
-			default: return "unknown command '" + lParts[0] + "' (frames N, seconds S, click NAME, press, release, key KEY, type NAME TEXT, dump, scene, quit)";
+			default: return "unknown command '" + lParts[0] + "' (frames N, seconds S, click NAME, press, release, key KEY, type NAME TEXT, message NAME METHOD [ARG], set NAME VALUE, dump, scene, quit)";
 			}
 		}
 	}

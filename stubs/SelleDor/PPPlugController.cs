@@ -21,7 +21,7 @@ namespace SelleDor.Unity
 		public static void Log(string pTag, string pMessage) { Debug.Log("[PP] " + pTag + " " + pMessage); }
 	}
 
-	public class PPPlugController : MonoBehaviour
+	public partial class PPPlugController : MonoBehaviour
 	{
 		// Store answer to Purchase: "0" paid, "20000" cancelled by the user, anything else failed (default: unpaid).
 		public static string sPurchaseResult = "20001";
@@ -99,7 +99,7 @@ namespace SelleDor.Unity
 
 namespace SelleDor.Unity.Constants.Android
 {
-	public enum Permission { WRITE_EXTERNAL_STORAGE, GET_ACCOUNTS }
+	public enum Permission { WRITE_EXTERNAL_STORAGE, GET_ACCOUNTS, CAMERA, READ_PHONE_STATE }
 }
 
 // The game only imports this namespace of the PP SDK.

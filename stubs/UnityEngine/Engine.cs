@@ -56,7 +56,7 @@ namespace UnityEngine
 		{
 			Time.Advance(sFrameSeconds);
 			foreach (MonoBehaviour lBehaviour in _LiveBehaviours())
-				if (lBehaviour.mAwoken && !lBehaviour.mStarted && lBehaviour.isActiveAndEnabled && !lBehaviour.mDestroyed)
+				if (lBehaviour.mAwoken && !lBehaviour.mStarted && lBehaviour.isActiveAndEnabled && !lBehaviour.mDestroyed && !lBehaviour.mDestroyPending && !lBehaviour.gameObject.mDestroyPending)
 				{
 					lBehaviour.mStarted = true;
 					CallMessage(lBehaviour, "Start", null);

@@ -87,8 +87,8 @@ namespace Game.Tests
 		public void LobbyTablesAnswerGradesShopAndAttendance()
 		{
 			Assert.Equal(GameConfig.get.aGameRankingGradeCount, JumpAccountGradeSpecTable.get.aGradeCount);
-			Assert.Equal("Master", JumpAccountGradeSpecTable.get.FindSpec(1).aGradeName);
-			Assert.Equal(5, JumpAccountGradeSpecTable.get.FindSpec("Bronze").aGrade);
+			Assert.Equal("Master 1", JumpAccountGradeSpecTable.get.FindSpec(1).aGradeName);
+			Assert.Equal(30, JumpAccountGradeSpecTable.get.FindSpec("Bronze 5").aGrade);
 			Assert.Equal(1000, JumpShopItemSpecTable.get.aSpecs[0].aGoldAmount);
 			Assert.Equal(5, JumpShopItemSpecTable.get.FindSpec(3).aCashPrice);
 			Assert.Equal(500, DailyRewardTable.get.GetRewardGold(GameConfig.get.aAttendanceNo, DailyReward.sMaxDayCount));
