@@ -5,14 +5,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The jump simulation as the local protocol runs it for the Stage: a room with one player, one room update per
-	// frame until game over, charge/jump input, with the shipped tables (a simple player: full charge, jump whenever it
-	// stands). StageLocalProtocol itself joins the build with StageNetwork (which needs Stage and the battle protocols).
+	// The jump simulation through StageLocalProtocol as the Stage drives it: a room with one player, one room update
+	// per frame until game over, charge/jump input, with the shipped tables (a simple player: full charge, jump
+	// whenever it stands).
 	[Collection("Engine")]
 	public class SimulationTests
 	{
+		StageLocalProtocol mProtocol;
 		JumpRoom mRoom;
 		JumpPlayer mPlayer;
+		JumpPlayer mRespawnedPlayer;
 
 		static SimulationTests()
 		{
@@ -21,10 +23,20 @@ namespace Game.Tests
 
 		void _Enter(int pSeed)
 		{
-			mRoom = new JumpRoom();
-			mRoom.Init(null, pSeed);
-			mPlayer = mRoom.CreatePlayer(0, "Tester", JumpCharacterSpecTable.get.FindSpec(1001), false);
-			mRoom.StartPlay();
+			GameObject lNetworkObject = new GameObject("Network");
+			lNetworkObject.SetActive(false);
+			StageNetwork lNetwork = lNetworkObject.AddComponent<StageNetwork>();
+			lNetwork.vRandomStates = new int[0];
+			lNetwork.vRandomSeed = pSeed;
+			GameObject lObject = new GameObject("LocalProtocol");
+			lObject.SetActive(false);
+			mProtocol = lObject.AddComponent<StageLocalProtocol>();
+			mProtocol.vStageNetwork = lNetwork;
+			lObject.SetActive(true);
+			mProtocol.aOnEnterRoomDelegate = pRoom => mRoom = pRoom;
+			mProtocol.aOnSpawnPlayerDelegate = pPlayer => mPlayer = pPlayer;
+			mProtocol.aOnRespawnPlayerDelegate = pPlayer => mRespawnedPlayer = pPlayer;
+			mProtocol.CreateOrJoinRoom("Tester", JumpCharacterSpecTable.get.FindSpec(1001));
 		}
 
 		bool _IsOver()
@@ -35,10 +47,7 @@ namespace Game.Tests
 		void _Frames(int pCount)
 		{
 			for (int i = 0; i < pCount && !_IsOver(); i++)
-			{
 				Engine.RunFrame();
-				mRoom.UpdatePlay(mPlayer);
-			}
 		}
 
 		// Frames until pUntil or game over; with pIsJumping the player charges fully and jumps whenever it stands.
@@ -48,9 +57,9 @@ namespace Game.Tests
 			{
 				JumpObject lObject = mPlayer.aJumpObject;
 				if (pIsJumping && mPlayer.aIsCharging && mPlayer.GetChargePercent() >= 100)
-					mPlayer.Jump();
+					mProtocol.Input_Jump();
 				else if (pIsJumping && !mPlayer.aIsCharging && lObject.aIsBottomLanding && lObject.aJumpState == JumpObject.JumpState.None && !lObject.aIsHoldingMove)
-					mPlayer.StartCharge();
+					mProtocol.Input_Charge();
 				_Frames(1);
 			}
 			return pUntil();
@@ -74,7 +83,10 @@ namespace Game.Tests
 		public void ChargeAndJumpRaiseThePlayerOntoHigherPlatformsAndTheRecordGrows()
 		{
 			_Enter(2);
-			mPlayer.StartCharge();
+			mProtocol.Input_Jump();								// charge input: a release without a press does nothing
+			_Frames(1);
+			Assert.Equal(JumpObject.JumpState.None, mPlayer.aJumpObject.aJumpState);
+			mProtocol.Input_Charge();
 			_Frames(15);
 			Assert.InRange(mPlayer.GetChargePercent(), 40, 60);	// half of the character's gauge time
 			Assert.True(_Play(() => mPlayer.aJumpObject.aBottomPlatform.aIdx >= 3 && mPlayer.aJumpObject.aIsBottomLanding));
@@ -191,7 +203,8 @@ namespace Game.Tests
 			_Enter(1);
 			_Play(() => false, false);
 			mRoom.aMap.aBottomFlame.PullDownScroll(mPlayer.aJumpObject.aCoordY);		// as the Stage does before offering it
-			mPlayer.StartContinue();
+			mProtocol.StartContinue();
+			Assert.Same(mPlayer, mRespawnedPlayer);
 			Assert.True(mPlayer.aIsContinue);
 			Assert.Equal(JumpPlayer.GameOverState.None, mPlayer.aGameOverState);
 			Assert.Equal(GameConfig.get.aTimeAttackModeTimeLimit - 30000, mPlayer.aPlayTime);
@@ -199,6 +212,9 @@ namespace Game.Tests
 			_Play(() => false, false);
 			Assert.True(_IsOver());
 			Assert.True(mPlayer.aMaxJumpHeight > 5000);
+			int lSyncTime = mRoom.aSyncTime;
+			Engine.RunFrames(3);
+			Assert.Equal(lSyncTime, mRoom.aSyncTime);							// the second game over ends the room
 		}
 
 		[Fact]
