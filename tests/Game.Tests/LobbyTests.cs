@@ -276,6 +276,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LogoutLogsInAgainThroughLoading()
+		{
+			_Lobby();
+			_Click("ButtonSetup");
+			_Click("ButtonLogOut");
+			_RunUntil(() => _Scene() == "Loading");
+			_RunUntil(() => _Scene() == "Lobby" && Manager != null);
+		}
+
+		[Fact]
 		public void GDPRCountryShowsTheGDPRButtonAndItsPopup()
 		{
 			PPPlugController.sLocale = "DE";
