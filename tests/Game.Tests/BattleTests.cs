@@ -17,32 +17,23 @@ namespace Game.Tests
 	// The two-player battle through the player's "BattleStage" scene: the game is one player, a rival client in the
 	// test is the other (over the Finger battle server stand-in, or over the in-process Photon room service).
 	[Collection("Engine")]
-	public class BattleTests : IDisposable
+	public class BattleTests : SceneTestBase
 	{
-		readonly string mPrefs = Path.Combine(Path.GetTempPath(), "battle-tests-" + Guid.NewGuid().ToString("N") + ".json");
-		FingerServer mServer;
+		FingerServer mFingerServer;
 
-		public BattleTests()
+		public override void Dispose()
 		{
-			_DestroyAll();
-			PlayerPrefs.UseFile(mPrefs);
-			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:1/";		// offline
-		}
-
-		public void Dispose()
-		{
-			_DestroyAll();
-			mServer?.Stop();
-			File.Delete(mPrefs);
+			mFingerServer?.Stop();
+			base.Dispose();
 		}
 
 		[Fact]
 		public void TwoPlayersPlayABattleOverTheFingerServer()
 		{
-			mServer = new FingerServer();
-			mServer.Start(0);
-			Environment.SetEnvironmentVariable("JUMP_FINGER_PORT", mServer.aPort.ToString());
-			_Battle("Finger", () => new FingerRival(mServer.aPort));
+			mFingerServer = new FingerServer();
+			mFingerServer.Start(0);
+			Environment.SetEnvironmentVariable("JUMP_FINGER_PORT", mFingerServer.aPort.ToString());
+			_Battle("Finger", () => new FingerRival(mFingerServer.aPort));
 		}
 
 		[Fact]
@@ -383,10 +374,5 @@ namespace Game.Tests
 			pRival?.Poll();
 		}
 
-		static void _DestroyAll()
-		{
-			foreach (GameObject lRoot in SceneManager.GetActiveScene().GetRootGameObjects().Concat(SelleDor.Unity.PPPlugController.Instance.gameObject.scene.GetRootGameObjects()))
-				Object.DestroyImmediate(lRoot);
-		}
 	}
 }

@@ -14,29 +14,8 @@ namespace Game.Tests
 	// The lobby's jobs through the player's Lobby scene (reached from Launch, offline or with the HTTP server stand-in
 	// in-process), typed as the player types them (taps on named objects, keys), and the rules they rest on.
 	[Collection("Engine")]
-	public class LobbyTests : IDisposable
+	public class LobbyTests : SceneTestBase
 	{
-		readonly string mPrefs = Path.Combine(Path.GetTempPath(), "lobby-tests-" + Guid.NewGuid().ToString("N") + ".json");
-		HttpServer mServer;
-
-		public LobbyTests()
-		{
-			_DestroyAll();
-			PlayerPrefs.UseFile(mPrefs);
-			Application.systemLanguage = SystemLanguage.English;
-			PPPlugController.sLocale = "US";
-			PPPlugController.sPurchaseResult = "20001";
-			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:1/";
-			Application.sOpenedUrls.Clear();
-		}
-
-		public void Dispose()
-		{
-			mServer?.Stop();
-			_DestroyAll();
-			File.Delete(mPrefs);
-			File.Delete(mPrefs + ".device");
-		}
 
 		static LobbyManager Manager { get { return LobbyClassBridge.lobbyManager; } }
 		static LobbyControl Control { get { return LobbyClassBridge.lobbyControl; } }
@@ -456,13 +435,6 @@ namespace Game.Tests
 
 		// ---- helpers ----
 
-		void _StartServer()
-		{
-			mServer = new HttpServer();
-			mServer.Start(0);
-			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:" + mServer.aPort + "/";
-		}
-
 		static void _Launch()
 		{
 			Player.Program.Boot("Launch", new string[0]);
@@ -520,10 +492,5 @@ namespace Game.Tests
 			Assert.True(pDone(), "still in " + _Scene() + (Manager != null ? " / " + Manager.currentState : ""));
 		}
 
-		static void _DestroyAll()
-		{
-			foreach (GameObject lRoot in SceneManager.GetActiveScene().GetRootGameObjects().Concat(PPPlugController.Instance.gameObject.scene.GetRootGameObjects()))
-				Object.DestroyImmediate(lRoot);
-		}
 	}
 }

@@ -17,27 +17,8 @@ namespace Game.Tests
 	// starts it (offline), or online from the start scenes with the HTTP server stand-in in-process. A simple player taps
 	// a short jump whenever it stands and will come down over the next platform.
 	[Collection("Engine")]
-	public class StageTests : IDisposable
+	public class StageTests : SceneTestBase
 	{
-		readonly string mPrefs = Path.Combine(Path.GetTempPath(), "stage-tests-" + Guid.NewGuid().ToString("N") + ".json");
-		HttpServer mServer;
-
-		public StageTests()
-		{
-			_DestroyAll();
-			PlayerPrefs.UseFile(mPrefs);
-			Application.systemLanguage = SystemLanguage.English;
-			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:1/";		// nothing listens there: offline
-		}
-
-		public void Dispose()
-		{
-			PPPlugController.sPurchaseResult = "20001";
-			Fyber.sIsAdAvailable = false;
-			mServer?.Stop();
-			_DestroyAll();
-			File.Delete(mPrefs);
-		}
 
 		// ---- jobs ----
 
@@ -320,10 +301,5 @@ namespace Game.Tests
 			return JsonDocument.Parse(lReply).RootElement.GetProperty("USER_INFO");
 		}
 
-		static void _DestroyAll()
-		{
-			foreach (GameObject lRoot in SceneManager.GetActiveScene().GetRootGameObjects().Concat(PPPlugController.Instance.gameObject.scene.GetRootGameObjects()))
-				Object.DestroyImmediate(lRoot);
-		}
 	}
 }

@@ -15,26 +15,8 @@ namespace Game.Tests
 	// stand-in in-process) and offline, the Korean terms and GDPR consent gates, the back key's quit popup, the offline
 	// log queue sent when the server is back; and the rules they rest on.
 	[Collection("Engine")]
-	public class StartTests : IDisposable
+	public class StartTests : SceneTestBase
 	{
-		readonly string mPrefs = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N") + ".json");
-		HttpServer mServer;
-
-		public StartTests()
-		{
-			_DestroyAll();
-			PlayerPrefs.UseFile(mPrefs);
-			Application.systemLanguage = SystemLanguage.English;
-			PPPlugController.sLocale = "US";
-			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:1/";		// nothing listens there: offline
-		}
-
-		public void Dispose()
-		{
-			mServer?.Stop();
-			_DestroyAll();
-			File.Delete(mPrefs);
-		}
 
 		// ---- jobs ----
 
@@ -242,14 +224,6 @@ namespace Game.Tests
 
 		// ---- helpers ----
 
-		int _StartServer(int pPort = 0)
-		{
-			mServer = new HttpServer();
-			mServer.Start(pPort);
-			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:" + mServer.aPort + "/";
-			return mServer.aPort;
-		}
-
 		static void _Launch()
 		{
 			Player.Program.Boot("Launch", new string[0]);
@@ -273,12 +247,6 @@ namespace Game.Tests
 		}
 
 		// Everything left by the previous run, kept objects too.
-		static void _DestroyAll()
-		{
-			foreach (GameObject lRoot in SceneManager.GetActiveScene().GetRootGameObjects().Concat(PPPlugController.Instance.gameObject.scene.GetRootGameObjects()))
-				Object.DestroyImmediate(lRoot);
-		}
-
 		static Dictionary<string, object> _UserInfo(string pLoginId, string pNewAccount, string pNickname)
 		{
 			Dictionary<string, object> lInfo = new Dictionary<string, object>

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using FyberPlugin;
+using GameServer;
+using SelleDor.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	// What every test that boots the player's scenes starts and ends with: no object left from the test before, its
+	// own prefs file, an English device in the US, the billing and ad stand-ins at their defaults (unpaid, no ad), and
+	// the game offline unless the test starts the HTTP server stand-in.
+	public abstract class SceneTestBase : IDisposable
+	{
+		protected readonly string mPrefs = Path.Combine(Path.GetTempPath(), "jump-tests-" + Guid.NewGuid().ToString("N") + ".json");
+		protected HttpServer mServer;
+
+		protected SceneTestBase()
+		{
+			_DestroyAll();
+			PlayerPrefs.UseFile(mPrefs);
+			Application.systemLanguage = SystemLanguage.English;
+			Application.sOpenedUrls.Clear();
+			PPPlugController.sLocale = "US";
+			PPPlugController.sPurchaseResult = "20001";
+			Fyber.sIsAdAvailable = false;
+			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:1/";		// nothing listens there: offline
+		}
+
+		public virtual void Dispose()
+		{
+			PPPlugController.sPurchaseResult = "20001";
+			Fyber.sIsAdAvailable = false;
+			mServer?.Stop();
+			_DestroyAll();
+			File.Delete(mPrefs);
+			File.Delete(mPrefs + ".device");
+		}
+
+		protected int _StartServer(int pPort = 0)
+		{
+			mServer = new HttpServer();
+			mServer.Start(pPort);
+			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:" + mServer.aPort + "/";
+			return mServer.aPort;
+		}
+
+		protected static void _DestroyAll()
+		{
+			foreach (GameObject lRoot in SceneManager.GetActiveScene().GetRootGameObjects().Concat(PPPlugController.Instance.gameObject.scene.GetRootGameObjects()))
+				Object.DestroyImmediate(lRoot);
+		}
+	}
+}
