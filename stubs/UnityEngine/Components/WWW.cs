@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW and WWWForm (Unity is not available here): real HTTP through HttpClient. To keep runs
+// Stand-in for Unity's WWW and WWWForm (Unity is not available here): real HTTP through HttpClient, to loopback only. To keep runs
 // deterministic, yielding a WWW (or reading its result) waits for the answer (at most 10 s), so a coroutine that
 // yields it goes on in the same frame.
 using System;
@@ -26,7 +26,11 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			mTask = _Send(url, postData, headers);
+			// Only this machine's servers (the stand-ins, on loopback) are reachable: any other host answers as it would
+			// to a device without network, and no request leaves the machine.
+			bool lIsLoopback = Uri.TryCreate(url, UriKind.Absolute, out Uri lUri) && lUri.IsLoopback;
+			mTask = lIsLoopback ? _Send(url, postData, headers) : Task.CompletedTask;
+			if (!lIsLoopback) mError = "Cannot resolve destination host";
 		}
 		WWW(string pUrl, string pError) { url = pUrl; mError = pError; mTask = Task.CompletedTask; }
 
