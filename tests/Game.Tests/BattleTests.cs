@@ -60,7 +60,7 @@ namespace Game.Tests
 			Assert.Equal(GameManager.main.vUserData.aDisplayName, lRival.aOtherName);
 			Assert.Equal(lRival.aSeed, lStage.vNetwork.vRandomSeed);
 			List<JumpMapPlatform> lPlatforms = lStage.aJumpRoom.aMap.aPlatformList;
-			Assert.True(lPlatforms.Count > 3);
+			Assert.True(lPlatforms.Count >= 3);								// the ground and the first platforms, built before the play
 			Assert.Equal(_Map(lRival.aSeed, lPlatforms.Count), string.Join(";", lPlatforms));
 
 			Assert.True(_Frames(() => lRival.aIsOtherReady, lRival));
