@@ -230,18 +230,7 @@ namespace Player
 			object lPatcher = _StageMain("GamePatcher");
 			lPatcher.GetType().GetMethod("CheckVersion").Invoke(lPatcher, null);
 			if (_StageMain("AppsFlyerTrackerCallbacks") == null) Obj("AppsFlyerTrackerCallbacks", "AppsFlyerTrackerCallbacks");
-			GameObject lManager = Obj("GameManager", "GameManager");
-			foreach (string lType in new[] { "GameAnalytics", "GameUserData", "GameRankingSimulator", "GameSelleDor", "GameLogger", "GameFyber", "GameFaceBook", "LocalNotificationMgr" })
-				Child(lManager, lType, lType);
-			GameObject lNetwork = Child(lManager, "GameHttpNetwork", "GameHttpNetwork", "HttpConnector");
-			Set(Get(lNetwork, "GameHttpNetwork"), "vConnectionServer", "Local");
-			if (sLocalServerUrl != null) Set(Get(lNetwork, "GameHttpNetwork"), "vLocalServerUrl", sLocalServerUrl);
-			Child(Child(lManager, "GameMoreGame", "GameMoreGame"), "GameJumpBanner", "GameJumpBanner");
-			GameObject lGameCenter = Child(lManager, "GameCenter", "GameCenter");
-			Child(lGameCenter, "GoogleLeaderboard", "GoogleLeaderboard");
-			GameObject lApple = Child(lGameCenter, "AppleGameCenter", "AppleGameCenter");
-			Set(Get(lApple, "AppleGameCenter"), "vAchievementIds", Enumerable.Range(0, 12).Select(i => "RecordOver_" + (500 + i * 100)).ToArray());
-			Set(Get(lApple, "AppleGameCenter"), "vLeaderboardIds", new[] { "BestHeight" });
+			GameObject lManager = _GameManager();
 			UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> lLoaded = null;
 			lLoaded = (pScene, pMode) =>
 			{

@@ -54,19 +54,7 @@ namespace Player
 		{
 			Obj("AppsFlyerTrackerCallbacks", "AppsFlyerTrackerCallbacks");
 
-			// GameManager (kept over scenes) and its managers as children
-			GameObject lManager = Obj("GameManager", "GameManager");
-			foreach (string lType in new[] { "GameAnalytics", "GameUserData", "GameRankingSimulator", "GameSelleDor", "GameLogger", "GameFyber", "GameFaceBook", "LocalNotificationMgr" })
-				Child(lManager, lType, lType);
-			GameObject lNetwork = Child(lManager, "GameHttpNetwork", "GameHttpNetwork", "HttpConnector");
-			Set(Get(lNetwork, "GameHttpNetwork"), "vConnectionServer", "Local");
-			if (sLocalServerUrl != null) Set(Get(lNetwork, "GameHttpNetwork"), "vLocalServerUrl", sLocalServerUrl);
-			Child(Child(lManager, "GameMoreGame", "GameMoreGame"), "GameJumpBanner", "GameJumpBanner");
-			GameObject lGameCenter = Child(lManager, "GameCenter", "GameCenter");
-			Child(lGameCenter, "GoogleLeaderboard", "GoogleLeaderboard");
-			GameObject lApple = Child(lGameCenter, "AppleGameCenter", "AppleGameCenter");
-			Set(Get(lApple, "AppleGameCenter"), "vAchievementIds", Enumerable.Range(0, 12).Select(i => "RecordOver_" + (500 + i * 100)).ToArray());
-			Set(Get(lApple, "AppleGameCenter"), "vLeaderboardIds", new[] { "BestHeight" });
+			_GameManager();
 
 			// the loading screen
 			GameObject lLoading = Obj("LoadingControl", "LoadingControl");
@@ -133,6 +121,24 @@ namespace Player
 		}
 
 		// ---- scene parts ----
+		// GameManager (kept over scenes) and its managers as children, as the Loading scene holds it.
+		static GameObject _GameManager()
+		{
+			GameObject lManager = Obj("GameManager", "GameManager");
+			foreach (string lType in new[] { "GameAnalytics", "GameUserData", "GameRankingSimulator", "GameSelleDor", "GameLogger", "GameFyber", "GameFaceBook", "LocalNotificationMgr" })
+				Child(lManager, lType, lType);
+			GameObject lNetwork = Child(lManager, "GameHttpNetwork", "GameHttpNetwork", "HttpConnector");
+			Set(Get(lNetwork, "GameHttpNetwork"), "vConnectionServer", "Local");
+			if (sLocalServerUrl != null) Set(Get(lNetwork, "GameHttpNetwork"), "vLocalServerUrl", sLocalServerUrl);
+			Child(Child(lManager, "GameMoreGame", "GameMoreGame"), "GameJumpBanner", "GameJumpBanner");
+			GameObject lGameCenter = Child(lManager, "GameCenter", "GameCenter");
+			Child(lGameCenter, "GoogleLeaderboard", "GoogleLeaderboard");
+			GameObject lApple = Child(lGameCenter, "AppleGameCenter", "AppleGameCenter");
+			Set(Get(lApple, "AppleGameCenter"), "vAchievementIds", Enumerable.Range(0, 12).Select(i => "RecordOver_" + (500 + i * 100)).ToArray());
+			Set(Get(lApple, "AppleGameCenter"), "vLeaderboardIds", new[] { "BestHeight" });
+			return lManager;
+		}
+
 		static GameObject _Button(GameObject pParent, string pName, GameObject pTarget, string pMethod, string pArgument = null)
 		{
 			GameObject lObject = Child(pParent, pName);
