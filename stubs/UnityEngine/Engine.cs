@@ -326,7 +326,7 @@ namespace UnityEngine
 			if (lSource == null)
 			{
 				Object lCopy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pOriginal, null);
-				typeof(Object).GetField("mInstanceId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lCopy, Object.NextId());
+				lCopy.mInstanceId = Object.NextId();
 				lCopy.name = pOriginal.name + "(Clone)";
 				return lCopy;
 			}

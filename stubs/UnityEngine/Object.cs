@@ -16,7 +16,7 @@ namespace UnityEngine
 		static int sNextId;
 		internal bool mDestroyed;
 		internal bool mDestroyPending;
-		int mInstanceId = ++sNextId;
+		internal int mInstanceId = ++sNextId;
 		internal static int NextId() { return ++sNextId; }
 		string mName = "";
 
