@@ -63,19 +63,59 @@ public class CSVRow {
         mRowInfo = pRowInfo;
     }
 
-    public bool TryIntValue(string pColumn, out int pValue, int pDefault = 0) { return _TryValue(pColumn, _ParseInt, out pValue, pDefault); }
-    public bool TryStringValue(string pColumn, out string pValue, string pDefault = "") { return _TryValue(pColumn, _ParseString, out pValue, pDefault); }
-    public string TryGetStringValue(string pColumn, string pDefault) { string lValue; _TryValue(pColumn, _ParseString, out lValue, pDefault); return lValue; }
-    public int TryGetIntValue(string pColumn, int pDefault) { int lValue; _TryValue(pColumn, _ParseInt, out lValue, pDefault); return lValue; }
-    public int TryGetMilliIntValue(string pColumn, int pDefault) { int lValue; _TryValue(pColumn, _ParseMilli, out lValue, pDefault); return lValue; }
+    public bool TryIntValue(string pColumn, out int pValue, int pDefault = 0) {
+        return _TryValue(pColumn, _ParseInt, out pValue, pDefault);
+    }
 
-    public string GetStringValue(string pColumn) { return _GetValue<string>(pColumn, _ParseString) ?? string.Empty; }
-    public int GetIntValue(string pColumn) { return _GetValue<int>(pColumn, _ParseInt); }
-    public bool GetBoolValue(string pColumn) { return _GetValue<bool>(pColumn, _ParseBool); }
-    public float GetFloatValue(string pColumn) { return _GetValue<float>(pColumn, _ParseFloat); }
-    public int GetMilliIntValue(string pColumn) { return _GetValue<int>(pColumn, _ParseMilli); }
-    public int GetCentiIntValue(string pColumn) { return _GetValue<int>(pColumn, _ParseCenti); }
-    public int GetPercentIntValue(string pColumn) { return _GetValue<int>(pColumn, _ParseCenti); }
+    public bool TryStringValue(string pColumn, out string pValue, string pDefault = "") {
+        return _TryValue(pColumn, _ParseString, out pValue, pDefault);
+    }
+
+    public string TryGetStringValue(string pColumn, string pDefault) {
+        string lValue;
+        _TryValue(pColumn, _ParseString, out lValue, pDefault);
+        return lValue;
+    }
+
+    public int TryGetIntValue(string pColumn, int pDefault) {
+        int lValue;
+        _TryValue(pColumn, _ParseInt, out lValue, pDefault);
+        return lValue;
+    }
+
+    public int TryGetMilliIntValue(string pColumn, int pDefault) {
+        int lValue;
+        _TryValue(pColumn, _ParseMilli, out lValue, pDefault);
+        return lValue;
+    }
+
+    public string GetStringValue(string pColumn) {
+        return _GetValue<string>(pColumn, _ParseString) ?? string.Empty;
+    }
+
+    public int GetIntValue(string pColumn) {
+        return _GetValue<int>(pColumn, _ParseInt);
+    }
+
+    public bool GetBoolValue(string pColumn) {
+        return _GetValue<bool>(pColumn, _ParseBool);
+    }
+
+    public float GetFloatValue(string pColumn) {
+        return _GetValue<float>(pColumn, _ParseFloat);
+    }
+
+    public int GetMilliIntValue(string pColumn) {
+        return _GetValue<int>(pColumn, _ParseMilli);
+    }
+
+    public int GetCentiIntValue(string pColumn) {
+        return _GetValue<int>(pColumn, _ParseCenti);
+    }
+
+    public int GetPercentIntValue(string pColumn) {
+        return _GetValue<int>(pColumn, _ParseCenti);
+    }
 
     // "r,g,b[,a]" in 0..1
     public Color GetColorValue(string pColumn) {
@@ -122,11 +162,26 @@ public class CSVRow {
         Debug.LogError(lPrefix + (pCell == null ? " no column '" + pColumn + "'" : " invalid value '" + pCell + "' of '" + pColumn + "'"));
     }
 
-    private static bool _ParseString(string pText, out string pValue) { pValue = pText; return true; }
-    private static bool _ParseInt(string pText, out int pValue) { return int.TryParse(pText, NumberStyles.Integer, CultureInfo.InvariantCulture, out pValue); }
-    private static bool _ParseFloat(string pText, out float pValue) { return float.TryParse(pText, NumberStyles.Float, CultureInfo.InvariantCulture, out pValue); }
-    private static bool _ParseMilli(string pText, out int pValue) { return _ParseScaled(pText, 1000, out pValue); }
-    private static bool _ParseCenti(string pText, out int pValue) { return _ParseScaled(pText, 100, out pValue); }
+    private static bool _ParseString(string pText, out string pValue) {
+        pValue = pText;
+        return true;
+    }
+
+    private static bool _ParseInt(string pText, out int pValue) {
+        return int.TryParse(pText, NumberStyles.Integer, CultureInfo.InvariantCulture, out pValue);
+    }
+
+    private static bool _ParseFloat(string pText, out float pValue) {
+        return float.TryParse(pText, NumberStyles.Float, CultureInfo.InvariantCulture, out pValue);
+    }
+
+    private static bool _ParseMilli(string pText, out int pValue) {
+        return _ParseScaled(pText, 1000, out pValue);
+    }
+
+    private static bool _ParseCenti(string pText, out int pValue) {
+        return _ParseScaled(pText, 100, out pValue);
+    }
 
     private static bool _ParseBool(string pText, out bool pValue) {
         pValue = pText == "1" || string.Equals(pText, "TRUE", StringComparison.OrdinalIgnoreCase);
@@ -170,15 +225,41 @@ public class CSVTable {
     }
 
     // a missing row gives the default value
-    public string GetStringValue(CSVRow pRow, string pColumn) { return pRow == null ? string.Empty : pRow.GetStringValue(pColumn); }
-    public bool GetBoolValue(CSVRow pRow, string pColumn) { return pRow != null && pRow.GetBoolValue(pColumn); }
-    public int GetIntValue(CSVRow pRow, string pColumn) { return pRow == null ? 0 : pRow.GetIntValue(pColumn); }
-    public int GetCentiIntValue(CSVRow pRow, string pColumn) { return pRow == null ? 0 : pRow.GetCentiIntValue(pColumn); }
-    public int GetMilliIntValue(CSVRow pRow, string pColumn) { return pRow == null ? 0 : pRow.GetMilliIntValue(pColumn); }
-    public int GetPercentIntValue(CSVRow pRow, string pColumn) { return pRow == null ? 0 : pRow.GetPercentIntValue(pColumn); }
-    public float GetFloatValue(CSVRow pRow, string pColumn) { return pRow == null ? 0f : pRow.GetFloatValue(pColumn); }
-    public Color GetColorValue(CSVRow pRow, string pColumn) { return pRow == null ? new Color(0f, 0f, 0f, 1f) : pRow.GetColorValue(pColumn); }
-    public string[] GetStringSplitValue(CSVRow pRow, string pColumn) { return pRow == null ? null : pRow.GetStringSplitValue(pColumn); }
+    public string GetStringValue(CSVRow pRow, string pColumn) {
+        return pRow == null ? string.Empty : pRow.GetStringValue(pColumn);
+    }
+
+    public bool GetBoolValue(CSVRow pRow, string pColumn) {
+        return pRow != null && pRow.GetBoolValue(pColumn);
+    }
+
+    public int GetIntValue(CSVRow pRow, string pColumn) {
+        return pRow == null ? 0 : pRow.GetIntValue(pColumn);
+    }
+
+    public int GetCentiIntValue(CSVRow pRow, string pColumn) {
+        return pRow == null ? 0 : pRow.GetCentiIntValue(pColumn);
+    }
+
+    public int GetMilliIntValue(CSVRow pRow, string pColumn) {
+        return pRow == null ? 0 : pRow.GetMilliIntValue(pColumn);
+    }
+
+    public int GetPercentIntValue(CSVRow pRow, string pColumn) {
+        return pRow == null ? 0 : pRow.GetPercentIntValue(pColumn);
+    }
+
+    public float GetFloatValue(CSVRow pRow, string pColumn) {
+        return pRow == null ? 0f : pRow.GetFloatValue(pColumn);
+    }
+
+    public Color GetColorValue(CSVRow pRow, string pColumn) {
+        return pRow == null ? new Color(0f, 0f, 0f, 1f) : pRow.GetColorValue(pColumn);
+    }
+
+    public string[] GetStringSplitValue(CSVRow pRow, string pColumn) {
+        return pRow == null ? null : pRow.GetStringSplitValue(pColumn);
+    }
 }
 
 namespace DALTETEC.Table {
@@ -191,26 +272,26 @@ namespace DALTETEC.Table {
             bool lIsQuoted = false;
 
             for (int i = pText.Length > 0 && pText[0] == '\uFEFF' ? 1 : 0; i <= pText.Length; i++) {
-                char c = i < pText.Length ? pText[i] : '\n';
+                char lChar = i < pText.Length ? pText[i] : '\n';
                 if (lIsQuoted && i < pText.Length) {
-                    if (c != '"') lCell.Append(c);
+                    if (lChar != '"') lCell.Append(lChar);
                     else if (i + 1 < pText.Length && pText[i + 1] == '"') lCell.Append(pText[++i]);
                     else lIsQuoted = false;
                 }
-                else if (c == '"') lIsQuoted = true;
-                else if (c == ',') {
+                else if (lChar == '"') lIsQuoted = true;
+                else if (lChar == ',') {
                     lCells.Add(lCell.ToString().Trim());
                     lCell.Length = 0;
                 }
-                else if (c == '\n' || c == '\r') {
-                    if (c == '\r' && i + 1 < pText.Length && pText[i + 1] == '\n') i++;
+                else if (lChar == '\n' || lChar == '\r') {
+                    if (lChar == '\r' && i + 1 < pText.Length && pText[i + 1] == '\n') i++;
                     lCells.Add(lCell.ToString().Trim());
                     lCell.Length = 0;
                     lIsQuoted = false;
                     if (lCells.Exists(pCell => pCell.Length > 0)) lLines.Add(lCells.ToArray());
                     lCells.Clear();
                 }
-                else lCell.Append(c);
+                else lCell.Append(lChar);
             }
             return lLines;
         }
