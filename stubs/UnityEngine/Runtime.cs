@@ -175,7 +175,16 @@ namespace UnityEngine
 	}
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier { get; set; } = "device-0001";
+		// Made once per prefs file and kept beside it ("<prefs>.device"): a new prefs file is a new device.
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				string lPath = PlayerPrefs.sPath + ".device";
+				if (!File.Exists(lPath)) { Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lPath))); File.WriteAllText(lPath, Guid.NewGuid().ToString("N")); }
+				return File.ReadAllText(lPath).Trim();
+			}
+		}
 		public static string deviceModel { get { return "StandIn Phone"; } }
 		public static string deviceName { get { return "StandIn"; } }
 		public static string operatingSystem { get { return "Android OS 9 / API-28"; } }

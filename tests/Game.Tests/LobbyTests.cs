@@ -308,7 +308,8 @@ namespace Game.Tests
 			_Launch();
 			mServer.Stop();
 			_DestroyAll();
-			PlayerPrefs.UseFile(mPrefs + ".device");
+			File.Delete(mPrefs);		// the app's data wiped, the device kept
+			PlayerPrefs.UseFile(mPrefs);
 			_Lobby();
 			mServer.Start(mServer.aPort);
 			GameManager.main.StartLogin();

@@ -14,7 +14,8 @@ namespace UnityEngine
 {
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient sClient = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		// No cookie jar: the caller sends its own "Cookie" header (the game's HttpConnector keeps its session).
+		static readonly HttpClient sClient = new HttpClient(new HttpClientHandler { UseCookies = false }) { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task mTask;
 		byte[] mBytes = new byte[0];
 		string mError;
