@@ -1,6 +1,7 @@
 // Stands in for the game's HTTP server (GameHttpNetwork, Local = http://127.0.0.1:38300/): one record per user in memory.
 // Request: POST <url>/<requestName>, form-urlencoded fields. Reply: a JSON object, every scalar a string, "RESULT" "0" or an
-// error number; onlineLogin answers the user keys at the top level, the other game requests under "USER_INFO".
+// error number; onlineLogin answers the user keys at the top level and starts a session (cookie JUMPSID), the other game
+// requests answer under "USER_INFO" for the session's user, or cNotLoggedIn without a valid session; logout ends it.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -19,22 +20,23 @@ namespace GameServer
 	{
 		public const string cSessionCookie = "JUMPSID";
 		public const string cOk = "0", cNotLoggedIn = "101", cUnknownRequest = "102", cNotEnoughGold = "103", cBadReceipt = "105", cUsedReceipt = "106";
-		const int cStartGold = 0, cStartGrade = 30, cStartCharSelection = 1001, cStartCharState = 1;
+		// cStartGold: the game's StartGold (GameConfigTableCSV.csv), which the server holds as its own setting
+		const int cStartGold = 500, cStartGrade = 30, cStartCharSelection = 1001, cStartCharState = 1;
 
 		class User
 		{
 			public string vLoginId, vNickname;
-			public int vGsn, vAccountType, vGold, vGrade = cStartGrade, vCharSelection = cStartCharSelection, vCharState = cStartCharState;
+			public int vGsn, vAccountType, vGold, vGrade = cStartGrade, vBestGrade = cStartGrade, vCharSelection = cStartCharSelection, vCharState = cStartCharState;
 			public int vPlayCount, vBestHeight, vSkill1Count, vSkill2Count, vBannerReward, vGameVersion, vOs;
 			public int vFaceBookLogin, vFaceBookShareCount, vAttendanceNo, vDayCount;
 			public DateTime vRegDate, vLastLogin, vLastLoginLocal, vBannerRewardTime, vFaceBookShareTime, vAttendanceDate;
 		}
 
 		readonly Dictionary<string, User> mUsers = new Dictionary<string, User>();
+		readonly Dictionary<string, User> mSessions = new Dictionary<string, User>();
 		readonly HashSet<string> mReceipts = new HashSet<string>();
 		readonly object mLock = new object();
 		HttpListener mListener;
-		User mLastUser;
 
 		public int aPort { get; private set; }
 
@@ -83,10 +85,10 @@ namespace GameServer
 			string lName = lPath.Length > 0 ? lPath[lPath.Length - 1] : string.Empty;
 
 			Cookie lCookie = pContext.Request.Cookies[cSessionCookie];
-			User lUser = mLastUser;
+			User lUser = null;
 			if (lCookie != null)
 			{
-				mUsers.TryGetValue(lCookie.Value, out lUser);
+				mSessions.TryGetValue(lCookie.Value, out lUser);
 			}
 
 			Dictionary<string, object> lReply = new Dictionary<string, object>();
@@ -96,12 +98,15 @@ namespace GameServer
 				case "onlineCheckAlive":
 					break;
 				case "logout":
-					lUser = null;
+					if (lUser == null) { lResult = cNotLoggedIn; break; }
+					mSessions.Remove(lCookie.Value);
 					break;
 				case "onlineLogin":
 					lUser = _Login(lForm, lReply);
 					if (lUser == null) { lResult = cUnknownRequest; break; }
-					pContext.Response.SetCookie(new Cookie(cSessionCookie, lUser.vGsn.ToString(), "/"));
+					string lSession = Guid.NewGuid().ToString("N");
+					mSessions[lSession] = lUser;
+					pContext.Response.SetCookie(new Cookie(cSessionCookie, lSession, "/"));
 					break;
 				default:
 					Dictionary<string, object> lInfo = new Dictionary<string, object>();
@@ -149,7 +154,6 @@ namespace GameServer
 			pReply["NEW_ACCOUNT"] = lIsNew ? "1" : "0";
 			lUser.vLastLogin = DateTime.UtcNow;
 			lUser.vLastLoginLocal = DateTime.Now;
-			mLastUser = lUser;
 			return lUser;
 		}
 
@@ -167,6 +171,7 @@ namespace GameServer
 					pUser.vNickname = pForm["nickname"] ?? pUser.vNickname;
 					pUser.vGold = _Int(pForm, "gold");
 					pUser.vGrade = _Int(pForm, "grade");
+					pUser.vBestGrade = Math.Min(pUser.vBestGrade, pUser.vGrade);		// the local data's grade-up rewards are in its gold
 					pUser.vCharSelection = _Int(pForm, "charSelection");
 					pUser.vCharState = _Int(pForm, "charState");
 					pUser.vPlayCount = _Int(pForm, "playCount");
@@ -198,7 +203,8 @@ namespace GameServer
 					break;
 				case "onlineLogGrade":
 					pUser.vGrade = _Int(pForm, "grade");
-					pUser.vGold += _Int(pForm, "rewardGold");
+					if (pUser.vGrade < pUser.vBestGrade) { pUser.vGold += _Int(pForm, "rewardGold"); }		// once per grade reached (1 is the top)
+					pUser.vBestGrade = Math.Min(pUser.vBestGrade, pUser.vGrade);
 					break;
 				case "onlineLogGold":
 					pUser.vGold = Math.Max(0, pUser.vGold + _Int(pForm, "changeGold"));

@@ -52,7 +52,7 @@ namespace Game.Tests
 			_RunUntil(() => _Active("PopUp_PurchaseComp"));
 			Assert.True(UserData.CheckIsCharacterUnlocked(Control.aSelectedCharacterSpec));
 			Assert.Equal(UserData.aGold.ToString(), _Text("UpperBar/Root/Gold"));
-			Assert.Equal(1600 - 1000, UserData.aGold);
+			Assert.Equal(GameConfig.get.aStartGold + 1600 - 1000, UserData.aGold);
 		}
 
 		[Fact]
@@ -194,7 +194,7 @@ namespace Game.Tests
 			_RunUntil(() => _Active("Popup_Attendance") && Manager.currentState == LobbyManager.UiState.attendance);
 			_Run(10);
 			Assert.Equal(1, UserData.aAttendanceDayCount);
-			Assert.Equal(DailyRewardTable.get.GetRewardGold(UserData.aAttendanceNo, 1), UserData.aGold);
+			Assert.Equal(GameConfig.get.aStartGold + DailyRewardTable.get.GetRewardGold(UserData.aAttendanceNo, 1), UserData.aGold);
 			Assert.Equal("+" + DailyRewardTable.get.GetRewardGold(UserData.aAttendanceNo, 2), _Text("Day2/Gold"));
 			_RunUntil(() => UserData.aGold.ToString() == _Text("UpperBar/Root/Gold") && GameManager.main.vLogger.aIsEmpty);
 

@@ -294,11 +294,14 @@ namespace Game.Tests
 
 		static string _Label(string pName) { return Player.Host.FindActive(pName).GetComponent<UILabel>().text; }
 
+		// The server's record, through a request of the player's own login (no session: not logged in).
 		JsonElement _ServerUserInfo()
 		{
-			using HttpClient lClient = new HttpClient();
-			string lReply = lClient.PostAsync("http://127.0.0.1:" + mServer.aPort + "/onlineGameUserInfo", new StringContent("")).Result.Content.ReadAsStringAsync().Result;
-			return JsonDocument.Parse(lReply).RootElement.GetProperty("USER_INFO");
+			using HttpClient lClient = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + mServer.aPort + "/") };
+			Func<string, string, JsonElement> lPost = (pName, pBody) => JsonDocument.Parse(lClient.PostAsync(pName, new StringContent(pBody)).Result.Content.ReadAsStringAsync().Result).RootElement;
+			Assert.Equal(HttpServer.cNotLoggedIn, lPost("onlineGameUserInfo", "").GetProperty("RESULT").GetString());
+			lPost("onlineLogin", "bribevelLoginId=guest_" + SystemInfo.deviceUniqueIdentifier);
+			return lPost("onlineGameUserInfo", "").GetProperty("USER_INFO");
 		}
 
 	}
