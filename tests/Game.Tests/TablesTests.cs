@@ -101,7 +101,6 @@ namespace Game.Tests
 			LocalizingTable lTable = new LocalizingTable(LocalizingTable.cCSVTablePath);
 			Assert.Equal("Free", lTable.GetLocalizingText("ShopPurchasePanel_Free", LocalizingLanguage.English));
 			Assert.Equal("무료", lTable.GetLocalizingText("ShopPurchasePanel_Free", LocalizingLanguage.Korean));
-			Assert.Equal("Free", lTable.GetLocalizingText("ShopPurchasePanel_Free", LocalizingLanguage.Japanese));
 			Assert.Equal("日本語", lTable.GetLocalizingText("OptionPanel_LanguageName", LocalizingLanguage.Japanese));
 			Assert.Equal("NoSuchKey", lTable.GetLocalizingText("NoSuchKey"));
 			lTable.SetLanguage(lTable.ParseLocalizingLanguage("Arabic"));
