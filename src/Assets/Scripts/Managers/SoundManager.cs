@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// 사운드 로딩 (번들 "Sounds0") 과 음량 설정 저장
+/// 사운드 로딩 (번들 "Sounds0") 과 음량 설정: 전체 음량은 씬의 모든 AudioSource 에, 배경음 음량은 BGM AudioSource 에 적용
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
@@ -25,6 +26,17 @@ public class SoundManager : MonoBehaviour
 			}
 			return sMain;
 		}
+	}
+
+	void Awake()
+	{
+		SceneManager.sceneLoaded += _OnSceneLoaded;
+		_ApplyVolumes();
+	}
+
+	void OnDestroy()
+	{
+		SceneManager.sceneLoaded -= _OnSceneLoaded;
 	}
 
 	public float aMasterVolume { get { return PlayerPrefs.GetFloat(cMasterVolumePrefKey, 1f); } }
@@ -52,10 +64,32 @@ public class SoundManager : MonoBehaviour
 	public void SetMasterVolume(float pVolume)
 	{
 		PlayerPrefs.SetFloat(cMasterVolumePrefKey, pVolume);
+		_ApplyVolumes();
 	}
 
 	public void SetMusicVolume(float pVolume)
 	{
 		PlayerPrefs.SetFloat(cMusicVolumePrefKey, pVolume);
+		_ApplyVolumes();
+	}
+
+	void _OnSceneLoaded(Scene pScene, LoadSceneMode pMode)
+	{
+		_ApplyVolumes();
+	}
+
+	// BGM: 스테이지의 vBgmAudioSource, 로비의 vLobbyBgmAudioSource
+	void _ApplyVolumes()
+	{
+		foreach (AudioSource lSource in FindObjectsOfType<AudioSource>())
+		{
+			lSource.volume = aMasterVolume;
+		}
+		Stage lStage = FindObjectOfType<Stage>();
+		AudioSource lBgm = (lStage != null) ? lStage.vBgmAudioSource : (LobbyClassBridge.lobbyControl != null) ? LobbyClassBridge.lobbyControl.vLobbyBgmAudioSource : null;
+		if (lBgm != null)
+		{
+			lBgm.volume = aMasterVolume * aMusicVolume;
+		}
 	}
 }
