@@ -1,6 +1,8 @@
 // What the player's typed commands do to the running scene: taps on named objects, the play-area touch, typing
-// into an input field, and a dump of the scene's objects with the text of their labels.
+// into an input field, and a dump of the scene's objects with the text of their labels (a slider's value, an
+// image's sprite, a sound's volume).
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Object = UnityEngine.Object;
@@ -90,6 +92,9 @@ namespace Player
 				if (lComponent is Transform) continue;
 				PropertyInfo lProperty = lComponent.GetType().GetProperty("text", typeof(string));
 				string lValue = lProperty != null && lProperty.CanRead ? lProperty.GetValue(lComponent) as string : null;
+				if (lComponent is UnityEngine.UI.Slider lSlider) lValue = lSlider.value.ToString("0.##", CultureInfo.InvariantCulture);
+				else if (lComponent is UnityEngine.UI.Image lImage && lImage.sprite != null) lValue = lImage.sprite.name;
+				else if (lComponent is AudioSource lAudio) lValue = (lAudio.isPlaying ? lAudio.clip.name + " playing, " : "") + "volume " + lAudio.volume.ToString("0.##", CultureInfo.InvariantCulture);
 				pText.Append(" [").Append(lComponent.GetType().Name).Append(string.IsNullOrEmpty(lValue) ? "" : ": \"" + lValue.Replace("\n", "\\n") + "\"").Append(']');
 			}
 			pText.Append('\n');

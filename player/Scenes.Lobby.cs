@@ -167,7 +167,19 @@ namespace Player
 
 			LobbyPlayerInfoPopUp lInfoPopUp = lPanel[PanalType.PopUpPlayerInfo].gameObject.AddComponent<LobbyPlayerInfoPopUp>();
 			lInfoPopUp.vCharacterNameText = _LText(lInfoPopUp.gameObject, "Name");
-			lInfoPopUp.vRankSprites = _LSprites("Rank", 8);
+			Sprite[] lRankSprites = Array.ConvertAll(Enum.GetNames(typeof(JumpCharacterSpec.StatRank)), n => Resources.Load<Sprite>("Lobby/Rank" + n));
+			lInfoPopUp.vRankSprites = lRankSprites;
+			foreach (string lStat in new[] { "Jump", "Spring", "Agility" })
+			{
+				Set(lInfoPopUp, "vInfo" + lStat + "GaugeSlider", _LAdd<Slider>(lInfoPopUp.gameObject, lStat + "Gauge"));
+				Set(lInfoPopUp, "v" + lStat + "RankImage", _LAdd<Image>(lInfoPopUp.gameObject, lStat + "Rank"));
+			}
+			foreach (string lSkill in new[] { "SkillA", "SkillB" })
+			{
+				GameObject lSkillRoot = _LChild(lInfoPopUp.gameObject, lSkill);
+				Set(lInfoPopUp, "v" + lSkill + "IconImage", _LAdd<Image>(lSkillRoot, "Icon"));
+				foreach (string lPart in new[] { "Label", "Desc", "ComboCount" }) Set(lInfoPopUp, "v" + lSkill + lPart + "Text", _LText(lSkillRoot, lPart));
+			}
 			_LCharChange(lInfoPopUp.gameObject, "InfoRight", ButtonCharChange.ButtonType.Right, true);
 			_LCharChange(lInfoPopUp.gameObject, "InfoLeft", ButtonCharChange.ButtonType.Left, true);
 
@@ -254,8 +266,8 @@ namespace Player
 			lGDPRButton.vGDPRAgreePopup = lGDPR;
 			lGDPR.vCloseButton = _LClose(lPanel[PanalType.Popup_GDPR], PanalType.Popup_GDPR, UiState.Lobby).gameObject;
 			lGDPR.vCloseButton.AddComponent<Button>().onClick.AddListener(lGDPR.OnClickCloseBtn);
-			_LButton(lGDPR.gameObject, "ButtonDisagree", lGDPR.OnClickOptionDisAgreeBtn);
-			_LButton(lGDPR.gameObject, "ButtonNoticeDisagree", lGDPR.OnClickNoticeDisAgreeBtn);
+			_LButton(lGDPR.vTypeOptionRoot = _LChild(lGDPR.gameObject, "OptionRoot"), "ButtonDisagree", lGDPR.OnClickOptionDisAgreeBtn);
+			_LButton(lGDPR.vTypeNoticeRoot = _LChild(lGDPR.gameObject, "NoticeRoot"), "ButtonNoticeDisagree", lGDPR.OnClickNoticeDisAgreeBtn);
 			_LButton(lGDPR.gameObject, "ButtonGDPRUrl", lGDPR.OnClickGDPRUrl);
 			UIAccountControll lAccount = lPanel[PanalType.Account].gameObject.AddComponent<UIAccountControll>();
 			foreach (UIAccountControll.AccountInfo lInfo in new[] { lAccount.accountInfoLocal = new UIAccountControll.AccountInfo(), lAccount.accountInfoServer = new UIAccountControll.AccountInfo() })
@@ -292,10 +304,17 @@ namespace Player
 			for (int i = 0; i < 14; i++) _LAdd<LobbyVfxCtr>(lVfx, "Vfx" + i);
 			LobbyControl lControl = _LAdd<LobbyControl>(lSystem, "LobbyControl");
 			_LAdd<LobbySound>(lSystem, "LobbySound");
+			// the lobby's BGM: its AudioSource loops the lobby clip and plays on awake
+			lControl.vLobbyBgmAudioSource = _LAdd<AudioSource>(lSystem, "LobbyBgm");
+			lControl.vLobbyBgmAudioSource.clip = lControl.vLobbyBgmAudioClip = Resources.Load<AudioClip>("Sounds0/Bgm/Lobby");
+			lControl.vLobbyBgmAudioSource.loop = true;
+			lControl.vLobbyBgmAudioSource.Play();
 			lSystem.AddComponent<LobbyClassBridge>();
 			LobbyManager lManager = lSystem.AddComponent<LobbyManager>();
 			lSystem.AddComponent<RankInfo>().vRankingLabel = lRankingLabel;
-			lSystem.AddComponent<OptionManager>();
+			OptionManager lOptionManager = lSystem.AddComponent<OptionManager>();
+			(lOptionManager.pushOnInfo = _LChild(lOption.gameObject, "PushOnInfo")).SetActive(false);
+			(lOptionManager.pushOffInfo = _LChild(lOption.gameObject, "PushOffInfo")).SetActive(false);
 			MoreGameCachControl lCach = lSystem.AddComponent<MoreGameCachControl>();
 			lCach.gameTabs = new List<MoreGameCachControl.GameTab> { new MoreGameCachControl.GameTab { panelType = LobbyMoreGamePanel.PanelType.Link,
 				movieUrl = "", androidLinkUrl = "https://play.google.com/store/apps/details?id=com.example.game.jumppvp", image = Resources.Load<Sprite>("Lobby/JumpArena") } };
@@ -333,7 +352,8 @@ namespace Player
 			lControl.vCharacterLockButtonInAppStringInApp = _LText(lLockCash, "Price");
 			lControl.vCharacterPriceTexts = new[] { _LText(lLock, "Price") };
 			lControl.vTrialCharacterButton = lTrial;
-			lControl.vRankSprites = _LSprites("Rank", 8);
+			lControl.vRankSprites = lRankSprites;
+			foreach (string lStat in new[] { "Jump", "Spring", "Agility" }) Set(lControl, "v" + lStat + "RankImage", _LAdd<Image>(lPlayerInfo, lStat + "Rank"));
 			lControl.vAdRewardGoldText = lPanel[PanalType.commercialReward].transform.Find("RewardGold").GetComponent<Text>();
 			lControl.vVersionInfoText = _LText(lOption.gameObject, "Version");
 			lControl.uIAccountControll = lAccount;
@@ -430,6 +450,15 @@ namespace Player
 			lBanner.vArrBannerSprites = _LSprites("Banner", 4);
 			lBanner.vRewardValue = _LText(pObject, "RewardValue");
 			_LButton(pObject, "Banner", lBanner.OnClickBanner);
+			// its two popups, hidden until the banner shows them
+			lBanner.vRewardResultPopup = _LChild(pObject, "RewardResultPopup");
+			lBanner.vRewardPopupText = _LText(lBanner.vRewardResultPopup, "Reward");
+			lBanner.vRewardPopupContent = _LText(lBanner.vRewardResultPopup, "Content");
+			_LButton(lBanner.vRewardResultPopup, "ButtonOk", () => lBanner.ShowRewardResultPopup(false));
+			lBanner.vInternetNeedPopup = _LChild(pObject, "InternetNeedPopup");
+			_LButton(lBanner.vInternetNeedPopup, "ButtonOk", () => lBanner.ShowInternetNeedPopup(false));
+			lBanner.vRewardResultPopup.SetActive(false);
+			lBanner.vInternetNeedPopup.SetActive(false);
 			return lBanner;
 		}
 		static LobbyGradeActor _LGradeActor(GameObject pParent, string pName, bool pIsPre)

@@ -36,6 +36,12 @@ namespace Game.Tests
 			_Click("ButtonCharInfo");
 			Assert.Equal(LobbyManager.UiState.PlayerInfo, Manager.currentState);
 			Assert.Equal("Runner Costume", _Text("PopUpPlayerInfo/Name"));
+			Assert.Equal(0.8f, Player.Host.FindActive("PopUpPlayerInfo/JumpGauge").GetComponent<Slider>().value, 3);
+			Assert.Equal("RankAPlus", Player.Host.FindActive("PopUpPlayerInfo/JumpRank").GetComponent<Image>().sprite.name);
+			Assert.Equal("Hyper Jump", _Text("SkillB/Label"));
+			_Click("InfoRight");
+			Assert.Equal("Ninja", _Text("PopUpPlayerInfo/Name"));
+			Assert.Equal("RankS", Player.Host.FindActive("PopUpPlayerInfo/JumpRank").GetComponent<Image>().sprite.name);
 		}
 
 		[Fact]
@@ -237,6 +243,7 @@ namespace Game.Tests
 			Assert.False(GameManager.main.vLocalNotificationMgr.aIsPushAllow);
 			Player.Host.FindActive("MasterVolume").GetComponent<Slider>().value = 0.25f;
 			Assert.Equal(0.25f, SoundManager.main.aMasterVolume);
+			Assert.Equal(0.25f, Player.Host.FindActive("LobbyBgm").GetComponent<AudioSource>().volume);
 			_Click("ButtonUpdate");
 			Assert.Empty(Application.sOpenedUrls);
 
@@ -252,6 +259,10 @@ namespace Game.Tests
 			_Run(10);
 			Assert.True(GameManager.main.aIsAirplaneModeOn);
 			Assert.Equal("점피", _Text("PlayerInfoLobby/CharacterName"));
+			_Click("ButtonSetup");
+			_Click("ButtonLanguage");
+			_Click("Language2");
+			Assert.Equal("ゲスト", _Text("Option/LoginGuest"));
 		}
 
 		[Fact]
@@ -279,6 +290,7 @@ namespace Game.Tests
 			Assert.Equal(LobbyManager.UiState.GDPRpopup, Manager.currentState);
 			_Click("ButtonDisagree");
 			Assert.True(_Active("ButtonNoticeDisagree"));
+			Assert.False(_Active("ButtonDisagree"));
 			Assert.False(_Active("Popup_GDPR/ButtonClose"));
 		}
 
