@@ -1,5 +1,7 @@
-// Stands in for the game's server machines: starts the HTTP game server and the Finger battle server on loopback.
-// Usage: GameServer [httpPort (JUMP_HTTP_PORT, 38300)] [fingerPort (JUMP_FINGER_PORT, 7335)] [--seconds N]; stops on Ctrl-C/SIGTERM.
+// Stands in for the game's server machines: starts the HTTP game server, the Finger battle server and the Photon room
+// service on loopback.
+// Usage: GameServer [httpPort (JUMP_HTTP_PORT, 38300)] [fingerPort (JUMP_FINGER_PORT, 7335)] [photonPort (JUMP_PHOTON_PORT, 5055)]
+// [--seconds N]; stops on Ctrl-C/SIGTERM.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,7 +27,9 @@ namespace GameServer
 			lHttp.Start(_Port(lArgs, 0, "JUMP_HTTP_PORT", 38300));
 			FingerServer lFinger = new FingerServer();
 			lFinger.Start(_Port(lArgs, 1, "JUMP_FINGER_PORT", 7335));
-			Console.WriteLine("GameServer: http://127.0.0.1:" + lHttp.aPort + "/  finger 127.0.0.1:" + lFinger.aPort);
+			PhotonServer lPhoton = new PhotonServer();
+			lPhoton.Start(_Port(lArgs, 2, "JUMP_PHOTON_PORT", 5055));
+			Console.WriteLine("GameServer: http://127.0.0.1:" + lHttp.aPort + "/  finger 127.0.0.1:" + lFinger.aPort + "  photon 127.0.0.1:" + lPhoton.aPort);
 
 			ManualResetEventSlim lStop = new ManualResetEventSlim();
 			using PosixSignalRegistration lInt = PosixSignalRegistration.Create(PosixSignal.SIGINT, c => { c.Cancel = true; lStop.Set(); });
@@ -34,6 +38,7 @@ namespace GameServer
 
 			lHttp.Stop();
 			lFinger.Stop();
+			lPhoton.Stop();
 			Console.WriteLine("GameServer: stopped");
 			return 0;
 		}

@@ -1,11 +1,15 @@
-// Stand-in for Photon PUN classic (PhotonNetwork, Photon.PunBehaviour, rooms, players, events): a plain room service
-// inside the process, no network. Each PhotonClient is one peer, so two peers in one process can meet in a room;
-// PhotonNetwork is the game's own peer. As in PUN, answers come on a later frame (from a "PhotonMono" object):
-// the game's peer sends them as messages to the active objects (OnConnectedToMaster, OnPhotonRandomJoinFailed,
-// OnCreatedRoom, OnJoinedRoom, OnPhotonPlayerConnected/Disconnected, OnLeftRoom, OnDisconnectedFromPhoton),
-// another peer hands them to its aOnCallback; events raised in a room reach the other peers' OnEventCall.
+// Stand-in for Photon PUN classic (PhotonNetwork, Photon.PunBehaviour, rooms, players, events): the client of the
+// room service in the server stand-in (stubs/GameServer/PhotonServer.cs, its messages are described there), at
+// 127.0.0.1:$JUMP_PHOTON_PORT (5055). Each PhotonClient is one connection; PhotonNetwork is the game's own. As in PUN,
+// answers come on a later frame (from a "PhotonMono" object): the game's client sends them as messages to the active
+// objects (OnConnectedToMaster, OnPhotonRandomJoinFailed, OnJoinedRoom, OnPhotonPlayerConnected); events raised in a
+// room reach the other clients' OnEventCall. Event contents: int, float, bool, string, int[], float[], object[].
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 
 namespace Photon
@@ -30,133 +34,180 @@ public class RaiseEventOptions { }
 
 public class PhotonPlayer
 {
-	internal readonly PhotonClient mClient;
-	public int ID { get; internal set; }
-	public string NickName;
-	public bool IsLocal { get { return mClient == PhotonNetwork.sClient; } }
-	internal PhotonPlayer(PhotonClient pClient, int pId, string pNickName) { mClient = pClient; ID = pId; NickName = pNickName; }
+	internal int mId;
 }
 
 public class Room
 {
 	internal readonly List<PhotonPlayer> mPlayers = new List<PhotonPlayer>();
-	public string name { get; internal set; }
-	public byte MaxPlayers { get; internal set; }
-	public int PlayerCount { get { return mPlayers.Count; } }
 }
 
 public class PhotonClient
 {
-	class Handler : MonoBehaviour { void Update() { while (sPending.Count > 0) sPending.Dequeue()(); } }
+	class Handler : MonoBehaviour { void Update() { Action lAction; while (sPending.TryDequeue(out lAction)) lAction(); } }
 
-	static readonly List<Room> sRooms = new List<Room>();
-	static readonly Queue<Action> sPending = new Queue<Action>();
+	static readonly ConcurrentQueue<Action> sPending = new ConcurrentQueue<Action>();
 	static Handler sHandler;
-	static int sLastPlayerId;
 
-	public readonly PhotonPlayer aPlayer;
+	TcpClient mTcp;
+
+	public readonly PhotonPlayer aPlayer = new PhotonPlayer();
 	public Room aRoom { get; private set; }
-	public bool aIsConnected { get; private set; }
-	public Action<string, object> aOnCallback;
+	public PhotonPlayer[] aPlayerList { get { return aRoom != null ? aRoom.mPlayers.ToArray() : new PhotonPlayer[0]; } }
 	public PhotonNetwork.EventCallback aOnEvent;
 
-	public PhotonClient(string pNickName) { aPlayer = new PhotonPlayer(this, ++sLastPlayerId, pNickName); }
-
-	static void _Post(Action pAction)
+	// Runs on the main thread, a frame later, while that connection is still open.
+	void _Post(TcpClient pTcp, Action pAction)
 	{
+		sPending.Enqueue(() => { if (mTcp == pTcp) pAction(); });
+	}
+
+	void _Callback(string pName, object pValue)
+	{
+		if (this != PhotonNetwork.sClient)
+			return;
+		HashSet<GameObject> lObjects = new HashSet<GameObject>();
+		foreach (MonoBehaviour lBehaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+			if (lBehaviour.isActiveAndEnabled) lObjects.Add(lBehaviour.gameObject);
+		foreach (GameObject lObject in lObjects) lObject.SendMessage(pName, pValue, SendMessageOptions.DontRequireReceiver);
+	}
+
+	public bool ConnectUsingSettings(string pGameVersion)
+	{
+		if (mTcp != null) return false;
+		string lPort = Environment.GetEnvironmentVariable("JUMP_PHOTON_PORT");
+		if (string.IsNullOrEmpty(lPort)) lPort = "5055";
+		try { mTcp = new TcpClient("127.0.0.1", int.Parse(lPort)) { NoDelay = true }; }
+		catch (SocketException e)
+		{
+			Debug.LogError("Photon: no room service at 127.0.0.1:" + lPort + " - " + e.Message);
+			return false;
+		}
 		if (sHandler == null)
 		{
 			GameObject lObject = new GameObject("PhotonMono");
 			UnityEngine.Object.DontDestroyOnLoad(lObject);
 			sHandler = lObject.AddComponent<Handler>();
 		}
-		sPending.Enqueue(pAction);
-	}
-	void _Callback(string pName, object pValue)
-	{
-		_Post(() =>
-		{
-			if (aOnCallback != null) { aOnCallback(pName, pValue); return; }
-			HashSet<GameObject> lObjects = new HashSet<GameObject>();
-			foreach (MonoBehaviour lBehaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-				if (lBehaviour.isActiveAndEnabled) lObjects.Add(lBehaviour.gameObject);
-			foreach (GameObject lObject in lObjects) lObject.SendMessage(pName, pValue, SendMessageOptions.DontRequireReceiver);
-		});
+		TcpClient lTcp = mTcp;
+		new Thread(() => _Receive(lTcp)) { IsBackground = true }.Start();
+		_Post(lTcp, () => _Callback("OnConnectedToMaster", null));
+		return true;
 	}
 
-	public bool ConnectUsingSettings(string pGameVersion)
+	void _Receive(TcpClient pTcp)
 	{
-		if (aIsConnected) return false;
-		aIsConnected = true;
-		_Callback("OnConnectedToMaster", null);
-		return true;
+		try
+		{
+			BinaryReader lReader = new BinaryReader(pTcp.GetStream());
+			while (true)
+			{
+				switch (lReader.ReadByte())
+				{
+				case 1:
+					Room lRoom = new Room();
+					int lOwnId = lReader.ReadInt32();
+					for (int i = lReader.ReadInt32(); i > 0; i--)
+					{
+						int lId = lReader.ReadInt32();
+						lRoom.mPlayers.Add(lId == lOwnId ? aPlayer : new PhotonPlayer { mId = lId });
+					}
+					_Post(pTcp, () => { aRoom = lRoom; _Callback("OnJoinedRoom", null); });
+					break;
+				case 2:
+					_Post(pTcp, () => _Callback("OnPhotonRandomJoinFailed", new object[] { (short)32760, "No match found" }));
+					break;
+				case 3:
+					PhotonPlayer lPlayer = new PhotonPlayer { mId = lReader.ReadInt32() };
+					_Post(pTcp, () => { aRoom.mPlayers.Add(lPlayer); _Callback("OnPhotonPlayerConnected", lPlayer); });
+					break;
+				case 4:
+					int lLeftId = lReader.ReadInt32();
+					_Post(pTcp, () => aRoom.mPlayers.RemoveAll(p => p.mId == lLeftId));
+					break;
+				case 5:
+					int lSenderId = lReader.ReadInt32();
+					byte lCode = lReader.ReadByte();
+					object lContent = _Read(new BinaryReader(new MemoryStream(lReader.ReadBytes(lReader.ReadInt32()))));
+					_Post(pTcp, () => aOnEvent?.Invoke(lCode, lContent, lSenderId));
+					break;
+				}
+			}
+		}
+		catch (Exception) { }
 	}
 
 	public bool JoinRandomRoom()
 	{
-		if (!aIsConnected || aRoom != null) return false;
-		Room lRoom = sRooms.Find(r => r.MaxPlayers == 0 || r.PlayerCount < r.MaxPlayers);
-		if (lRoom == null) _Callback("OnPhotonRandomJoinFailed", new object[] { (short)32760, "No match found" });
-		else _Join(lRoom);
-		return true;
+		return _Send(1, null);
 	}
 
+	// Always a new room: the service names it.
 	public bool CreateRoom(string pRoomName, RoomOptions pOptions, TypedLobby pLobby)
 	{
-		if (!aIsConnected || aRoom != null) return false;
-		pRoomName = pRoomName ?? Guid.NewGuid().ToString();
-		if (sRooms.Exists(r => r.name == pRoomName))
-		{
-			_Callback("OnPhotonCreateRoomFailed", new object[] { (short)32766, "A game with the specified id already exist." });
-			return true;
-		}
-		Room lRoom = new Room { name = pRoomName, MaxPlayers = pOptions != null ? pOptions.MaxPlayers : (byte)0 };
-		sRooms.Add(lRoom);
-		_Callback("OnCreatedRoom", null);
-		_Join(lRoom);
-		return true;
+		return _Send(2, w => w.Write(pOptions != null ? pOptions.MaxPlayers : (byte)0));
 	}
 
-	void _Join(Room pRoom)
-	{
-		aRoom = pRoom;
-		pRoom.mPlayers.Add(aPlayer);
-		_Callback("OnJoinedRoom", null);
-		foreach (PhotonPlayer lOther in pRoom.mPlayers)
-			if (lOther != aPlayer) lOther.mClient._Callback("OnPhotonPlayerConnected", aPlayer);
-	}
-
-	public bool LeaveRoom()
-	{
-		if (aRoom == null) return false;
-		Room lRoom = aRoom;
-		aRoom = null;
-		lRoom.mPlayers.Remove(aPlayer);
-		if (lRoom.PlayerCount == 0) sRooms.Remove(lRoom);
-		foreach (PhotonPlayer lOther in lRoom.mPlayers) lOther.mClient._Callback("OnPhotonPlayerDisconnected", aPlayer);
-		_Callback("OnLeftRoom", null);
-		return true;
-	}
-
+	// Closing the connection leaves the room.
 	public void Disconnect()
 	{
-		if (!aIsConnected) return;
-		LeaveRoom();
-		aIsConnected = false;
-		_Callback("OnDisconnectedFromPhoton", null);
+		if (mTcp == null) return;
+		mTcp.Close();
+		mTcp = null;
+		aRoom = null;
 	}
 
 	// Sends to the other players of the room, in order.
 	public bool RaiseEvent(byte pEventCode, object pContent, bool pIsReliable, RaiseEventOptions pOptions)
 	{
 		if (aRoom == null) return false;
-		int lSenderId = aPlayer.ID;
-		foreach (PhotonPlayer lOther in aRoom.mPlayers)
-		{
-			PhotonClient lClient = lOther.mClient;
-			if (lClient != this) _Post(() => lClient.aOnEvent?.Invoke(pEventCode, pContent, lSenderId));
-		}
+		MemoryStream lContent = new MemoryStream();
+		_Write(new BinaryWriter(lContent), pContent);
+		return _Send(3, w => { w.Write(pEventCode); w.Write((int)lContent.Length); w.Write(lContent.ToArray()); });
+	}
+
+	bool _Send(byte pOp, Action<BinaryWriter> pFields)
+	{
+		if (mTcp == null || (pOp != 3 && aRoom != null)) return false;
+		MemoryStream lOut = new MemoryStream();
+		BinaryWriter lWriter = new BinaryWriter(lOut);
+		lWriter.Write(pOp);
+		pFields?.Invoke(lWriter);
+		try { mTcp.GetStream().Write(lOut.ToArray()); }
+		catch (IOException) { return false; }
 		return true;
+	}
+
+	static void _Write(BinaryWriter pWriter, object pValue)
+	{
+		switch (pValue)
+		{
+		case int lInt: pWriter.Write('i'); pWriter.Write(lInt); break;
+		case float lFloat: pWriter.Write('f'); pWriter.Write(lFloat); break;
+		case bool lBool: pWriter.Write('b'); pWriter.Write(lBool); break;
+		case string lString: pWriter.Write('s'); pWriter.Write(lString); break;
+		case Array lArray:
+			pWriter.Write(pValue is int[] ? 'I' : pValue is float[] ? 'F' : 'o');
+			pWriter.Write(lArray.Length);
+			foreach (object lItem in lArray) _Write(pWriter, lItem);
+			break;
+		default: throw new NotSupportedException("Photon event content " + pValue);
+		}
+	}
+
+	static object _Read(BinaryReader pReader)
+	{
+		char lType = pReader.ReadChar();
+		switch (lType)
+		{
+		case 'i': return pReader.ReadInt32();
+		case 'f': return pReader.ReadSingle();
+		case 'b': return pReader.ReadBoolean();
+		case 's': return pReader.ReadString();
+		}
+		Array lArray = Array.CreateInstance(lType == 'I' ? typeof(int) : lType == 'F' ? typeof(float) : typeof(object), pReader.ReadInt32());
+		for (int i = 0; i < lArray.Length; i++) lArray.SetValue(_Read(pReader), i);
+		return lArray;
 	}
 }
 
@@ -164,21 +215,18 @@ public static class PhotonNetwork
 {
 	public delegate void EventCallback(byte eventCode, object content, int senderId);
 
-	public static PhotonClient sClient = new PhotonClient("");
+	public static PhotonClient sClient = new PhotonClient();
 
 	public static EventCallback OnEventCall { get { return sClient.aOnEvent; } set { sClient.aOnEvent = value; } }
-	public static string playerName { get { return sClient.aPlayer.NickName; } set { sClient.aPlayer.NickName = value; } }
+	public static string playerName;
 	public static PhotonPlayer player { get { return sClient.aPlayer; } }
 	public static Room room { get { return sClient.aRoom; } }
-	public static bool connected { get { return sClient.aIsConnected; } }
 	public static bool isMasterClient { get { return room != null && room.mPlayers[0] == player; } }
-	public static PhotonPlayer[] playerList { get { return room != null ? room.mPlayers.ToArray() : new PhotonPlayer[0]; } }
-	public static PhotonPlayer[] otherPlayers { get { return Array.FindAll(playerList, p => p != player); } }
+	public static PhotonPlayer[] playerList { get { return sClient.aPlayerList; } }
 
 	public static bool ConnectUsingSettings(string gameVersion) { return sClient.ConnectUsingSettings(gameVersion); }
 	public static bool JoinRandomRoom() { return sClient.JoinRandomRoom(); }
 	public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby) { return sClient.CreateRoom(roomName, roomOptions, typedLobby); }
-	public static bool LeaveRoom() { return sClient.LeaveRoom(); }
 	public static void Disconnect() { sClient.Disconnect(); }
 	public static bool RaiseEvent(byte eventCode, object eventContent, bool sendReliable, RaiseEventOptions options) { return sClient.RaiseEvent(eventCode, eventContent, sendReliable, options); }
 }

@@ -15,15 +15,17 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	// The two-player battle through the player's "BattleStage" scene: the game is one player, a rival client in the
-	// test is the other (over the Finger battle server stand-in, or over the in-process Photon room service).
+	// test is the other (over the Finger battle server stand-in, or over the Photon room service stand-in).
 	[Collection("Engine")]
 	public class BattleTests : SceneTestBase
 	{
 		FingerServer mFingerServer;
+		PhotonServer mPhotonServer;
 
 		public override void Dispose()
 		{
 			mFingerServer?.Stop();
+			mPhotonServer?.Stop();
 			base.Dispose();
 		}
 
@@ -39,7 +41,12 @@ namespace Game.Tests
 		[Fact]
 		public void TwoPlayersPlayABattleOverPhoton()
 		{
-			_Battle("Photon", () => new PhotonRival());
+			mPhotonServer = new PhotonServer();
+			mPhotonServer.Start(0);
+			string lPort = Environment.GetEnvironmentVariable("JUMP_PHOTON_PORT");
+			Environment.SetEnvironmentVariable("JUMP_PHOTON_PORT", mPhotonServer.aPort.ToString());
+			try { _Battle("Photon", () => new PhotonRival()); }
+			finally { Environment.SetEnvironmentVariable("JUMP_PHOTON_PORT", lPort); }
 		}
 
 		// The game enters a room alone and waits; the rival enters: both see each other on the same map (seed), become
@@ -230,10 +237,10 @@ namespace Game.Tests
 			}
 		}
 
-		// A second peer in the Photon room service, speaking StagePhotonProtocol's room events.
+		// A second client of the Photon room service, speaking StagePhotonProtocol's room events.
 		class PhotonRival : Rival
 		{
-			readonly PhotonClient mClient = new PhotonClient("Rival");
+			readonly PhotonClient mClient = new PhotonClient();
 
 			public PhotonRival()
 			{
@@ -243,6 +250,7 @@ namespace Game.Tests
 					if (pCode == 1 && aSeed < 0)
 					{
 						aSeed = (int)lData[1];
+						aIdx = Array.IndexOf(mClient.aPlayerList, mClient.aPlayer);
 						mClient.RaiseEvent(1, new object[] { aIdx, aSeed, "Rival", 1001, false }, true, null);
 					}
 					if (pCode == 1) { aOtherName = (string)lData[2]; aIsOtherReady = (bool)lData[4]; }
@@ -258,7 +266,6 @@ namespace Game.Tests
 			{
 				mClient.ConnectUsingSettings(Application.version);
 				mClient.JoinRandomRoom();
-				aIdx = mClient.aRoom.PlayerCount - 1;
 			}
 
 			public override void Ready() { mClient.RaiseEvent(2, new object[] { aIdx, true }, true, null); }

@@ -168,9 +168,9 @@ public class StagePhotonProtocol : Photon.PunBehaviour, IJumpProtocol
             if (lInfo == null || aJumpRoom.aPlayers[i] != null)
                 continue;
 
-            JumpCharacterSpec characterSpec = JumpCharacterSpecTable.get.FindSpec((int)lInfo[3]);
-            JumpPlayer jumpPlayer = _OnCreatePlayer(i, (string)lInfo[2], characterSpec, true);
-            jumpPlayer.aIsReadyToPlay = (bool)lInfo[4];
+            JumpCharacterSpec lCharacterSpec = JumpCharacterSpecTable.get.FindSpec((int)lInfo[3]);
+            JumpPlayer lJumpPlayer = _OnCreatePlayer(i, (string)lInfo[2], lCharacterSpec, true);
+            lJumpPlayer.aIsReadyToPlay = (bool)lInfo[4];
         }
     }
 
@@ -308,13 +308,13 @@ public class StagePhotonProtocol : Photon.PunBehaviour, IJumpProtocol
 
         for (int i = 0; i < aJumpRoom.aPlayers.Length; ++i)
         {
-            StagePlayer stagePlayer = aStage.aPlayers[i];
-            if (stagePlayer == null)
+            StagePlayer lStagePlayer = aStage.aPlayers[i];
+            if (lStagePlayer == null)
                 continue;
 
             mPlayerSyncs[i] = new JumpPlayerSync();
-            mPlayerSyncs[i].InitSync(stagePlayer.aJumpObject.aCoord, stagePlayer.aJumpPlayer.aIsNetworkUpdating);
-            stagePlayer.SetJumpPlayerSync(mPlayerSyncs[i]);
+            mPlayerSyncs[i].InitSync(lStagePlayer.aJumpObject.aCoord, lStagePlayer.aJumpPlayer.aIsNetworkUpdating);
+            lStagePlayer.SetJumpPlayerSync(mPlayerSyncs[i]);
         }
 
         mIsUpdatePlay = true;
@@ -334,17 +334,17 @@ public class StagePhotonProtocol : Photon.PunBehaviour, IJumpProtocol
 
     JumpPlayer _OnCreatePlayer(int pPlayerIdx, string pPlayerName, JumpCharacterSpec pCharacterSpec, bool pIsNetworkUpdating)
     {
-        JumpPlayer jumpPlayer = aJumpRoom.CreatePlayer(pPlayerIdx, pPlayerName, pCharacterSpec, pIsNetworkUpdating);
+        JumpPlayer lJumpPlayer = aJumpRoom.CreatePlayer(pPlayerIdx, pPlayerName, pCharacterSpec, pIsNetworkUpdating);
 
         if (aOnSpawnPlayerDelegate != null)
-            aOnSpawnPlayerDelegate(jumpPlayer);
+            aOnSpawnPlayerDelegate(lJumpPlayer);
 
-        return jumpPlayer;
+        return lJumpPlayer;
     }
 
     bool _CheckAllPlayerReady()
     {
-        int currentPlayerCount = 0;
+        int lCurrentPlayerCount = 0;
 
         for (int i = 0; i < aJumpRoom.aPlayers.Length; i++)
         {
@@ -353,11 +353,11 @@ public class StagePhotonProtocol : Photon.PunBehaviour, IJumpProtocol
                 if (aJumpRoom.aPlayers[i].aIsReadyToPlay == false)
                     return false;
 
-                currentPlayerCount++;
+                lCurrentPlayerCount++;
             }
         }
 
-        if (currentPlayerCount < vMatchPlayerCount)
+        if (lCurrentPlayerCount < vMatchPlayerCount)
             return false;
 
         return true;
