@@ -1,5 +1,6 @@
 // Stands in for the game's server machines: starts the HTTP game server and the Finger battle server on loopback.
 // Usage: GameServer [httpPort (JUMP_HTTP_PORT, 38300)] [fingerPort (JUMP_FINGER_PORT, 7335)] [--seconds N]; stops on Ctrl-C/SIGTERM.
+// The more-games service (MoreGamesServer) takes the 4th port argument (JUMP_MOREGAMES_PORT, 38301).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,6 +27,9 @@ namespace GameServer
 			FingerServer lFinger = new FingerServer();
 			lFinger.Start(_Port(lArgs, 1, "JUMP_FINGER_PORT", 7335));
 			Console.WriteLine("GameServer: http://127.0.0.1:" + lHttp.aPort + "/  finger 127.0.0.1:" + lFinger.aPort);
+			MoreGamesServer lMoreGames = new MoreGamesServer();		// 4th positional port (the 3rd is the Photon room service's)
+			lMoreGames.Start(_Port(lArgs, 3, "JUMP_MOREGAMES_PORT", 38301));
+			Console.WriteLine("GameServer: more-games http://127.0.0.1:" + lMoreGames.aPort + "/ (JUMP_HOSTS names it)");
 
 			ManualResetEventSlim lStop = new ManualResetEventSlim();
 			using PosixSignalRegistration lInt = PosixSignalRegistration.Create(PosixSignal.SIGINT, c => { c.Cancel = true; lStop.Set(); });
@@ -34,6 +38,7 @@ namespace GameServer
 
 			lHttp.Stop();
 			lFinger.Stop();
+			lMoreGames.Stop();
 			Console.WriteLine("GameServer: stopped");
 			return 0;
 		}
