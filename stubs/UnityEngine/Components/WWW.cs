@@ -27,12 +27,23 @@ namespace UnityEngine
 		{
 			this.url = url;
 			// Only this machine's servers (the stand-ins, on loopback) are reachable: any other host answers as it would
-			// to a device without network, and no request leaves the machine.
-			bool lIsLoopback = Uri.TryCreate(url, UriKind.Absolute, out Uri lUri) && lUri.IsLoopback;
-			mTask = lIsLoopback ? _Send(url, postData, headers) : Task.CompletedTask;
+			// to a device without network, and no request leaves the machine, unless sHosts points its name here.
+			bool lIsLoopback = Uri.TryCreate(url, UriKind.Absolute, out Uri lUri) && (lUri = _MapHost(lUri)).IsLoopback;
+			mTask = lIsLoopback ? _Send(lUri.AbsoluteUri, postData, headers) : Task.CompletedTask;
 			if (!lIsLoopback) mError = "Cannot resolve destination host";
 		}
 		WWW(string pUrl, string pError) { url = pUrl; mError = pError; mTask = Task.CompletedTask; }
+
+		// Like a device's hosts file: "name,name=127.0.0.1:port[;...]" (env JUMP_HOSTS) points those host names at a
+		// server stand-in on this machine; names it does not give stay unreachable.
+		public static string sHosts = Environment.GetEnvironmentVariable("JUMP_HOSTS");
+		static Uri _MapHost(Uri pUri)
+		{
+			foreach (string[] lNamesTarget in (sHosts ?? "").Split(';').Select(e => e.Split('=')).Where(e => e.Length == 2))
+				if (lNamesTarget[0].Split(',').Any(n => n.Trim().Equals(pUri.Host, StringComparison.OrdinalIgnoreCase)))
+					return new Uri(pUri.Scheme + "://" + lNamesTarget[1].Trim() + pUri.PathAndQuery);
+			return pUri;
+		}
 
 		// No asset bundles here: the game loads its assets from Resources.
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url, "asset bundles are not available in this build"); }
