@@ -21,7 +21,11 @@ namespace Player
 		{
 			GameObject lObject = GameObject.Find(pName);
 			if (lObject != null) return lObject;
-			return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(o => o.name == pName || _Path(o).EndsWith("/" + pName));
+			// "NAME#N": the N-th object of that name, in the order they were made (copies of one prefab share a name)
+			int lHash = pName.LastIndexOf('#'), lNth;
+			if (lHash < 0 || !int.TryParse(pName.Substring(lHash + 1), out lNth)) { lNth = 1; lHash = pName.Length; }
+			pName = pName.Substring(0, lHash);
+			return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(o => o.name == pName || _Path(o).EndsWith("/" + pName)).ElementAtOrDefault(lNth - 1);
 		}
 
 		public static bool Click(string pName)
