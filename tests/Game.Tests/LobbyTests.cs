@@ -222,6 +222,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MoreGamesServiceFillsTheListAndTheDailyBannerPaysOnce()
+		{
+			_StartServer();
+			mMoreGames = new MoreGamesServer();
+			mMoreGames.Start(0);
+			WWW.sHosts = "more-api.example,moregames-api.example=127.0.0.1:" + mMoreGames.aPort;
+			_Launch();
+			_RunUntil(() => _Active("Popup_Attendance") && Manager.currentState == LobbyManager.UiState.attendance);
+			_Run(10);
+			int lGold = UserData.aGold;
+			_Click("DailyBanner/Banner");
+			_RunUntil(() => UserData.aGold != lGold);
+			Assert.Equal(lGold + GameConfig.get.aJumpArenaBannerReward, UserData.aGold);
+			_Click("DailyBanner/Banner");
+			_Run(10);
+			Assert.Equal(lGold + GameConfig.get.aJumpArenaBannerReward, UserData.aGold);
+			_ToLobbyState();
+			_Click("ButtonMoreGame");
+			Assert.Equal(3, Manager.moreGameList.Count);
+		}
+
+		[Fact]
 		public void OptionsSetTogglesVolumesAndLanguage()
 		{
 			_Lobby();

@@ -18,6 +18,7 @@ namespace Game.Tests
 	{
 		protected readonly string mPrefs = Path.Combine(Path.GetTempPath(), "jump-tests-" + Guid.NewGuid().ToString("N") + ".json");
 		protected HttpServer mServer;
+		protected MoreGamesServer mMoreGames;
 
 		protected SceneTestBase()
 		{
@@ -29,6 +30,7 @@ namespace Game.Tests
 			PPPlugController.sPurchaseResult = "20001";
 			Fyber.sIsAdAvailable = false;
 			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:1/";		// nothing listens there: offline
+			WWW.sHosts = null;		// the more-games hosts unreachable
 		}
 
 		public virtual void Dispose()
@@ -36,6 +38,7 @@ namespace Game.Tests
 			PPPlugController.sPurchaseResult = "20001";
 			Fyber.sIsAdAvailable = false;
 			mServer?.Stop();
+			mMoreGames?.Stop();
 			_DestroyAll();
 			File.Delete(mPrefs);
 			File.Delete(mPrefs + ".device");
