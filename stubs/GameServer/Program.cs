@@ -1,7 +1,7 @@
-// Stands in for the game's server machines: starts the HTTP game server, the Finger battle server and the Photon room
-// service on loopback.
+// Stands in for the game's server machines: starts the HTTP game server, the Finger battle server, the Photon room
+// service and the more-games service on loopback.
 // Usage: GameServer [httpPort (JUMP_HTTP_PORT, 38300)] [fingerPort (JUMP_FINGER_PORT, 7335)] [photonPort (JUMP_PHOTON_PORT, 5055)]
-// [--seconds N]; stops on Ctrl-C/SIGTERM.
+// [moreGamesPort (JUMP_MOREGAMES_PORT, 38301)] [--seconds N]; stops on Ctrl-C/SIGTERM.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,7 +29,9 @@ namespace GameServer
 			lFinger.Start(_Port(lArgs, 1, "JUMP_FINGER_PORT", 7335));
 			PhotonServer lPhoton = new PhotonServer();
 			lPhoton.Start(_Port(lArgs, 2, "JUMP_PHOTON_PORT", 5055));
-			Console.WriteLine("GameServer: http://127.0.0.1:" + lHttp.aPort + "/  finger 127.0.0.1:" + lFinger.aPort + "  photon 127.0.0.1:" + lPhoton.aPort);
+			MoreGamesServer lMoreGames = new MoreGamesServer();
+			lMoreGames.Start(_Port(lArgs, 3, "JUMP_MOREGAMES_PORT", 38301));
+			Console.WriteLine("GameServer: http://127.0.0.1:" + lHttp.aPort + "/  finger 127.0.0.1:" + lFinger.aPort + "  photon 127.0.0.1:" + lPhoton.aPort + "  more-games http://127.0.0.1:" + lMoreGames.aPort + "/ (JUMP_HOSTS names it)");
 
 			ManualResetEventSlim lStop = new ManualResetEventSlim();
 			using PosixSignalRegistration lInt = PosixSignalRegistration.Create(PosixSignal.SIGINT, c => { c.Cancel = true; lStop.Set(); });
@@ -39,6 +41,7 @@ namespace GameServer
 			lHttp.Stop();
 			lFinger.Stop();
 			lPhoton.Stop();
+			lMoreGames.Stop();
 			Console.WriteLine("GameServer: stopped");
 			return 0;
 		}
