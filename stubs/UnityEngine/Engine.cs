@@ -31,7 +31,7 @@ namespace UnityEngine
 		public static List<string> sSceneOrder = new List<string>();
 		public static int sExceptionCount;
 
-		class InvokeEntry { public MonoBehaviour mOwner; public string mName; public float mTime, mRepeat; }
+		class InvokeEntry { public MonoBehaviour mOwner; public string mName; public float mTime; }
 
 		// ---- declarations made by the host ----
 		public static void DeclareScene(string pName, Action pBuild) { sScenes[pName] = pBuild; if (!sSceneOrder.Contains(pName)) sSceneOrder.Add(pName); }
@@ -186,7 +186,6 @@ namespace UnityEngine
 				else if (pEndOfFrame) lReady = false;
 				else if (lWait is WaitForSeconds lSeconds) lReady = Time.time >= lCoroutine.mWaitUntil;
 				else if (lWait is Coroutine lOther) lReady = lOther.mDone;
-				else if (lWait is AsyncOperation lOperation) lReady = lOperation.isDone;
 				else lReady = true;
 				if (lReady) _Step(lCoroutine);
 			}
@@ -214,9 +213,9 @@ namespace UnityEngine
 		}
 
 		// ---- Invoke ----
-		internal static void AddInvoke(MonoBehaviour pOwner, string pName, float pTime, float pRepeat)
+		internal static void AddInvoke(MonoBehaviour pOwner, string pName, float pTime)
 		{
-			sInvokes.Add(new InvokeEntry { mOwner = pOwner, mName = pName, mTime = Time.time + pTime, mRepeat = pRepeat });
+			sInvokes.Add(new InvokeEntry { mOwner = pOwner, mName = pName, mTime = Time.time + pTime });
 		}
 		internal static void CancelInvoke(MonoBehaviour pOwner, string pName) { sInvokes.RemoveAll(e => e.mOwner == (object)pOwner && (pName == null || e.mName == pName)); }
 		internal static bool IsInvoking(MonoBehaviour pOwner, string pName) { return sInvokes.Exists(e => e.mOwner == (object)pOwner && (pName == null || e.mName == pName)); }
@@ -226,8 +225,8 @@ namespace UnityEngine
 			{
 				if (lEntry.mOwner.mDestroyed) { sInvokes.Remove(lEntry); continue; }
 				if (Time.time < lEntry.mTime || !sInvokes.Contains(lEntry)) continue;
-				if (lEntry.mRepeat > 0f) lEntry.mTime += lEntry.mRepeat; else sInvokes.Remove(lEntry);
-				if (lEntry.mOwner.gameObject.activeInHierarchy || lEntry.mRepeat <= 0f) CallMessage(lEntry.mOwner, lEntry.mName, null);
+				sInvokes.Remove(lEntry);
+				CallMessage(lEntry.mOwner, lEntry.mName, null);
 			}
 		}
 

@@ -31,30 +31,11 @@ namespace UnityEngine
 		public bool MoveNext() { return keepWaiting; }
 		public virtual void Reset() { }
 	}
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float mUntil;
-		public WaitForSecondsRealtime(float time) { mUntil = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < mUntil; } }
-	}
 	public sealed class WaitUntil : CustomYieldInstruction
 	{
 		readonly Func<bool> mPredicate;
 		public WaitUntil(Func<bool> predicate) { mPredicate = predicate; }
 		public override bool keepWaiting { get { return !mPredicate(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> mPredicate;
-		public WaitWhile(Func<bool> predicate) { mPredicate = predicate; }
-		public override bool keepWaiting { get { return mPredicate(); } }
-	}
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 
 	public static class Time
@@ -107,7 +88,6 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return sUp.Contains(key); }
 		public static bool GetMouseButton(int button) { return sHeld.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return sDown.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return sUp.Contains(KeyCode.Mouse0 + button); }
 		public static bool anyKeyDown { get { return sDown.Count > 0; } }
 	}
 
@@ -119,7 +99,6 @@ namespace UnityEngine
 		Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish,
 		Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
 	}
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -129,17 +108,14 @@ namespace UnityEngine
 		public static bool isMobilePlatform { get { return true; } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string version { get; set; } = "1.0.0";
 		public static string bundleIdentifier { get { return identifier; } }
 		public static string identifier { get; set; } = "com.game.jump";
 		public static string productName { get; set; } = "Jump";
 		public static string companyName { get; set; } = "";
-		public static string unityVersion { get { return "5.6.0f3"; } }
 		public static int targetFrameRate { get; set; } = 30;
 		public static bool runInBackground { get; set; }
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string persistentDataPath { get { return Path.GetDirectoryName(Path.GetFullPath(PlayerPrefs.sPath)); } }
 		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static bool isQuitRequested { get { return sQuitRequested; } }
@@ -171,7 +147,6 @@ namespace UnityEngine
 		public static bool autorotateToPortraitUpsideDown { get; set; }
 		public static int sleepTimeout { get; set; }
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
 	}
 	public static class SystemInfo
 	{
@@ -197,7 +172,6 @@ namespace UnityEngine
 		public static bool PlayFullScreenMovie(string path) { Debug.Log("[Handheld] movie " + path); return true; }
 		public static bool PlayFullScreenMovie(string path, Color bgColor) { return PlayFullScreenMovie(path); }
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return PlayFullScreenMovie(path); }
-		public static void Vibrate() { }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -218,7 +192,6 @@ namespace UnityEngine
 		}
 		public static void Log(object message) { _Write(LogType.Log, message); }
 		public static void Log(object message, Object context) { _Write(LogType.Log, message); }
-		public static void LogFormat(string format, params object[] args) { _Write(LogType.Log, string.Format(format, args)); }
 		public static void LogWarning(object message) { _Write(LogType.Warning, message); }
 		public static void LogWarning(object message, Object context) { _Write(LogType.Warning, message); }
 		public static void LogWarningFormat(string format, params object[] args) { _Write(LogType.Warning, string.Format(format, args)); }
@@ -235,7 +208,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 		public static bool isDebugBuild { get { return true; } }
 	}
 
@@ -331,7 +303,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static T[] LoadAll<T>(string path) where T : Object { T lOne = Load<T>(path); return lOne == null ? new T[0] : new[] { lOne }; }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
@@ -341,10 +312,7 @@ namespace UnityEngine
 	public class RequireComponent : Attribute { public readonly Type[] mTypes; public RequireComponent(Type t) { mTypes = new[] { t }; } public RequireComponent(Type t, Type t2) { mTypes = new[] { t, t2 }; } }
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
 	[AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
@@ -388,15 +356,6 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.RequestScene(sceneName); }
 		public static void LoadScene(int sceneBuildIndex) { Engine.RequestScene(Engine.sSceneOrder[sceneBuildIndex]); }
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			AsyncOperation lOperation = new AsyncOperation();
-			Engine.RequestScene(sceneName);
-			UnityEngine.Events.UnityAction<Scene, LoadSceneMode> lDone = null;
-			lDone = (s, m) => { lOperation.isDone = true; sceneLoaded -= lDone; };
-			sceneLoaded += lDone;
-			return lOperation;
-		}
 	}
 }
 

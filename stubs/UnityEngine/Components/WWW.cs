@@ -77,7 +77,6 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public override bool keepWaiting { get { _Wait(); return false; } }
-		public bool isDone { get { return mTask.IsCompleted; } }
 		public string error { get { _Wait(); return mTask.IsCompleted ? mError : "Request timeout"; } }
 		public byte[] bytes { get { _Wait(); return mBytes; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
