@@ -29,7 +29,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> sMethods = new Dictionary<string, MethodInfo>();
 		static string sPendingScene;
 		public static List<string> sSceneOrder = new List<string>();
-		public static int sExceptionCount;
 
 		class InvokeEntry { public MonoBehaviour mOwner; public string mName; public float mTime; }
 
@@ -112,7 +111,7 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { LogException(e.InnerException ?? e); }
 			return true;
 		}
-		public static void LogException(Exception e) { sExceptionCount++; Debug.LogException(e); }
+		public static void LogException(Exception e) { Debug.LogException(e); }
 
 		// ---- life cycle ----
 		internal static bool IsAsset(GameObject pObject) { return pObject.transform.root.gameObject.mIsAsset; }

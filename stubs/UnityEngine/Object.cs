@@ -20,7 +20,6 @@ namespace UnityEngine
 		string mName = "";
 
 		public virtual string name { get { return mName; } set { mName = value ?? ""; } }
-		public int GetInstanceID() { return mInstanceId; }
 
 		static bool _IsNull(Object o) { return ReferenceEquals(o, null) || o.mDestroyed; }
 		public static bool operator ==(Object a, Object b)
@@ -217,17 +216,6 @@ namespace UnityEngine
 				else if (lObject.name == name) return lObject;
 			}
 			return null;
-		}
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject lObject in Engine.AllGameObjects()) if (lObject.activeInHierarchy && lObject.tag == tag) return lObject;
-			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> lList = new List<GameObject>();
-			foreach (GameObject lObject in Engine.AllGameObjects()) if (lObject.activeInHierarchy && lObject.tag == tag) lList.Add(lObject);
-			return lList.ToArray();
 		}
 		public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
 	}

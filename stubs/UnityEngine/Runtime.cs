@@ -43,20 +43,16 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup { get; private set; }
 		internal static float sLevelLoadTime;
 		public static float timeSinceLevelLoad { get { return time - sLevelLoadTime; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
-		public static float maximumDeltaTime { get; set; } = 0.3333f;
 		internal static void Advance(float pSeconds)
 		{
 			frameCount++;
 			unscaledDeltaTime = pSeconds;
-			unscaledTime += pSeconds;
 			realtimeSinceStartup += pSeconds;
 			deltaTime = pSeconds * timeScale;
 			time += deltaTime;
@@ -86,9 +82,7 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return sHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return sDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return sUp.Contains(key); }
-		public static bool GetMouseButton(int button) { return sHeld.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return sDown.Contains(KeyCode.Mouse0 + button); }
-		public static bool anyKeyDown { get { return sDown.Count > 0; } }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -105,19 +99,14 @@ namespace UnityEngine
 		internal static bool sQuitRequested;
 		public static bool isPlaying { get; set; } = true;
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static string version { get; set; } = "1.0.0";
-		public static string bundleIdentifier { get { return identifier; } }
-		public static string identifier { get; set; } = "com.game.jump";
 		public static string productName { get; set; } = "Jump";
-		public static string companyName { get; set; } = "";
 		public static int targetFrameRate { get; set; } = 30;
 		public static bool runInBackground { get; set; }
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static bool isQuitRequested { get { return sQuitRequested; } }
 		public static readonly List<string> sOpenedUrls = new List<string>();
 		public static void OpenURL(string url) { sOpenedUrls.Add(url); Debug.Log("[Application] OpenURL " + url); }
@@ -139,13 +128,9 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 720;
 		public static int height { get; set; } = 1280;
-		public static float dpi { get { return 320f; } }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 		public static bool autorotateToLandscapeLeft { get; set; }
 		public static bool autorotateToLandscapeRight { get; set; }
-		public static bool autorotateToPortrait { get; set; } = true;
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static int sleepTimeout { get; set; }
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 	}
 	public static class SystemInfo
@@ -162,7 +147,6 @@ namespace UnityEngine
 		}
 		public static string deviceModel { get { return "StandIn Phone"; } }
 		public static string deviceName { get { return "StandIn"; } }
-		public static string operatingSystem { get { return "Android OS 9 / API-28"; } }
 		public static int systemMemorySize { get { return 4096; } }
 		public static int graphicsShaderLevel { get { return 50; } }
 		public static string graphicsDeviceName { get { return "StandIn GPU"; } }
@@ -177,16 +161,10 @@ namespace UnityEngine
 	public enum LogType { Error, Assert, Warning, Log, Exception }
 	public static class Debug
 	{
-		public static bool sQuiet;
-		public static readonly List<string> sErrors = new List<string>();
-		public static event Action<LogType, string> sOnLog;
 		static void _Write(LogType pType, object pMessage)
 		{
 			string lText = pMessage == null ? "Null" : pMessage.ToString();
-			if (pType == LogType.Error || pType == LogType.Exception) lock (sErrors) sErrors.Add(lText);
-			sOnLog?.Invoke(pType, lText);
 			Application.RaiseLog(lText, pType);
-			if (sQuiet) return;
 			string lPrefix = pType == LogType.Log ? "" : "[" + pType + "] ";
 			lock (typeof(Debug)) Console.Out.WriteLine(lPrefix + lText);
 		}
@@ -194,10 +172,8 @@ namespace UnityEngine
 		public static void Log(object message, Object context) { _Write(LogType.Log, message); }
 		public static void LogWarning(object message) { _Write(LogType.Warning, message); }
 		public static void LogWarning(object message, Object context) { _Write(LogType.Warning, message); }
-		public static void LogWarningFormat(string format, params object[] args) { _Write(LogType.Warning, string.Format(format, args)); }
 		public static void LogError(object message) { _Write(LogType.Error, message); }
 		public static void LogError(object message, Object context) { _Write(LogType.Error, message); }
-		public static void LogErrorFormat(string format, params object[] args) { _Write(LogType.Error, string.Format(format, args)); }
 		public static void LogException(Exception exception) { _Write(LogType.Exception, exception); }
 		public static void LogException(Exception exception, Object context) { _Write(LogType.Exception, exception); }
 		public static void Assert(bool condition) { if (!condition) _Write(LogType.Assert, "Assertion failed"); }
@@ -206,9 +182,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static bool isDebugBuild { get { return true; } }
 	}
 
 	// PlayerPrefs kept in a JSON file (PlayerPrefs.sPath, by default next to the program, or $JUMP_PREFS).
@@ -303,7 +276,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static T[] LoadAll<T>(string path) where T : Object { T lOne = Load<T>(path); return lOne == null ? new T[0] : new[] { lOne }; }
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
@@ -332,8 +304,6 @@ namespace UnityEngine.SceneManagement
 		internal SceneData mData;
 		internal Scene(SceneData pData) { mData = pData; }
 		public string name { get { return mData?.mName; } }
-		public bool isLoaded { get { return mData != null; } }
-		public int buildIndex { get { return mData == null ? -1 : Engine.sSceneOrder.IndexOf(mData.mName); } }
 		public bool IsValid() { return mData != null; }
 		public GameObject[] GetRootGameObjects()
 		{
@@ -351,7 +321,6 @@ namespace UnityEngine.SceneManagement
 		public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 		internal static void RaiseSceneLoaded(Scene pScene) { sceneLoaded?.Invoke(pScene, LoadSceneMode.Single); }
 		public static Scene GetActiveScene() { return new Scene(Engine.sActiveScene); }
-		public static int sceneCountInBuildSettings { get { return Engine.sSceneOrder.Count; } }
 		// Like Unity, the scene is loaded at the end of the current frame.
 		public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.RequestScene(sceneName); }
@@ -370,16 +339,12 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> mListeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { mListeners.Add(call); }
-		public void RemoveListener(UnityAction call) { mListeners.Remove(call); }
-		public void RemoveAllListeners() { mListeners.Clear(); }
 		public void Invoke() { foreach (UnityAction lCall in mListeners.ToArray()) lCall(); }
 	}
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		readonly List<UnityAction<T0>> mListeners = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { mListeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { mListeners.Remove(call); }
-		public void RemoveAllListeners() { mListeners.Clear(); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> lCall in mListeners.ToArray()) lCall(arg0); }
 	}
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
 		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
 		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
-		public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -54,7 +53,6 @@ namespace UnityEngine
 			return new Vector3(_Div(lLocal.x, lScale.x), _Div(lLocal.y, lScale.y), _Div(lLocal.z, lScale.z));
 		}
 		static float _Div(float a, float b) { return b == 0f ? 0f : a / b; }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 		public void Rotate(Vector3 eulers, Space relativeTo)
 		{
@@ -111,30 +109,16 @@ namespace UnityEngine
 		}
 		[Obsolete] public Transform FindChild(string n) { return Find(n); }
 		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
-		public bool hasChanged { get; set; }
 	}
 
 	public partial class RectTransform : Transform
 	{
 		public enum Axis { Horizontal, Vertical }
-		public enum Edge { Left, Right, Top, Bottom }
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
-		public Vector2 offsetMin { get; set; }
-		public Vector2 offsetMax { get; set; }
 		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) { sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size); }
-		public void GetWorldCorners(Vector3[] fourCornersArray)
-		{
-			Rect lRect = rect;
-			fourCornersArray[0] = TransformPoint(new Vector3(lRect.xMin, lRect.yMin));
-			fourCornersArray[1] = TransformPoint(new Vector3(lRect.xMin, lRect.yMax));
-			fourCornersArray[2] = TransformPoint(new Vector3(lRect.xMax, lRect.yMax));
-			fourCornersArray[3] = TransformPoint(new Vector3(lRect.xMax, lRect.yMin));
-		}
 	}
 }

@@ -104,23 +104,6 @@ namespace UnityEngine
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 lDelta = target - current;
-            float lSqrDistance = lDelta.sqrMagnitude;
-            if (lSqrDistance == 0f || (maxDistanceDelta >= 0f && lSqrDistance <= maxDistanceDelta * maxDistanceDelta)) return target;
-            return current + lDelta / (float)Math.Sqrt(lSqrDistance) * maxDistanceDelta;
-        }
-
-        // Unsigned angle in degrees, 0..180.
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            float lDenominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (lDenominator < 1E-15f) return 0f;
-            float lDot = Math.Clamp(Dot(from, to) / lDenominator, -1f, 1f);
-            return (float)Math.Acos(lDot) * Mathf.Rad2Deg;
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);

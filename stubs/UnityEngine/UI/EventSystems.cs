@@ -19,10 +19,7 @@ namespace UnityEngine.EventSystems
 		public Vector2 pressPosition { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 scrollDelta { get; set; }
-		public int pointerId { get; set; }
-		public int clickCount { get; set; } = 1;
 		public GameObject pointerPress { get; set; }
-		public GameObject pointerDrag { get; set; }
 	}
 
 	public class UIBehaviour : MonoBehaviour
@@ -60,13 +57,6 @@ namespace UnityEngine.EventSystems
 			if (pObject == null || !pObject.activeInHierarchy) return;
 			foreach (IPointerClickHandler lHandler in _Handlers<IPointerClickHandler>(pObject)) lHandler.OnPointerClick(lData);
 			if (pObject != null && pObject.activeInHierarchy) pObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
-		}
-		public static void Drag(GameObject pObject, Vector2 pDelta)
-		{
-			PointerEventData lData = new PointerEventData { pointerDrag = pObject, delta = pDelta };
-			foreach (IBeginDragHandler lHandler in _Handlers<IBeginDragHandler>(pObject)) lHandler.OnBeginDrag(lData);
-			foreach (IDragHandler lHandler in _Handlers<IDragHandler>(pObject)) lHandler.OnDrag(lData);
-			foreach (IEndDragHandler lHandler in _Handlers<IEndDragHandler>(pObject)) lHandler.OnEndDrag(lData);
 		}
 	}
 }
