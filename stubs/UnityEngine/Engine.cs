@@ -37,6 +37,9 @@ namespace UnityEngine
 		public static void DeclareScene(string pName, Action pBuild) { sScenes[pName] = pBuild; if (!sSceneOrder.Contains(pName)) sSceneOrder.Add(pName); }
 		public static bool IsSceneDeclared(string pName) { return sScenes.ContainsKey(pName); }
 		public static void DeclarePrefab(string pPath, Func<GameObject> pBuild) { sPrefabBuilders[pPath] = pBuild; sPrefabs.Remove(pPath); }
+		// The events of the clip that an animator plays in a state (Unity's AnimationEvent): (time, function, argument),
+		// sent to the animator's object as the clip reaches each time; the state "" is the one it plays when it becomes active.
+		public static void DeclareClipEvents(Animator pAnimator, string pState, params (float, string, object)[] pEvents) { pAnimator.DeclareClip(pState, pEvents.OrderBy(e => e.Item1).ToArray()); }
 		internal static GameObject LoadPrefab(string pPath)
 		{
 			if (sPrefabs.TryGetValue(pPath, out GameObject lPrefab) && lPrefab != null) return lPrefab;
@@ -64,6 +67,7 @@ namespace UnityEngine
 			_CallAll("Update");
 			_RunInvokes();
 			_RunCoroutines(false);
+			Animator.UpdateAll();
 			_CallAll("LateUpdate");
 			_RunCoroutines(true);
 			_RunDestroys();
