@@ -66,6 +66,14 @@ namespace Player
 			LobbyGradeActor lPreGradeActor = _LGradeActor(lGradeRoot, "PreGradeActor", true);
 			RankSlider lRankSlider = _LAdd<RankSlider>(new GameObject("RankSliderRoot"), "RankSlider");
 			_LChild(lRankSlider.gameObject, "Anim").AddComponent<AnimEventDeliver>();
+			// the clips' events (AnimEventDeliver, MoreGamesEventActor): the ranking list opens (reload, then its button free
+			// again) and closes; the slider, as it shows, focuses the player's panel; the grade medal's action casts its VFX
+			// and reloads; the more-games teaser shows its start button, then its tap
+			Animator lRankingAnim = lActors[1].transform.GetChild(0).GetComponent<Animator>();
+			Engine.DeclareClipEvents(lRankingAnim, "ActionA", (0.2f, "SetEvent", "ReloadData"), (1f, "SetEvent", "EndEvent"));
+			Engine.DeclareClipEvents(lRankingAnim, "ActionB", (0.9f, "SetEvent", "EndEvent"));
+			Engine.DeclareClipEvents(lRankSlider.transform.Find("Anim").gameObject.AddComponent<Animator>(), "", (0.2f, "SetEvent", "SliderFocus"));
+			Engine.DeclareClipEvents(lGradeActor.transform.Find("Anim").GetComponent<Animator>(), "Action", (0.5f, "SetEvent", "GradeActionA"), (1f, "SetEvent", "GradeActionB"), (2f, "SetEvent", "ReloadGrade"));
 
 			// ---- 3D buttons: 8 under "3DButtons" (LobbyManager uses [2],[3],[4]) and the ranking button as [8] ----
 			GameObject l3DButtons = new GameObject("3DButtons");
@@ -80,6 +88,8 @@ namespace Player
 			MoreGameCtr lMoreGameCtr = lMoreGameDev.AddComponent<MoreGameCtr>();
 			lMoreGameCtr.moreActorR = _LMoreActor(lMoreGameDev, "MoreActorR", true);
 			lMoreGameCtr.moreActorL = _LMoreActor(lMoreGameDev, "MoreActorL", false);
+			foreach (MoreGamesEventActor lMoreActor in new[] { lMoreGameCtr.moreActorR, lMoreGameCtr.moreActorL })
+				Engine.DeclareClipEvents(lMoreActor.GetComponent<Animator>(), "Action", (1f, "SendAnimEvent", null), (1.5f, "ActiveHotgame", null));
 			GameObject lFairy = new GameObject("MoreGameFairy");
 			lFairy.AddComponent<MoreGameActor>();
 			_LAdd<CloseMoreGameFairy>(lFairy, "Fairy");

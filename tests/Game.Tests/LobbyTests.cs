@@ -131,8 +131,7 @@ namespace Game.Tests
 			_Run(30);
 			Assert.All(Manager.rankPanelList, p => Assert.True(p.gameObject.activeInHierarchy));
 			Assert.Equal("1st", Manager.rankPanelList[0].rankText.text);
-			Player.Host.FindActive("Ranking/Anim").SendMessage("SetEvent", "EndEvent");
-			_Run(2);
+			_Run(10);
 			_Click("3dUI_ButtonRankingRoot");
 			Assert.Equal(LobbyManager.UiState.Lobby, Manager.currentState);
 		}
