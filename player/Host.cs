@@ -14,8 +14,10 @@ namespace Player
 {
 	public static class Host
 	{
-		// The object that takes the play-area touch in the scene that is running (set by the scene declarations).
-		public static string sPlayAreaName = "";
+		// The objects that take the play-area touch in the scene that is running, topmost first (set by the scene
+		// declarations): the first active one takes a press, and the release goes where the press went, as in NGUI.
+		public static string[] sPlayAreaNames = new string[0];
+		static GameObject sPressed;
 
 		public static GameObject FindActive(string pName)
 		{
@@ -36,7 +38,8 @@ namespace Player
 		public static void Press(bool pPressed)
 		{
 			Input.SetKey(KeyCode.Mouse0, pPressed);
-			GameObject lArea = sPlayAreaName.Length > 0 ? FindActive(sPlayAreaName) : null;
+			GameObject lArea = pPressed ? sPlayAreaNames.Select(FindActive).FirstOrDefault(o => o != null) : sPressed;
+			sPressed = pPressed ? lArea : null;
 			PointerEventData lData = new PointerEventData { pointerPress = lArea, position = Input.mousePosition };
 			if (lArea != null) { if (pPressed) Pointer.Down(lArea, lData); else Pointer.Up(lArea, lData); }
 			Engine.RunFrame();

@@ -97,7 +97,7 @@ namespace Player
 
 			Child(lStageObject, "FxManager", "StageFxManager");
 			_StageUi(Child(lStageObject, "Ui", "StageUi"), lUiCamera.GetComponent<Camera>());
-			Host.sPlayAreaName = "PlayArea";
+			Host.sPlayAreaNames = new[] { "TouchInputPanel", "PlayArea" };
 		}
 
 		static void _StageUi(GameObject pUi, Camera pUiCamera)
@@ -206,15 +206,23 @@ namespace Player
 
 		static GameObject _StagePlayerPrefab(string pName)
 		{
-			GameObject lRoot = Obj(pName, "StagePlayer", "StagePlayerSetup", "StagePlayerEventHandler");
+			GameObject lRoot = Obj(pName, "StagePlayer", "StagePlayerSetup");
 			Component lPlayer = Get(lRoot, "StagePlayer");
-			GameObject lModel = Child(lRoot, "Model", "Animator");
+			GameObject lModel = Child(lRoot, "Model", "Animator", "StagePlayerEventHandler");
+			// the SuperJump cast clip: the touch window of the skill's jump count, within its cast delay (SkillTableCSV)
+			Engine.DeclareClipEvents(lModel.GetComponent<Animator>(), "SuperJump", (0.2f, "GetTouchTouchInputStart", null), (1.2f, "GetTouchTouchInputEnd", null));
 			Renderer lBody = Child(lModel, "Body", "SkinnedMeshRenderer").GetComponent<Renderer>();
 			lBody.materials = new[] { new Material((Shader)null) { name = "Body" }, new Material((Shader)null) { name = "Boost" } };
 			Set(lPlayer, "vCharacterRenderers", new[] { lBody });	// as StagePlayerSetup saves it in the editor
 			Set(lPlayer, "vLinkPointRoots", Enumerable.Range(0, 7).Select(i => Child(lModel, "LinkPoint" + i).transform).ToArray());
 			foreach (string lSkill in new[] { "vSuperSkill", "vHyperSkill" })
 				Set(lPlayer, lSkill, Add(Child(lRoot, lSkill.Substring(1)), "StagePlayerTouchWarpSkill"));
+			// each skill's tap guide plays a finger state per tap on its own animator
+			foreach (string lSkill in new[] { "vSuperSkill", "vHyperSkill" })
+			{
+				Component lSkillComponent = (Component)_StageField(lPlayer, lSkill);
+				Set(lSkillComponent, "vNightHandControll", Add(Child(lSkillComponent.gameObject, "NightHand", "Animator"), "NightHandControll"));
+			}
 			Type lCutscene = FindType("Slate.Cutscene");
 			Array lCutscenes = Array.CreateInstance(lCutscene, 4);
 			for (int i = 0; i < 4; i++) lCutscenes.SetValue(Resources.Load("Prefabs0/Cutscenes/Cutscene" + i, lCutscene), i);

@@ -47,6 +47,10 @@ namespace Game.Tests
 			Assert.Equal(lPlayer.aRewardGold.ToString(), _Label("GoldLabel"));
 			Assert.Equal(lPlayer.aComboCount.ToString(), _Label("ComboACountLabel"));
 			Assert.True(lPlayer.aRecordHeight > 0 && lPlayer.aRewardGold > 0);
+
+			Assert.True(_Play(() => _Active("TouchInputPanel")));		// a combo skill's cast opens its touch window: two taps, two jumps
+			for (int i = 0; i < 2; i++) { Player.Host.Press(true); Player.Host.Press(false); }
+			Assert.True(_Play(() => !_Active("TouchInputPanel") && _Stage().aControlPlayer.aJumpUpCount == 2, false));
 		}
 
 		[Fact]

@@ -17,9 +17,11 @@ public class StagePlayerSkill : MonoBehaviour
         aIsCancel = false;
     }
 
+    // 스킬 연출 타입 이름의 애니메이터 트리거로 캐스팅 클립을 튼다 (클립 이벤트: 터치 입력 시작/끝)
     public virtual void OnSkillCasting(JumpSkillSpec pJumpSkillSpec)
     {
         aIsCancel = false;
+        vPlayer.vAnimator.SetTrigger(pJumpSkillSpec.aVisualHandlerName);
     }
 
     public virtual void OnCheckSkillCancel(JumpSkillSpec pJumpSkillSpec)
