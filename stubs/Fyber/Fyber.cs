@@ -1,5 +1,5 @@
 // Stand-in for the Fyber ads SDK (FyberPlugin): no network. Requests answer "no ad available" unless a test sets
-// sIsAdAvailable; a shown ad is watched to the end; the virtual-currency request answers sDeltaOfCoins (default 0).
+// sIsAdAvailable; a shown ad is watched to the end; the virtual-currency request answers no coins.
 namespace FyberPlugin
 {
 	public enum AdFormat { OFFER_WALL, REWARDED_VIDEO, INTERSTITIAL }
@@ -51,7 +51,6 @@ namespace FyberPlugin
 	public class Fyber
 	{
 		public static bool sIsAdAvailable;
-		public static double sDeltaOfCoins;
 
 		public static Fyber With(string appId) { return new Fyber(); }
 		public Fyber WithSecurityToken(string securityToken) { return this; }
@@ -79,9 +78,7 @@ namespace FyberPlugin
 		public static VirtualCurrencyRequester Create() { return new VirtualCurrencyRequester(); }
 		public void Request()
 		{
-			double lDelta = Fyber.sDeltaOfCoins;
-			Fyber.sDeltaOfCoins = 0;
-			FyberCallback.VirtualCurrencySuccess?.Invoke(new VirtualCurrencyResponse { DeltaOfCoins = lDelta, LatestTransactionId = "", CurrencyId = "coins", CurrencyName = "coins", DefaultCurrency = true });
+			FyberCallback.VirtualCurrencySuccess?.Invoke(new VirtualCurrencyResponse { DeltaOfCoins = 0, LatestTransactionId = "", CurrencyId = "coins", CurrencyName = "coins", DefaultCurrency = true });
 		}
 	}
 }

@@ -1,17 +1,16 @@
-// Stand-in for the Google Analytics V3 Unity plug-in (a scene component): nothing is sent; screens and events are
-// recorded in aHits as "screen <name>" / "event <category>/<action>/<label>/<value>".
-using System.Collections.Generic;
+// Stand-in for the Google Analytics V3 Unity plug-in (a scene component): nothing is sent; the session start, screens
+// and events are printed on the log as "[GoogleAnalytics] session <bundleVersion>" / "[GoogleAnalytics] screen <name>" /
+// "[GoogleAnalytics] event <category>/<action>/<label>/<value>".
 using UnityEngine;
 
 public class GoogleAnalyticsV3 : MonoBehaviour
 {
 	public string bundleVersion;
-	public readonly List<string> aHits = new List<string>();
 
-	public void StartSession() { }
+	public void StartSession() { Debug.Log("[GoogleAnalytics] session " + bundleVersion); }
 	public void DispatchHits() { }
-	public void LogScreen(AppViewHitBuilder builder) { aHits.Add("screen " + builder.mScreenName); }
-	public void LogEvent(EventHitBuilder builder) { aHits.Add("event " + builder.mCategory + "/" + builder.mAction + "/" + builder.mLabel + "/" + builder.mValue); }
+	public void LogScreen(AppViewHitBuilder builder) { Debug.Log("[GoogleAnalytics] screen " + builder.mScreenName); }
+	public void LogEvent(EventHitBuilder builder) { Debug.Log("[GoogleAnalytics] event " + builder.mCategory + "/" + builder.mAction + "/" + builder.mLabel + "/" + builder.mValue); }
 }
 
 public class AppViewHitBuilder

@@ -1,7 +1,8 @@
 // Stand-in for the SelleDor "PP" plug-in SDK (PPPlugController, PPEventHandler, PPUtils, Constants.Android): no store,
 // no network. Guest login gives a stable login id made from the device id, purchases answer unpaid unless a test sets
-// sPurchaseResult, restore finds nothing, permissions are granted, alarms and tracking calls are recorded. Answers come
-// one frame later through the handler the caller passed, as the native plug-in answers through its GameObject.
+// sPurchaseResult, restore finds nothing, permissions are granted; alarms, purchases and tracking calls are printed on the
+// log ("[PP] ..."). Answers come one frame later through the handler the caller passed, as the native plug-in answers
+// through its GameObject.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -43,9 +44,6 @@ namespace SelleDor.Unity
 			}
 		}
 
-		public bool aIsLocalPushAllowed { get; private set; }
-		public readonly Dictionary<int, string> aAlarms = new Dictionary<int, string>();
-		public readonly List<string> aCalls = new List<string>();
 		readonly Queue<Action> mAnswers = new Queue<Action>();
 		int mLastTransactionNo;
 
@@ -58,9 +56,14 @@ namespace SelleDor.Unity
 		static string _Response(int pCode, string pValueJson) { return "{\"response_code\":" + pCode + ",\"value\":" + pValueJson + "}"; }
 		static string _Quote(string pText) { return System.Text.Json.JsonSerializer.Serialize(pText ?? ""); }
 
-		public void SetAdvertisePolicyLocal(bool pIsAgreed, bool pIsNightAgreed) { aCalls.Add("SetAdvertisePolicyLocal " + pIsAgreed + " " + pIsNightAgreed); }
-		public void SetLocalPushAllow(bool pIsAllowed) { aIsLocalPushAllowed = pIsAllowed; }
-		public void RegisterAlarm(int pId, long pDelayMilliseconds, string pJson) { aAlarms[pId] = pDelayMilliseconds + " " + pJson; }
+		public void SetAdvertisePolicyLocal(bool pIsAgreed, bool pIsNightAgreed) { PPUtils.Log("SetAdvertisePolicyLocal " + pIsAgreed + " " + pIsNightAgreed); }
+		public void SetLocalPushAllow(bool pIsAllowed) { PPUtils.Log("SetLocalPushAllow " + pIsAllowed); }
+		// Prints the delay and the notification's title and content (from the JSON the game hands on).
+		public void RegisterAlarm(int pId, long pDelayMilliseconds, string pJson)
+		{
+			Dictionary<string, string> lInfo = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(pJson);
+			PPUtils.Log("RegisterAlarm " + pId + " in " + pDelayMilliseconds + " ms: " + lInfo["title"] + " / " + lInfo["content"]);
+		}
 
 		public Permission[] HasPermissions(Permission[] pPermissions) { return new Permission[0]; }
 		public void GrantPermissions(Permission[] pPermissions, PPEventHandler pHandler) { _Answer(pHandler, true, "granted"); }
@@ -75,7 +78,7 @@ namespace SelleDor.Unity
 		// Answers the PPIABResponse form: success -> purchase value, else -> fail value with result_code.
 		public void Purchase(string pStoreProductId, string pUserPayload, PPEventHandler pHandler)
 		{
-			aCalls.Add("Purchase " + pStoreProductId + " " + pUserPayload);
+			PPUtils.Log("Purchase " + pStoreProductId + " " + pUserPayload);
 			if (sPurchaseResult == "0")
 			{
 				string lNo = (++mLastTransactionNo).ToString();
@@ -90,10 +93,14 @@ namespace SelleDor.Unity
 			}
 		}
 		public void RestoreCompletedPurchases(PPEventHandler pHandler) { _Answer(pHandler, true, _Response(0, "{\"restore_count\":0}")); }
-		public void FinishPurchase(string pTransactionId, string pPayId) { aCalls.Add("FinishPurchase " + pTransactionId + " " + pPayId); }
+		public void FinishPurchase(string pTransactionId, string pPayId)
+		{
+			PPUtils.Log("FinishPurchase " + pTransactionId + " " + pPayId);
+			PPUnfinishedPurchases.sPurchases.RemoveAll(p => p.Contains("\"" + pTransactionId + "\""));
+		}
 
-		public void OpenCustomerCenter() { aCalls.Add("OpenCustomerCenter"); }
-		public void LogTrackingEvent(string pName, string pValue) { aCalls.Add("LogTrackingEvent " + pName + " " + pValue); }
+		public void OpenCustomerCenter() { PPUtils.Log("OpenCustomerCenter"); }
+		public void LogTrackingEvent(string pName, string pValue) { PPUtils.Log("LogTrackingEvent " + pName + " " + pValue); }
 	}
 }
 

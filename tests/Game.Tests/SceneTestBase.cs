@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using FyberPlugin;
@@ -13,12 +14,14 @@ namespace Game.Tests
 {
 	// What every test that boots the player's scenes starts and ends with: no object left from the test before, its
 	// own prefs file, an English device in the US, the billing and ad stand-ins at their defaults (unpaid, no ad), and
-	// the game offline unless the test starts the HTTP server stand-in.
+	// the game offline unless the test starts the HTTP server stand-in. mLog holds the lines logged during the test (the
+	// SDK stand-ins print there what the game hands them).
 	public abstract class SceneTestBase : IDisposable
 	{
 		protected readonly string mPrefs = Path.Combine(Path.GetTempPath(), "jump-tests-" + Guid.NewGuid().ToString("N") + ".json");
 		protected HttpServer mServer;
 		protected MoreGamesServer mMoreGames;
+		protected readonly List<string> mLog = new List<string>();
 
 		protected SceneTestBase()
 		{
@@ -31,10 +34,14 @@ namespace Game.Tests
 			Fyber.sIsAdAvailable = false;
 			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:1/";		// nothing listens there: offline
 			WWW.sHosts = null;		// the more-games hosts unreachable
+			Application.logMessageReceived += _OnLog;
 		}
+
+		void _OnLog(string pText, string pStackTrace, LogType pType) { mLog.Add(pText); }
 
 		public virtual void Dispose()
 		{
+			Application.logMessageReceived -= _OnLog;
 			PPPlugController.sPurchaseResult = "20001";
 			Fyber.sIsAdAvailable = false;
 			mServer?.Stop();

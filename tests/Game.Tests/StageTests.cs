@@ -185,7 +185,7 @@ namespace Game.Tests
 			Assert.True(_Play(() => _Stage().aIsContinue, false));
 			Assert.False(_Active("PopUpPanel"));
 			Assert.Equal(JumpPlayer.GameOverState.None, _Player().aGameOverState);
-			Assert.Contains(PPPlugController.Instance.aCalls, c => c.StartsWith("FinishPurchase"));
+			Assert.Contains(mLog, l => l.StartsWith("[PP] FinishPurchase"));
 			Assert.True(_Play(() => _Active("GameOverPopUp") || _Active("ContinuePopUp")));
 			Assert.True(_Active("GameOverPopUp"));
 		}

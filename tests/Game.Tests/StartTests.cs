@@ -68,7 +68,7 @@ namespace Game.Tests
 			Player.Host.Click("AgreeNPlay");
 			_RunUntil(() => _Scene() == "Lobby");
 			Assert.Equal(1, PlayerPrefs.GetInt("KOREA_FIRST_PLAY"));
-			Assert.Contains("SetAdvertisePolicyLocal True True", PPPlugController.Instance.aCalls);
+			Assert.Contains("[PP] SetAdvertisePolicyLocal True True", mLog);
 			Assert.True(GameManager.main.vLocalNotificationMgr.aIsPushAllow);
 		}
 
@@ -131,7 +131,7 @@ namespace Game.Tests
 			{
 				_Launch();
 				Player.Host.Click("StartButton");
-				_RunUntil(() => PPPlugController.Instance.aCalls.Contains("FinishPurchase transaction-9 pay-9"));
+				_RunUntil(() => mLog.Contains("[PP] FinishPurchase transaction-9 pay-9"));
 				_RunUntil(() => _Scene() == "Lobby" && GameManager.main.vUserData.CheckIsCharacterUnlocked(JumpCharacterSpecTable.get.FindSpec(2002)));
 			}
 			finally { PPUnfinishedPurchases.sPurchases.Clear(); }
