@@ -287,6 +287,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LeavingTheGameSchedulesTheRemindersUnlessPushIsOff()
+		{
+			_Lobby();
+			_Click("ButtonSetup");
+			_Click("PushOn");
+			Engine.SendToAll("OnApplicationFocus", false);
+			string[] lAlarms = mLog.Where(l => l.StartsWith("[PP] RegisterAlarm ")).ToArray();
+			Assert.Equal(3, lAlarms.Length);
+			for (int i = 0; i < 3; i++)		// LocalPushConfig: days 1, 3 and 7 at 19:00; the first day's text differs
+			{
+				Assert.StartsWith("[PP] RegisterAlarm " + (i + 1) + " in ", lAlarms[i]);
+				Assert.Equal(DateTime.Today.AddDays(new[] { 1, 3, 7 }[i]).AddHours(19), DateTime.Now.AddMilliseconds(long.Parse(lAlarms[i].Split(' ')[4])), TimeSpan.FromSeconds(10));
+				Assert.EndsWith(i == 0 ? " ms: Jump! / Your daily reward is waiting." : " ms: We miss you! / Come back and beat your record.", lAlarms[i]);
+			}
+			_Click("PushOff");
+			mLog.Clear();
+			Engine.SendToAll("OnApplicationFocus", false);
+			Assert.DoesNotContain(mLog, l => l.Contains("RegisterAlarm"));
+		}
+
+		[Fact]
 		public void LogoutLogsInAgainThroughLoading()
 		{
 			_Lobby();

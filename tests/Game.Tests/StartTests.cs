@@ -13,7 +13,8 @@ namespace Game.Tests
 {
 	// The start jobs through the player's scenes: first launch -> Patch -> Loading -> Lobby, online (the HTTP server
 	// stand-in in-process) and offline, the Korean terms and GDPR consent gates, the back key's quit popup, the offline
-	// log queue sent when the server is back; and the rules they rest on.
+	// log queue sent when the server is back, Patch's update popups, the analytics events on the way; and the rules
+	// they rest on.
 	[Collection("Engine")]
 	public class StartTests : SceneTestBase
 	{
@@ -135,6 +136,48 @@ namespace Game.Tests
 				_RunUntil(() => _Scene() == "Lobby" && GameManager.main.vUserData.CheckIsCharacterUnlocked(JumpCharacterSpecTable.get.FindSpec(2002)));
 			}
 			finally { PPUnfinishedPurchases.sPurchases.Clear(); }
+		}
+
+		[Fact]
+		public void NewerPatchVersionOpensTheCompulsoryOrTheOptionalUpdate()
+		{
+			foreach (bool lMajor in new[] { true, false })		// a newer major, then a newer minor patch than the installed 1.0.0
+			{
+				string lPath = mPrefs + lMajor;		// GamePatcher's resource path pointed at a temp text asset
+				File.WriteAllText(lPath + ".txt", lMajor ? "1.0.0.1.0" : "1.0.0.0.1");
+				_DestroyAll();
+				_Launch();
+				GamePatcher.main.vPatchVersionPath = lPath;
+				Player.Host.Click("StartButton");
+				Engine.RunFrames(5);
+				File.Delete(lPath + ".txt");
+				Assert.Equal(lMajor, _Active("popUp_UpdateCompulsory"));
+				Assert.Equal(!lMajor, _Active("popUp_UpdateChoice"));
+				Player.Host.Click(lMajor ? "CompulsoryUpdateButton" : "ChoiceUpdateButton");
+				Assert.Equal("[Application] OpenURL " + GameConfig.get.aUpdateUrlAndroid, mLog.Last());
+				Assert.Equal("Patch", _Scene());
+			}
+			Player.Host.Click("ChoiceCancelButton");
+			_RunUntil(() => _Scene() == "Loading");
+		}
+
+		[Fact]
+		public void AnalyticsTrackTheSessionTheScreensThePlayCountAndTheDaysPlayed()
+		{
+			_Launch();
+			Player.Host.Click("StartButton");
+			_RunUntil(() => mLog.Contains("[GoogleAnalytics] event User/LoginDay0_0/LoginDay0/1"));		// the lobby's day count
+			Engine.SendToAll("OnApplicationQuit", null);
+			foreach (string lLine in new[] { "session 1.0.0", "event User/NewSession_0/NewSession/1", "screen Lobby", "event InGamePlayCount/InGamePlayCount:_0/InGamePlayCount:/0" })
+				Assert.Contains("[GoogleAnalytics] " + lLine, mLog);
+
+			// back three days after the first start
+			_DestroyAll();
+			PlayerPrefs.SetString(SystemInfo.deviceUniqueIdentifier + "_GameStartTime", DateTime.Now.AddDays(-3).ToString());
+			_Launch();
+			_RunUntil(() => _Scene() == "Lobby");
+			Assert.Contains("[AppsFlyer] trackRichEvent played_2_days af_content_id=1", mLog);
+			Assert.Contains("[AppsFlyer] trackRichEvent played_3_days af_content_id=1", mLog);
 		}
 
 		// ---- rules ----
