@@ -116,6 +116,7 @@ namespace Game.Tests
 			TrialCharacterInfo lInfo = Object.FindObjectOfType<TrialCharacterInfo>();
 			Assert.False(lInfo.vTrialCharacterButton.enabled);
 			Assert.Matches(@"\d\d : \d\d : \d\d", lInfo.vText.text);
+			Assert.Equal(DateTime.Today.AddDays(1), UserData.OpenTrialCharacterDateTime());
 		}
 
 		[Fact]
@@ -195,7 +196,7 @@ namespace Game.Tests
 		public void AttendancePaysOncePerNewDay()
 		{
 			_StartServer();
-			_Launch();
+			_LaunchToLobby();
 			_RunUntil(() => _Active("Popup_Attendance") && Manager.currentState == LobbyManager.UiState.attendance);
 			_Run(10);
 			Assert.Equal(1, UserData.aAttendanceDayCount);
@@ -204,7 +205,7 @@ namespace Game.Tests
 			_RunUntil(() => UserData.aGold.ToString() == _Text("UpperBar/Root/Gold") && GameManager.main.vLogger.aIsEmpty);
 
 			_DestroyAll();
-			_Launch();
+			_LaunchToLobby();
 			_RunUntil(() => _Active("Popup_Mission"));
 			Assert.Equal(1, UserData.aAttendanceDayCount);
 
@@ -233,7 +234,7 @@ namespace Game.Tests
 			mMoreGames = new MoreGamesServer();
 			mMoreGames.Start(0);
 			WWW.sHosts = "more-api.example,moregames-api.example=127.0.0.1:" + mMoreGames.aPort;
-			_Launch();
+			_LaunchToLobby();
 			_RunUntil(() => _Active("Popup_Attendance") && Manager.currentState == LobbyManager.UiState.attendance);
 			_Run(10);
 			int lGold = UserData.aGold;
@@ -321,8 +322,7 @@ namespace Game.Tests
 		public void GDPRCountryShowsTheGDPRButtonAndItsPopup()
 		{
 			PPPlugController.sLocale = "DE";
-			Player.Program.Boot("Launch", new string[0]);
-			Player.Host.Click("StartButton");
+			_Launch();
 			_RunUntil(() => _Active("GDPRAgree"));
 			Player.Host.Click("GDPRAgree");
 			_RunUntil(() => _Scene() == "Lobby" && Manager != null);
@@ -359,7 +359,7 @@ namespace Game.Tests
 		public void AccountChoiceTakesTheServerAccount()
 		{
 			_StartServer();
-			_Launch();
+			_LaunchToLobby();
 			mServer.Stop();
 			_DestroyAll();
 			File.Delete(mPrefs);		// the app's data wiped, the device kept
@@ -385,10 +385,14 @@ namespace Game.Tests
 		public void AchievementsAndLeaderboardAskForTheSignIn()
 		{
 			_Lobby();
-			_Click("ButtonAchievement");
-			_Click("ButtonLeaderboard");
-			_Run(30);
-			Assert.False(GameManager.main.vGameCenter.aInterface.aIsLogined);
+			foreach (string lButton in new[] { "ButtonAchievement", "ButtonLeaderboard" })
+			{
+				int lLogged = mLog.Count;
+				_Click(lButton);
+				_Run(30);
+				Assert.Contains("[Social] Authenticate: not signed in", mLog.Skip(lLogged));		// asked, refused: no list shown
+				Assert.DoesNotContain(mLog.Skip(lLogged), l => l.StartsWith("[Social] Show"));
+			}
 			Assert.Equal(LobbyManager.UiState.Lobby, Manager.currentState);
 		}
 
@@ -412,7 +416,7 @@ namespace Game.Tests
 			UserData.SetBestHeight(GameConfig.get.aEvaluationRewardHeight);
 			PlayerPrefs.SetInt("cEvaluationDelayCount", UserData.aPlayCount - 1);
 			_DestroyAll();
-			_Launch();
+			_LaunchToLobby();
 			_RunUntil(() => _Active("Popup_EvaluateV2"));
 			_Click("ButtonRate");
 			Assert.Equal(5, UserData.aEvaluationStar);
@@ -433,7 +437,7 @@ namespace Game.Tests
 		// ---- rules ----
 
 		[Fact]
-		public void UnlockNeedsThePurchaseStateTheBaseRankTheServerAndTheGold()
+		public void UnlockNeedsThePurchaseStateTheBaseRankAndTheServer()
 		{
 			_Lobby();
 			_Click("ButtonCharRight");
@@ -463,16 +467,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TrialOpensAgainTheNextDay()
-		{
-			_Lobby();
-			Assert.True(UserData.CanTrialCharacter());
-			UserData.DoneTrialCharacter();
-			Assert.False(UserData.CanTrialCharacter());
-			Assert.Equal(DateTime.Today.AddDays(1), UserData.OpenTrialCharacterDateTime());
-		}
-
-		[Fact]
 		public void PanelStackClosesFromTheTop()
 		{
 			_Lobby();
@@ -490,17 +484,16 @@ namespace Game.Tests
 
 		// ---- helpers ----
 
-		static void _Launch()
+		static void _LaunchToLobby()
 		{
-			Player.Program.Boot("Launch", new string[0]);
-			Player.Host.Click("StartButton");
+			_Launch();
 			_RunUntil(() => _Scene() == "Lobby" && Manager != null);
 		}
 
 		// The lobby from Launch, its first popups (attendance, mission) closed.
 		static void _Lobby()
 		{
-			_Launch();
+			_LaunchToLobby();
 			_ToLobbyState();
 		}
 
@@ -517,35 +510,5 @@ namespace Game.Tests
 				return lStable >= 10;
 			});
 		}
-
-		static void _Click(string pName)
-		{
-			Assert.True(Player.Host.Click(pName), "no active " + pName);
-			_Run(3);
-		}
-
-		static void _Run(int pFrames) { Engine.RunFrames(pFrames); }
-
-		static string _Scene() { return SceneManager.GetActiveScene().name; }
-
-		static string _Text(string pName)
-		{
-			GameObject lObject = Player.Host.FindActive(pName);
-			Assert.True(lObject != null, "no active " + pName);
-			return lObject.GetComponent<Text>() != null ? lObject.GetComponent<Text>().text : lObject.GetComponent<InputField>().text;
-		}
-
-		static bool _Active(string pName)
-		{
-			GameObject lObject = Player.Host.FindActive(pName);
-			return lObject != null && lObject.activeInHierarchy;
-		}
-
-		static void _RunUntil(Func<bool> pDone)
-		{
-			for (int i = 0; i < 900 && !pDone(); i++) Engine.RunFrame();
-			Assert.True(pDone(), "still in " + _Scene() + (Manager != null ? " / " + Manager.currentState : ""));
-		}
-
 	}
 }

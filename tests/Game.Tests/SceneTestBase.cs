@@ -7,6 +7,7 @@ using GameServer;
 using SelleDor.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -57,6 +58,44 @@ namespace Game.Tests
 			mServer.Start(pPort);
 			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:" + mServer.aPort + "/";
 			return mServer.aPort;
+		}
+
+		// The game from its first scene, the start button tapped (a later launch has none).
+		protected static void _Launch()
+		{
+			Player.Program.Boot("Launch", new string[0]);
+			Player.Host.Click("StartButton");
+		}
+
+		protected static string _Scene() { return SceneManager.GetActiveScene().name; }
+
+		protected static bool _Active(string pName)
+		{
+			GameObject lObject = Player.Host.FindActive(pName);
+			return lObject != null && lObject.activeInHierarchy;
+		}
+
+		protected static void _Run(int pFrames) { Engine.RunFrames(pFrames); }
+
+		// Frames until pDone (at most 30 s of game time).
+		protected static void _RunUntil(Func<bool> pDone)
+		{
+			for (int i = 0; i < 900 && !pDone(); i++) Engine.RunFrame();
+			Assert.True(pDone(), "still in " + _Scene());
+		}
+
+		protected static void _Click(string pName)
+		{
+			Assert.True(Player.Host.Click(pName), "no active " + pName);
+			_Run(3);
+		}
+
+		// The text of a label (uGUI or NGUI) or an input field.
+		protected static string _Text(string pName)
+		{
+			GameObject lObject = Player.Host.FindActive(pName);
+			Assert.True(lObject != null, "no active " + pName);
+			return lObject.GetComponent<Text>()?.text ?? lObject.GetComponent<UILabel>()?.text ?? lObject.GetComponent<InputField>().text;
 		}
 
 		protected static void _DestroyAll()

@@ -25,7 +25,7 @@ namespace Game.Tests
 		public void FirstLaunchOnlineReachesLobbyWithTheServersAccount()
 		{
 			_StartServer();
-			_Launch();
+			Player.Program.Boot("Launch", new string[0]);
 			Assert.Equal("Launch", _Scene());
 			Player.Host.Click("StartButton");
 			Assert.Equal("Launched", PlayerPrefs.GetString("LaunchHistory"));
@@ -43,7 +43,6 @@ namespace Game.Tests
 		public void WithoutServerALocalAccountReachesLobby()
 		{
 			_Launch();
-			Player.Host.Click("StartButton");
 			_RunUntil(() => _Scene() == "Lobby");
 
 			Assert.False(GameManager.main.aNetworkProtocol.aIsConnected);
@@ -56,7 +55,6 @@ namespace Game.Tests
 		{
 			Application.systemLanguage = SystemLanguage.Korean;
 			_Launch();
-			Player.Host.Click("StartButton");
 			_RunUntil(() => _Active("ClauseAgreePopup"));
 			Engine.RunFrames(150);
 			Assert.Equal("Loading", _Scene());
@@ -78,7 +76,6 @@ namespace Game.Tests
 		{
 			PPPlugController.sLocale = "DE";
 			_Launch();
-			Player.Host.Click("StartButton");
 			_RunUntil(() => _Active("GDPRAgreePopup"));
 			Engine.RunFrames(150);
 			Assert.Equal("Loading", _Scene());
@@ -94,7 +91,6 @@ namespace Game.Tests
 		public void BackKeyOnLoadingTogglesTheQuitPopup()
 		{
 			_Launch();
-			Player.Host.Click("StartButton");
 			_RunUntil(() => GameManager.main != null && GameManager.main.gameObject.activeInHierarchy);
 			Player.Program.Command("key Escape");
 			Assert.True(_Active("PopupQuitLoading"));
@@ -108,7 +104,6 @@ namespace Game.Tests
 		{
 			int lPort = _StartServer();
 			_Launch();
-			Player.Host.Click("StartButton");
 			_RunUntil(() => _Scene() == "Lobby");
 
 			mServer.Stop();
@@ -131,7 +126,6 @@ namespace Game.Tests
 			try
 			{
 				_Launch();
-				Player.Host.Click("StartButton");
 				_RunUntil(() => mLog.Contains("[PP] FinishPurchase transaction-9 pay-9"));
 				_RunUntil(() => _Scene() == "Lobby" && GameManager.main.vUserData.CheckIsCharacterUnlocked(JumpCharacterSpecTable.get.FindSpec(2002)));
 			}
@@ -146,7 +140,7 @@ namespace Game.Tests
 				string lPath = mPrefs + lMajor;		// GamePatcher's resource path pointed at a temp text asset
 				File.WriteAllText(lPath + ".txt", lMajor ? "1.0.0.1.0" : "1.0.0.0.1");
 				_DestroyAll();
-				_Launch();
+				Player.Program.Boot("Launch", new string[0]);
 				GamePatcher.main.vPatchVersionPath = lPath;
 				Player.Host.Click("StartButton");
 				Engine.RunFrames(5);
@@ -165,7 +159,6 @@ namespace Game.Tests
 		public void AnalyticsTrackTheSessionTheScreensThePlayCountAndTheDaysPlayed()
 		{
 			_Launch();
-			Player.Host.Click("StartButton");
 			_RunUntil(() => mLog.Contains("[GoogleAnalytics] event User/LoginDay0_0/LoginDay0/1"));		// the lobby's day count
 			Engine.SendToAll("OnApplicationQuit", null);
 			foreach (string lLine in new[] { "session 1.0.0", "event User/NewSession_0/NewSession/1", "screen Lobby", "event InGamePlayCount/InGamePlayCount:_0/InGamePlayCount:/0" })
@@ -188,7 +181,6 @@ namespace Game.Tests
 			int lPort = _StartServer();
 			mServer.Stop();
 			_Launch();
-			Player.Host.Click("StartButton");
 			_RunUntil(() => _Scene() == "Lobby");
 			GameManager lManager = GameManager.main;
 
@@ -215,7 +207,6 @@ namespace Game.Tests
 			PlayerPrefs.SetString("BalanceVersion", "1");
 			PlayerPrefs.SetString("Kept", "x");
 			_Launch();
-			Player.Host.Click("StartButton");
 			_RunUntil(() => _Scene() == "Lobby");
 			Assert.True(PlayerPrefs.HasKey("Kept"));
 
@@ -232,7 +223,6 @@ namespace Game.Tests
 		public void CharacterListEncodesOneDigitPerCharacterNumber()
 		{
 			_Launch();
-			Player.Host.Click("StartButton");
 			_RunUntil(() => _Scene() == "Lobby");
 			GameUserData lUserData = GameManager.main.vUserData;
 			Func<int, JumpCharacterSpec> lSpec = pNo => JumpCharacterSpecTable.get.FindSpec(pNo);
@@ -267,29 +257,7 @@ namespace Game.Tests
 
 		// ---- helpers ----
 
-		static void _Launch()
-		{
-			Player.Program.Boot("Launch", new string[0]);
-		}
-
-		static string _Scene()
-		{
-			return SceneManager.GetActiveScene().name;
-		}
-
-		static bool _Active(string pName)
-		{
-			GameObject lObject = Player.Host.FindActive(pName);
-			return lObject != null && lObject.activeInHierarchy;
-		}
-
-		static void _RunUntil(Func<bool> pDone)
-		{
-			for (int i = 0; i < 900 && !pDone(); i++) Engine.RunFrame();
-			Assert.True(pDone(), "still in " + _Scene());
-		}
-
-		// Everything left by the previous run, kept objects too.
+		// A server's user info reply, as CompareAccount reads it.
 		static Dictionary<string, object> _UserInfo(string pLoginId, string pNewAccount, string pNickname)
 		{
 			Dictionary<string, object> lInfo = new Dictionary<string, object>
