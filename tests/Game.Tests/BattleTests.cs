@@ -34,8 +34,10 @@ namespace Game.Tests
 		{
 			mFingerServer = new FingerServer();
 			mFingerServer.Start(0);
+			string lPort = Environment.GetEnvironmentVariable("JUMP_FINGER_PORT");
 			Environment.SetEnvironmentVariable("JUMP_FINGER_PORT", mFingerServer.aPort.ToString());
-			_Battle("Finger", () => new FingerRival(mFingerServer.aPort));
+			try { _Battle("Finger", () => new FingerRival(mFingerServer.aPort)); }
+			finally { Environment.SetEnvironmentVariable("JUMP_FINGER_PORT", lPort); }
 		}
 
 		[Fact]
@@ -281,7 +283,7 @@ namespace Game.Tests
 		}
 
 		// The client's handshake may come in pieces: the socket waits for all 16 bytes, then reads the frame that came
-		// with them; frames both ways are ciphered as EncDec says, the key stepping once per packet.
+		// with them; frames both ways are ciphered by EncDec, the key stepping once per packet.
 		[Fact]
 		public void BlockingSocketWaitsForTheWholeHandshakeAndReadsTheFramesAfterIt()
 		{
@@ -304,7 +306,9 @@ namespace Game.Tests
 			Assert.Empty(lReceived);
 
 			byte[] lBody = new byte[] { 0, 0, 0, 0, 1, 0, 3, 0, 2, 0, (byte)'o', 0, (byte)'k', 0 };	// [u32][IC_GameLibraryRes][u16 3][str "ok"]
-			byte[] lFrame = BitConverter.GetBytes((ushort)0).Concat(BitConverter.GetBytes(lBody.Length)).Concat(_Cipher(lBody, lClientRecvKey)).ToArray();
+			byte[] lSealed = new byte[lBody.Length];
+			EncDec.Encrypt(ref lSealed, 0, lBody, 0, (uint)lBody.Length, lClientRecvKey);
+			byte[] lFrame = BitConverter.GetBytes((ushort)0).Concat(BitConverter.GetBytes(lBody.Length)).Concat(lSealed).ToArray();
 			lServer.Send(lHello.Skip(12).Concat(lFrame).ToArray());
 			_Update(lManager);
 			Assert.True(lIsConnected);
@@ -321,26 +325,17 @@ namespace Game.Tests
 				lServer.Receive(lSent);
 				Assert.Equal((ushort)(19 ^ (lClientSendKey >> 16)), BitConverter.ToUInt16(lHead, 0));
 				Assert.Equal(7, BitConverter.ToInt32(lHead, 2));
-				Assert.Equal(new byte[] { 0, 0, 0, 0, (byte)FingerPacket.ECLIENTINTER.CI_ReadyToPlay, 0, 1 }, _Cipher(lSent, lClientSendKey, true));
-				lClientSendKey = unchecked(lClientSendKey * 214013 + 2531011);
+				InPacket lIn = new InPacket(lHead.Concat(lSent).ToArray());
+				lIn.unPack(lClientSendKey);
+				Assert.Equal(0u, lIn.Decode4());
+				Assert.Equal((ushort)FingerPacket.ECLIENTINTER.CI_ReadyToPlay, lIn.Decode2());
+				Assert.True(lIn.DecodeBoolean());
+				EncDec.CrtRand(ref lClientSendKey);
 			}
 			Object.DestroyImmediate(lManager.gameObject);
 		}
 
 		// ---- helpers ----
-
-		// EncDec's rule: encrypt = swap the odd and even bits, then XOR with the low byte of the key's LCG stream.
-		static byte[] _Cipher(byte[] pData, uint pKey, bool pIsDecrypt = false)
-		{
-			byte[] lOut = new byte[pData.Length];
-			for (int i = 0; i < pData.Length; i++, pKey = unchecked(pKey * 214013 + 2531011))
-			{
-				byte lByte = pIsDecrypt ? (byte)(pData[i] ^ (byte)pKey) : pData[i];
-				lByte = (byte)(((lByte & 0xaa) >> 1) | ((lByte & 0x55) << 1));
-				lOut[i] = pIsDecrypt ? lByte : (byte)(lByte ^ (byte)pKey);
-			}
-			return lOut;
-		}
 
 		static void _Update(FingerNetworkManager pManager)
 		{

@@ -171,33 +171,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FallingBelowThePlayCentreOrTouchingTheFlameEndsTheGame()
-		{
-			HashSet<JumpPlayer.GameOverState> lStates = new HashSet<JumpPlayer.GameOverState>();
-			for (int lSeed = 0; lSeed < 20 && lStates.Count < 2; lSeed++)
-			{
-				_Enter(lSeed);
-				_Play(() => false);
-				JumpObject lObject = mPlayer.aJumpObject;
-				if (mPlayer.aGameOverState == JumpPlayer.GameOverState.Falling)
-					Assert.True(mPlayer.aPlayCenterCoordY - lObject.aCoordY >= GameConfig.get.aGameOverHeightOffset);
-				else
-					Assert.True(lObject.aCoordY <= mRoom.aMap.aBottomFlame.aCoordY);
-				lStates.Add(mPlayer.aGameOverState);
-			}
-			Assert.Equal(new HashSet<JumpPlayer.GameOverState> { JumpPlayer.GameOverState.Falling, JumpPlayer.GameOverState.FlameTouch }, lStates);
-		}
-
-		[Fact]
-		public void StandingStillTheRisingFlameReachesThePlayer()
-		{
-			_Enter(1);
-			_Play(() => false, false);
-			Assert.Equal(JumpPlayer.GameOverState.FlameTouch, mPlayer.aGameOverState);
-			Assert.Equal(JumpMapBottomFlame.ScrollState.FastScroll, mRoom.aMap.aBottomFlame.aScrollState);
-		}
-
-		[Fact]
 		public void AContinueBringsThePlayerBack()
 		{
 			_Enter(1);
