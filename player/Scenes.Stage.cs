@@ -155,6 +155,9 @@ namespace Player
 			_StageGameOver(Get(lGameOver, "StageUiGameOverPopUp"), lUi);
 			foreach (GameObject lPopUp in new[] { lOption, lTutorial, lContinue, lContinueFail, lGameOver }) lPopUp.SetActive(false);
 			Add(_StageOwn(lUi, "vMissionLabel").gameObject, "TweenAlpha");
+			GameObject lMissionEffect = Child(pUi, "MissionEffectObj");	// the mark of a passed mission, shown by StageUi
+			Set(lUi, "vMissionEffectObj", lMissionEffect);
+			lMissionEffect.SetActive(false);
 		}
 
 		static void _StageGameOver(Component pPopUp, Component pUi)
