@@ -85,6 +85,8 @@ namespace Player
 			Set(Get(lCamera, "StageScrollCamera"), "vMainCamera", lCamera.GetComponent<Camera>());
 			Set(lStageView, "vScrollCamera", Get(lCamera, "StageScrollCamera"));
 			Set(lStageView, "vLayerScrollViewOffsets", new[] { 1.6f, 3.0f });
+			// platform and item views over what the camera sees at the map's depth (z 0): half its view's height there
+			Set(lStageView, "vPlatformScrollViewOffset", -lCamera.transform.localPosition.z * (float)Math.Tan(lCamera.GetComponent<Camera>().fieldOfView * Mathf.Deg2Rad / 2f));
 			foreach (string lFading in new[] { "vPlayerSkillFading", "vOpponentSkillFading" })
 				Set(lStageView, lFading, _StageOwn(Add(Child(lView, lFading.Substring(1)), "StageFading")));
 			foreach (string lShake in new[] { "vGameCameraShakeObject", "vDirectorCameraShakeObject" })
