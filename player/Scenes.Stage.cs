@@ -63,6 +63,7 @@ namespace Player
 			GameObject lStageObject = Obj("Stage", "Stage");
 			Component lStage = _StageOwn(Get(lStageObject, "Stage"));
 			Set(lStage, "vPlayMode", pPlayMode);
+			if (pPlayMode == "Single") Set(lStage, "vMinContinueRecordHeight", 100);	// for the data's scale: well-played runs reach 100-350 m (no continue in a battle)
 			GameObject lBackground = Child(lStageObject, "Background");
 			Child(lBackground, "Quad2", "MeshRenderer");
 			Set(lStage, "vEnableOnStartObjects", new[] { lBackground });

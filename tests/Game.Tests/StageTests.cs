@@ -157,9 +157,8 @@ namespace Game.Tests
 		[Fact]
 		public void AnUnpaidContinueEndsWithTheResultPopUp()
 		{
-			_Boot(3);
-			_Stage().vMinContinueRecordHeight = 10;
-			Assert.True(_Play(() => _Active("ContinuePopUp") || _Active("GameOverPopUp")));
+			_Boot(11);
+			Assert.True(_Play(() => _Active("ContinuePopUp") || _Active("GameOverPopUp"), true, _Stage().vMinContinueRecordHeight));
 			Assert.True(_Active("ContinuePopUp"));
 			Player.Host.Click("ButtonContinue");
 			Assert.True(_Active("ContinueFailPopUp"));
@@ -173,10 +172,11 @@ namespace Game.Tests
 		[Fact]
 		public void APaidContinueBringsThePlayerBackOnce()
 		{
-			_BootOnline(3);
-			_Stage().vMinContinueRecordHeight = 10;
+			_BootOnline(11);
 			PPPlugController.sPurchaseResult = "0";
-			Assert.True(_Play(() => _Active("ContinuePopUp") || _Active("GameOverPopUp")));
+			Assert.True(_Play(() => _Active("ContinuePopUp") || _Active("GameOverPopUp"), true, _Stage().vMinContinueRecordHeight));
+			Engine.RunFrame();
+			Assert.Equal("$ 0.99", _Label("LabelPrice"));
 			Player.Host.Click("ButtonContinue");
 			Assert.True(_Play(() => _Stage().aIsContinue, false));
 			Assert.False(_Active("PopUpPanel"));
@@ -266,8 +266,9 @@ namespace Game.Tests
 			}
 		}
 
-		// Frames until pUntil (at most about two minutes); with pIsJumping the simple player plays.
-		static bool _Play(Func<bool> pUntil, bool pIsJumping = true)
+		// Frames until pUntil (at most about two minutes); with pIsJumping the simple player plays, or with pWellUntilHeight
+		// a player who plays well, up to that record height, then stands still.
+		static bool _Play(Func<bool> pUntil, bool pIsJumping = true, int pWellUntilHeight = 0)
 		{
 			for (int i = 0; i < 4000 && !pUntil(); i++)
 			{
@@ -277,10 +278,13 @@ namespace Game.Tests
 				{
 					JumpObject lObject = lPlayer.aJumpObject;
 					JumpMapPlatform lNext = lStage.aJumpRoom.aMap.aPlatformList[lObject.aBottomPlatform.aIdx + 1];
-					if (lObject.aIsBottomLanding && lObject.aJumpState == JumpObject.JumpState.None && !lObject.aIsHoldingMove
-						&& Math.Abs(lObject.aCoordX + lObject.aVelocityX * 55 / 100 - lNext.aCenterX) < lNext.aHalfWidth - 150)
+					int lChargeFrames = !lObject.aIsBottomLanding || lObject.aJumpState != JumpObject.JumpState.None || lObject.aIsHoldingMove ? 0
+						: pWellUntilHeight > 0 ? (lPlayer.aRecordHeight < pWellUntilHeight ? _WellChargeFrames(lStage.aJumpRoom.aMap, lObject) : 0)
+						: Math.Abs(lObject.aCoordX + lObject.aVelocityX * 55 / 100 - lNext.aCenterX) < lNext.aHalfWidth - 150 ? 2 : 0;
+					if (lChargeFrames > 0)
 					{
 						Player.Host.Press(true);
+						Engine.RunFrames(lChargeFrames - 2);
 						Player.Host.Press(false);
 						continue;
 					}
@@ -288,6 +292,50 @@ namespace Game.Tests
 				Engine.RunFrame();
 			}
 			return pUntil();
+		}
+
+		// The player who plays well takes, now or some frames later, the charge whose jump comes down highest: its frames
+		// when that is now, 0 while it waits.
+		static int _WellChargeFrames(JumpMap pMap, JumpObject pObject)
+		{
+			int lWait = 0, lCharge = 0, lBestY = int.MinValue;
+			bool lIsLater = false;
+			for (int lWaitFrames = 0; lWaitFrames < 20; lWaitFrames += 3)
+				for (int lChargeFrames = 2; lChargeFrames < 33; lChargeFrames += 3)
+				{
+					int lY = _LandingHeight(pMap, pObject, lWaitFrames, lChargeFrames);
+					lIsLater |= lWaitFrames > 0 && lY > int.MinValue;
+					if (lY > lBestY) { lBestY = lY; lWait = lWaitFrames; lCharge = lChargeFrames; }
+				}
+			return lBestY == int.MinValue || lWait > 0 || (lBestY <= pObject.aCoordY && lIsLater) ? 0 : lCharge;
+		}
+
+		// The height of the platform that a jump comes down on after pWait frames standing and pCharge frames of charge;
+		// int.MinValue if it walks off before, or comes down near an edge, on a moving platform or far below its top.
+		static int _LandingHeight(JumpMap pMap, JumpObject pObject, int pWait, int pCharge)
+		{
+			JumpCharacterSpec lSpec = pObject.aCharacterSpec;
+			JumpMapPlatform lOn = pObject.aBottomPlatform;
+			bool lIsSpring = lOn.aType == JumpMapPlatformType.Spring;
+			int lX = pObject.aCoordX, lY = pObject.aCoordY, lTop = lY, lSpeedX = pObject.aVelocityX, lHalf = lSpec.aColliderHalfWidth;
+			int lVy = (lIsSpring ? lSpec.aSpringJumpSpeedMin : lSpec.aNormalJumpSpeedMin) + (lIsSpring ? lSpec.aSpringJumpSpeedMax : lSpec.aNormalJumpSpeedMax) * Math.Min(100, (pCharge - 1) * 10 / 3) / 100;
+			lVy = (lVy + pObject.aPassiveJumpSpeedAdd) * (lIsSpring ? pObject.aSpringJumpBonusPercent : 100) / 100 * lOn.aJumpBonusPercent / 100;
+			for (int f = 0; f < 240 && lY > pObject.aCoordY - 5000; f++)
+			{
+				int lLastY = lY;
+				bool lIsStanding = f < pWait + pCharge;
+				if (!lIsStanding) { lVy += pMap.aGravityAccel * pObject.aMass / 30000; lY += lVy / 30; lTop = Math.Max(lTop, lY); }
+				lX += lSpeedX * (lIsStanding ? lOn.aMoveBonusPercent : 100) / 3000;
+				if (lX > lSpec.aMoveMaxX || lX < lSpec.aMoveMinX) { lSpeedX = -lSpeedX; lX += 2 * lSpeedX / 30; }
+				if (lIsStanding && Math.Abs(lX - lOn.aCenterX) > lOn.aHalfWidth + lHalf - 100) return int.MinValue;
+				for (int i = Math.Max(0, lOn.aIdx - 5); i < Math.Min(pMap.aPlatformList.Count, lOn.aIdx + 15); i++)
+				{
+					JumpMapPlatform lPlatform = pMap.aPlatformList[i];
+					if (lVy >= 0 || Math.Abs(lX - lPlatform.aCenterX) > lPlatform.aHalfWidth + lHalf + 150 || lPlatform.aHeightY > lLastY || lPlatform.aHeightY <= lY) continue;
+					return Math.Abs(lX - lPlatform.aCenterX) < lPlatform.aHalfWidth + lHalf - 150 && !lPlatform.aIsMoving && lTop - lPlatform.aHeightY < 2600 ? lPlatform.aHeightY : int.MinValue;
+				}
+			}
+			return int.MinValue;
 		}
 
 		static bool _Active(string pName) { return Player.Host.FindActive(pName) != null; }
