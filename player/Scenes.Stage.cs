@@ -63,6 +63,7 @@ namespace Player
 			GameObject lStageObject = Obj("Stage", "Stage");
 			Component lStage = _StageOwn(Get(lStageObject, "Stage"));
 			Set(lStage, "vPlayMode", pPlayMode);
+			if (pPlayMode == "Single") Set(lStage, "vMinContinueRecordHeight", 100);	// for the data's scale: well-played runs reach 100-350 m (no continue in a battle)
 			GameObject lBackground = Child(lStageObject, "Background");
 			Child(lBackground, "Quad2", "MeshRenderer");
 			Set(lStage, "vEnableOnStartObjects", new[] { lBackground });
@@ -85,6 +86,8 @@ namespace Player
 			Set(Get(lCamera, "StageScrollCamera"), "vMainCamera", lCamera.GetComponent<Camera>());
 			Set(lStageView, "vScrollCamera", Get(lCamera, "StageScrollCamera"));
 			Set(lStageView, "vLayerScrollViewOffsets", new[] { 1.6f, 3.0f });
+			// platform and item views over what the camera sees at the map's depth (z 0): half its view's height there
+			Set(lStageView, "vPlatformScrollViewOffset", -lCamera.transform.localPosition.z * (float)Math.Tan(lCamera.GetComponent<Camera>().fieldOfView * Mathf.Deg2Rad / 2f));
 			foreach (string lFading in new[] { "vPlayerSkillFading", "vOpponentSkillFading" })
 				Set(lStageView, lFading, _StageOwn(Add(Child(lView, lFading.Substring(1)), "StageFading")));
 			foreach (string lShake in new[] { "vGameCameraShakeObject", "vDirectorCameraShakeObject" })
@@ -155,6 +158,9 @@ namespace Player
 			_StageGameOver(Get(lGameOver, "StageUiGameOverPopUp"), lUi);
 			foreach (GameObject lPopUp in new[] { lOption, lTutorial, lContinue, lContinueFail, lGameOver }) lPopUp.SetActive(false);
 			Add(_StageOwn(lUi, "vMissionLabel").gameObject, "TweenAlpha");
+			GameObject lMissionEffect = Child(pUi, "MissionEffectObj");	// the mark of a passed mission, shown by StageUi
+			Set(lUi, "vMissionEffectObj", lMissionEffect);
+			lMissionEffect.SetActive(false);
 		}
 
 		static void _StageGameOver(Component pPopUp, Component pUi)
