@@ -4,14 +4,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace GameServer
 {
-	public class FingerServer
+	public class FingerServer : LoopbackTcpServer
 	{
 		// FingerPacket.ECLIENTINTER ids = StageFingerProtocol.GamePacketType sub-types; EINTERCLIENT.IC_GameLibraryRes = 1
 		const ushort cEnterRoom = 1, cReadyToPlay = 2, cPlayGame = 3, cGameLibraryRes = 1;
@@ -35,44 +33,12 @@ namespace GameServer
 
 		readonly List<Client> mClients = new List<Client>();
 		readonly object mLock = new object();
-		TcpListener mListener;
 		Room mOpenRoom;
 		uint mLastCsn;
 		int mRoomCount;
 
-		public int aPort { get; private set; }
-
-		public void Start(int pPort)
+		protected override void _Serve(TcpClient pTcp)
 		{
-			mListener = new TcpListener(IPAddress.Loopback, pPort);
-			mListener.Start();
-			aPort = ((IPEndPoint)mListener.LocalEndpoint).Port;
-			Task.Run(_Accept);
-		}
-
-		public void Stop()
-		{
-			mListener.Stop();
-			lock (mLock)
-			{
-				foreach (Client lClient in mClients.ToArray()) { lClient.vTcp.Close(); }
-			}
-		}
-
-		async Task _Accept()
-		{
-			while (true)
-			{
-				TcpClient lTcp;
-				try { lTcp = await mListener.AcceptTcpClientAsync(); }
-				catch (Exception) { return; }
-				_ = Task.Run(() => _Serve(lTcp));
-			}
-		}
-
-		void _Serve(TcpClient pTcp)
-		{
-			pTcp.NoDelay = true;
 			Client lClient = new Client { vTcp = pTcp, vStream = pTcp.GetStream(), vSendKey = (uint)Random.Shared.Next(), vRecvKey = (uint)Random.Shared.Next() };
 			lock (mLock)
 			{
@@ -104,7 +70,6 @@ namespace GameServer
 				mClients.Remove(lClient);
 				if (lClient.vRoom != null && lClient.vRoom == mOpenRoom) { mOpenRoom = null; }
 			}
-			pTcp.Close();
 			Console.WriteLine("FINGER close csn=" + lClient.vCsn);
 		}
 

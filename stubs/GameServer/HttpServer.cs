@@ -8,15 +8,13 @@ using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
-using System.Threading.Tasks;
 using System.Web;
 
 namespace GameServer
 {
-	public class HttpServer
+	public class HttpServer : LoopbackHttpServer
 	{
 		public const string cSessionCookie = "JUMPSID";
 		public const string cOk = "0", cNotLoggedIn = "101", cUnknownRequest = "102", cNotEnoughGold = "103", cBadReceipt = "105", cUsedReceipt = "106";
@@ -35,48 +33,8 @@ namespace GameServer
 		readonly Dictionary<string, User> mUsers = new Dictionary<string, User>();
 		readonly Dictionary<string, User> mSessions = new Dictionary<string, User>();
 		readonly HashSet<string> mReceipts = new HashSet<string>();
-		readonly object mLock = new object();
-		HttpListener mListener;
 
-		public int aPort { get; private set; }
-
-		public void Start(int pPort)
-		{
-			if (pPort == 0)
-			{
-				TcpListener lProbe = new TcpListener(IPAddress.Loopback, 0);
-				lProbe.Start();
-				pPort = ((IPEndPoint)lProbe.LocalEndpoint).Port;
-				lProbe.Stop();
-			}
-			aPort = pPort;
-			mListener = new HttpListener();
-			mListener.Prefixes.Add("http://127.0.0.1:" + aPort + "/");
-			mListener.Start();
-			Task.Run(_Loop);
-		}
-
-		public void Stop()
-		{
-			mListener.Close();
-		}
-
-		async Task _Loop()
-		{
-			while (mListener.IsListening)
-			{
-				HttpListenerContext lContext;
-				try { lContext = await mListener.GetContextAsync(); }
-				catch (Exception) { return; }
-				lock (mLock)
-				{
-					try { _Serve(lContext); }
-					catch (Exception lEx) { Console.WriteLine("HTTP error " + lEx.Message); lContext.Response.Abort(); }
-				}
-			}
-		}
-
-		void _Serve(HttpListenerContext pContext)
+		protected override void _Serve(HttpListenerContext pContext)
 		{
 			string lBody = new StreamReader(pContext.Request.InputStream, Encoding.UTF8).ReadToEnd();
 			NameValueCollection lForm = HttpUtility.ParseQueryString(lBody);

@@ -7,13 +7,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
 
 namespace GameServer
 {
-	public class PhotonServer
+	public class PhotonServer : LoopbackTcpServer
 	{
 		class Peer
 		{
@@ -29,51 +27,14 @@ namespace GameServer
 			public List<Peer> vPlayers = new List<Peer>();
 		}
 
-		readonly List<Peer> mPeers = new List<Peer>();
 		readonly List<Room> mRooms = new List<Room>();
 		readonly object mLock = new object();
-		TcpListener mListener;
 		int mLastId, mRoomCount;
 
-		public int aPort { get; private set; }
-
-		public void Start(int pPort)
+		protected override void _Serve(TcpClient pTcp)
 		{
-			mListener = new TcpListener(IPAddress.Loopback, pPort);
-			mListener.Start();
-			aPort = ((IPEndPoint)mListener.LocalEndpoint).Port;
-			Task.Run(_Accept);
-		}
-
-		public void Stop()
-		{
-			mListener.Stop();
-			lock (mLock)
-			{
-				foreach (Peer lPeer in mPeers.ToArray()) { lPeer.vTcp.Close(); }
-			}
-		}
-
-		async Task _Accept()
-		{
-			while (true)
-			{
-				TcpClient lTcp;
-				try { lTcp = await mListener.AcceptTcpClientAsync(); }
-				catch (Exception) { return; }
-				_ = Task.Run(() => _Serve(lTcp));
-			}
-		}
-
-		void _Serve(TcpClient pTcp)
-		{
-			pTcp.NoDelay = true;
 			Peer lPeer = new Peer { vTcp = pTcp };
-			lock (mLock)
-			{
-				lPeer.vId = ++mLastId;
-				mPeers.Add(lPeer);
-			}
+			lock (mLock) { lPeer.vId = ++mLastId; }
 			Console.WriteLine("PHOTON connect id=" + lPeer.vId);
 			try
 			{
@@ -89,7 +50,6 @@ namespace GameServer
 			catch (Exception) { }
 			lock (mLock)
 			{
-				mPeers.Remove(lPeer);
 				Room lRoom = lPeer.vRoom;
 				if (lRoom != null)
 				{
@@ -98,7 +58,6 @@ namespace GameServer
 					foreach (Peer lOther in lRoom.vPlayers) { _Send(lOther, w => { w.Write((byte)4); w.Write(lPeer.vId); }); }
 				}
 			}
-			pTcp.Close();
 			Console.WriteLine("PHOTON close id=" + lPeer.vId);
 		}
 
