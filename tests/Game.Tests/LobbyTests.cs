@@ -246,7 +246,12 @@ namespace Game.Tests
 			Assert.Equal(lGold + GameConfig.get.aJumpArenaBannerReward, UserData.aGold);
 			_ToLobbyState();
 			_Click("ButtonMoreGame");
+			Assert.Equal(LobbyManager.UiState.moreGameView, Manager.currentState);
 			Assert.Equal(3, Manager.moreGameList.Count);
+			_Click("moreGameView/Content/MoreGamePanel(Clone)/ButtonLink");
+			Assert.Equal(GameManager.main.vMoreGame.aJumpArenaBannerUrl, Application.sOpenedUrls.Last());
+			_Click("moreGameView/ButtonClose");
+			Assert.Equal(LobbyManager.UiState.Lobby, Manager.currentState);
 		}
 
 		[Fact]
@@ -393,19 +398,6 @@ namespace Game.Tests
 				Assert.Contains("[Social] Authenticate: not signed in", mLog.Skip(lLogged));		// asked, refused: no list shown
 				Assert.DoesNotContain(mLog.Skip(lLogged), l => l.StartsWith("[Social] Show"));
 			}
-			Assert.Equal(LobbyManager.UiState.Lobby, Manager.currentState);
-		}
-
-		[Fact]
-		public void MoreGamesListOpensTheGamesPage()
-		{
-			_Lobby();
-			_Click("ButtonMoreGame");
-			Assert.Equal(LobbyManager.UiState.moreGameView, Manager.currentState);
-			Assert.Single(Manager.moreGameList);
-			_Click("moreGameView/Content/MoreGamePanel(Clone)/ButtonLink");
-			Assert.Equal(GameManager.main.vMoreGame.aJumpArenaBannerUrl, Application.sOpenedUrls.Last());
-			_Click("moreGameView/ButtonClose");
 			Assert.Equal(LobbyManager.UiState.Lobby, Manager.currentState);
 		}
 

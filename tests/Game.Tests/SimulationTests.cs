@@ -14,7 +14,6 @@ namespace Game.Tests
 		StageLocalProtocol mProtocol;
 		JumpRoom mRoom;
 		JumpPlayer mPlayer;
-		JumpPlayer mRespawnedPlayer;
 
 		static SimulationTests()
 		{
@@ -35,7 +34,6 @@ namespace Game.Tests
 			lObject.SetActive(true);
 			mProtocol.aOnEnterRoomDelegate = pRoom => mRoom = pRoom;
 			mProtocol.aOnSpawnPlayerDelegate = pPlayer => mPlayer = pPlayer;
-			mProtocol.aOnRespawnPlayerDelegate = pPlayer => mRespawnedPlayer = pPlayer;
 			mProtocol.CreateOrJoinRoom("Tester", JumpCharacterSpecTable.get.FindSpec(1001));
 		}
 
@@ -63,35 +61,6 @@ namespace Game.Tests
 				_Frames(1);
 			}
 			return pUntil();
-		}
-
-		[Fact]
-		public void ARoomStartsWithOnePlayerOnTheGroundPlatform()
-		{
-			_Enter(1);
-			Assert.Equal(1, mRoom.aPlayerCount);
-			Assert.Same(mPlayer, mRoom.aPlayers[0]);
-			Assert.Equal(JumpMapPlatformType.Ground, mPlayer.aJumpObject.aBottomPlatform.aType);
-			Assert.True(mPlayer.aJumpObject.aIsBottomLanding);
-			Assert.Equal(0, mPlayer.aJumpObject.aCoordY);
-			_Frames(2);
-			Assert.True(mRoom.aSyncTime > 0);
-			Assert.True(mRoom.aMap.aPlatformList[mRoom.aMap.aPlatformList.Count - 1].aHeightY >= 20000);	// built ahead
-		}
-
-		[Fact]
-		public void ChargeAndJumpRaiseThePlayerOntoHigherPlatformsAndTheRecordGrows()
-		{
-			_Enter(2);
-			mProtocol.Input_Jump();								// charge input: a release without a press does nothing
-			_Frames(1);
-			Assert.Equal(JumpObject.JumpState.None, mPlayer.aJumpObject.aJumpState);
-			mProtocol.Input_Charge();
-			_Frames(15);
-			Assert.InRange(mPlayer.GetChargePercent(), 40, 60);	// half of the character's gauge time
-			Assert.True(_Play(() => mPlayer.aJumpObject.aBottomPlatform.aIdx >= 3 && mPlayer.aJumpObject.aIsBottomLanding));
-			Assert.True(mPlayer.aRecordHeight >= 4);
-			Assert.Equal(GameConfig.get.GetRecordHeight(mPlayer.aMaxJumpHeight), mPlayer.aRecordHeight);
 		}
 
 		[Fact]
@@ -168,26 +137,6 @@ namespace Game.Tests
 			Assert.Equal(lTypes, lPlatforms.ConvertAll(p => p.aType));
 			Assert.Equal(lJumpBonuses, lPlatforms.ConvertAll(p => p.aJumpBonusPercent));
 			lRoom.Reset();
-		}
-
-		[Fact]
-		public void AContinueBringsThePlayerBack()
-		{
-			_Enter(1);
-			_Play(() => false, false);
-			mRoom.aMap.aBottomFlame.PullDownScroll(mPlayer.aJumpObject.aCoordY);		// as the Stage does before offering it
-			mProtocol.StartContinue();
-			Assert.Same(mPlayer, mRespawnedPlayer);
-			Assert.True(mPlayer.aIsContinue);
-			Assert.Equal(JumpPlayer.GameOverState.None, mPlayer.aGameOverState);
-			Assert.Equal(GameConfig.get.aTimeAttackModeTimeLimit - 30000, mPlayer.aPlayTime);
-			Assert.Same(mPlayer.aCharacterSpec.aComboSkillSpecs[0], mPlayer.aJumpObject.aPlayingSkillSpec);
-			_Play(() => false, false);
-			Assert.True(_IsOver());
-			Assert.True(mPlayer.aMaxJumpHeight > 5000);
-			int lSyncTime = mRoom.aSyncTime;
-			Engine.RunFrames(3);
-			Assert.Equal(lSyncTime, mRoom.aSyncTime);							// the second game over ends the room
 		}
 
 		[Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
@@ -7,7 +6,6 @@ using FyberPlugin;
 using GameServer;
 using SelleDor.Unity;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -43,9 +41,9 @@ namespace Game.Tests
 			_Boot();
 			JumpPlayer lPlayer = _Player();
 			Assert.True(_Play(() => lPlayer.aComboCount >= 3));
-			Assert.Equal(lPlayer.aRecordHeight + "M", _Label("CurrentHeightLabel"));
-			Assert.Equal(lPlayer.aRewardGold.ToString(), _Label("GoldLabel"));
-			Assert.Equal(lPlayer.aComboCount.ToString(), _Label("ComboACountLabel"));
+			Assert.Equal(lPlayer.aRecordHeight + "M", _Text("CurrentHeightLabel"));
+			Assert.Equal(lPlayer.aRewardGold.ToString(), _Text("GoldLabel"));
+			Assert.Equal(lPlayer.aComboCount.ToString(), _Text("ComboACountLabel"));
 			Assert.True(lPlayer.aRecordHeight > 0 && lPlayer.aRewardGold > 0);
 
 			Assert.True(_Play(() => _Active("TouchInputPanel")));		// a combo skill's cast opens its touch window: two taps, two jumps
@@ -53,22 +51,23 @@ namespace Game.Tests
 			Assert.True(_Play(() => !_Active("TouchInputPanel") && _Stage().aControlPlayer.aJumpUpCount == 2, false));
 		}
 
+		// Standing still the rising flame reaches the player; missing a platform, the fall below the play centre ends it.
 		[Fact]
-		public void StandingStillTheRisingFlameEndsTheGame()
+		public void TheRisingFlameOrAFallEndsTheGame()
 		{
 			_Boot();
 			Assert.True(_Play(() => _Active("GameOverPopUp"), false));
+			JumpMapBottomFlame lFlame = _Stage().aJumpRoom.aMap.aBottomFlame;
 			Assert.Equal(JumpPlayer.GameOverState.FlameTouch, _Player().aGameOverState);
-		}
-
-		[Fact]
-		public void MissingAPlatformEndsTheGameByFalling()
-		{
+			Assert.True(_Player().aJumpObject.aCoordY <= lFlame.aCoordY);
+			Assert.Equal(JumpMapBottomFlame.ScrollState.FastScroll, lFlame.aScrollState);
 			for (int lSeed = 0; lSeed < 10; lSeed++)
 			{
 				_Boot(lSeed);
 				Assert.True(_Play(() => _Active("GameOverPopUp")));
-				if (_Player().aGameOverState == JumpPlayer.GameOverState.Falling) return;
+				if (_Player().aGameOverState != JumpPlayer.GameOverState.Falling) continue;
+				Assert.True(_Player().aPlayCenterCoordY - _Player().aJumpObject.aCoordY >= GameConfig.get.aGameOverHeightOffset);
+				return;
 			}
 			Assert.Fail("no run ended by falling");
 		}
@@ -85,7 +84,7 @@ namespace Game.Tests
 				Assert.Equal(GameMode.TimeAttack, GameManager.main.aGameMode);
 				Assert.True(_Play(() => _Active("GameOverPopUp")));
 				Assert.Equal(JumpPlayer.GameOverState.TimeUp, _Player().aGameOverState);
-				Assert.Equal("000:00", _Label("LapTimeLabel"));
+				Assert.Equal("000:00", _Text("LapTimeLabel"));
 			}
 			finally { lLimit.SetValue(GameConfig.get, lTimeLimit); }
 		}
@@ -102,8 +101,8 @@ namespace Game.Tests
 			Assert.Equal(1, lUser.aPlayCount);
 			Assert.Equal(lGold + lPlayer.aRewardGold, lUser.aGold);
 			Assert.Equal(lPlayer.aRecordHeight, lUser.aPlayerRecord.aBestHeight);
-			Assert.Equal(lPlayer.aRecordHeight + "M", _Label("RecordHeightLabel"));
-			Assert.Equal(lPlayer.aRewardGold.ToString(), _Label("RewardGoldLabel"));
+			Assert.Equal(lPlayer.aRecordHeight + "M", _Text("RecordHeightLabel"));
+			Assert.Equal(lPlayer.aRewardGold.ToString(), _Text("RewardGoldLabel"));
 			Assert.Equal(GameManager.main.aRankingDataTable.aPlayerData.aRanking, lUser.aRanking);
 			JsonElement lServer = _ServerUserInfo();
 			Assert.Equal("1", lServer.GetProperty("PLAY_COUNT").GetString());
@@ -123,7 +122,7 @@ namespace Game.Tests
 				int lGold = GameManager.main.vUserData.aGold + GameMissionSimulator.get.GetRewardGold();
 				Assert.True(_Play(() => _Active("MissionResultPopUp")));
 				Assert.True(_Player().aRecordHeight > 8);
-				Assert.Equal(lTarget.aNickName, _Label("TargetName"));
+				Assert.Equal(lTarget.aNickName, _Text("TargetName"));
 				Assert.Equal(lGold + _Player().aRewardGold, GameManager.main.vUserData.aGold);
 				Player.Host.Click("MissionResultOkButton");
 				Assert.True(_Active("NextMissionPopUp"));
@@ -151,7 +150,7 @@ namespace Game.Tests
 		{
 			_BootOnline();
 			Assert.True(_Play(() => _Active("FaceBookPheedButton")));		// the first login's reward is offered
-			Assert.Equal("+" + GameManager.main.vGameFaceBook.vPPFFaceBook.GetFirstLoginReward(), _Label("FaceBookPheedRewardLabel"));
+			Assert.Equal("+" + GameManager.main.vGameFaceBook.vPPFFaceBook.GetFirstLoginReward(), _Text("FaceBookPheedRewardLabel"));
 			Player.Host.Click("FaceBookPheedButton");
 			Assert.True(_Active("PopupFaceBookAlert"));
 			Player.Host.Click("FaceBookAlertCloseButton");
@@ -162,11 +161,11 @@ namespace Game.Tests
 		public void AnUnpaidContinueEndsWithTheResultPopUp()
 		{
 			_Boot(11);
-			Assert.True(_Play(() => _Active("ContinuePopUp") || _Active("GameOverPopUp"), true, _Stage().vMinContinueRecordHeight));
+			Assert.True(_Play(() => _Active("ContinuePopUp") || _Active("GameOverPopUp"), true, cWellPlayedSeed11));
 			Assert.True(_Active("ContinuePopUp"));
 			Player.Host.Click("ButtonContinue");
 			Assert.True(_Active("ContinueFailPopUp"));
-			Assert.Equal(LocalizingTable.get.GetLocalizingText("ContinueFail_Content"), _Label("LabelFail"));
+			Assert.Equal(LocalizingTable.get.GetLocalizingText("ContinueFail_Content"), _Text("LabelFail"));
 			Player.Host.Click("ButtonConfirm");
 			Engine.RunFrames(3);
 			Assert.True(_Active("GameOverPopUp"));
@@ -178,12 +177,14 @@ namespace Game.Tests
 		{
 			_BootOnline(11);
 			PPPlugController.sPurchaseResult = "0";
-			Assert.True(_Play(() => _Active("ContinuePopUp") || _Active("GameOverPopUp"), true, _Stage().vMinContinueRecordHeight));
+			Assert.True(_Play(() => _Active("ContinuePopUp") || _Active("GameOverPopUp"), true, cWellPlayedSeed11));
 			Engine.RunFrame();
-			Assert.Equal("$ 0.99", _Label("LabelPrice"));
+			Assert.Equal("$ 0.99", _Text("LabelPrice"));
 			Player.Host.Click("ButtonContinue");
 			Assert.True(_Play(() => _Stage().aIsContinue, false));
 			Assert.False(_Active("PopUpPanel"));
+			Assert.Equal(GameConfig.get.aTimeAttackModeTimeLimit - 30000, _Player().aPlayTime);		// back with 30 s and the first combo skill
+			Assert.Same(_Player().aCharacterSpec.aComboSkillSpecs[0], _Player().aJumpObject.aPlayingSkillSpec);
 			Assert.Equal(JumpPlayer.GameOverState.None, _Player().aGameOverState);
 			Assert.Contains(mLog, l => l.StartsWith("[PP] FinishPurchase"));
 			Assert.True(_Play(() => _Active("GameOverPopUp") || _Active("ContinuePopUp")));
@@ -219,10 +220,13 @@ namespace Game.Tests
 			Assert.Equal(0, _Player().aRecordHeight);
 			Assert.True(_Play(() => _Active("GameOverPopUp")));
 			Player.Host.Click("GameOverLobbyButton");
-			Assert.True(_Play(() => SceneManager.GetActiveScene().name == "Lobby", false));
+			Assert.True(_Play(() => _Scene() == "Lobby", false));
 		}
 
 		// ---- helpers ----
+
+		// A run on the map of seed 11 played well (each jump's landing as high as it can be, found by a planner) past 100 m.
+		static readonly int[] cWellPlayedSeed11 = { 66, 32, 0, 17, 0, 32, 7, 2, 0, 32, 0, 29, 0, 14, 6, 32, 0, 17, 34, 2, 0, 32, 5, 2, 0, 17, 0, 14, 0, 20, 0, 26, 0, 2, 8, 20, 0, 26, 0, 20, 0, 2 };
 
 		static Stage _Stage() { return Object.FindObjectOfType<Stage>(); }
 		static JumpPlayer _Player() { return _Stage().aControlPlayer.aJumpPlayer; }
@@ -241,15 +245,12 @@ namespace Game.Tests
 		// lobby's start button.
 		void _BootOnline(int pSeed = 1)
 		{
-			mServer = new HttpServer();
-			mServer.Start(0);
-			Player.Scenes.sLocalServerUrl = "http://127.0.0.1:" + mServer.aPort + "/";
-			Player.Program.Boot("Launch", new string[0]);
-			Player.Host.Click("StartButton");
-			for (int i = 0; i < 1500 && SceneManager.GetActiveScene().name != "Stage"; i++)
+			_StartServer();
+			_Launch();
+			for (int i = 0; i < 1500 && _Scene() != "Stage"; i++)
 			{
 				foreach (string lButton in new[] { "Popup_Attendance/ButtonClose", "Popup_Mission/ButtonClose", "GameStart" })
-					if (i % 30 == 29 && SceneManager.GetActiveScene().name == "Lobby" && _Active(lButton)) Player.Host.Click(lButton);
+					if (i % 30 == 29 && _Scene() == "Lobby" && _Active(lButton)) Player.Host.Click(lButton);
 				Engine.RunFrame();
 			}
 			_StartRun(pSeed, true);
@@ -270,10 +271,11 @@ namespace Game.Tests
 			}
 		}
 
-		// Frames until pUntil (at most about two minutes); with pIsJumping the simple player plays, or with pWellUntilHeight
-		// a player who plays well, up to that record height, then stands still.
-		static bool _Play(Func<bool> pUntil, bool pIsJumping = true, int pWellUntilHeight = 0)
+		// Frames until pUntil (at most about two minutes); with pIsJumping the simple player plays, or with pInputs a player
+		// who plays well: per jump, the frames it stands, then the frames it charges.
+		static bool _Play(Func<bool> pUntil, bool pIsJumping = true, int[] pInputs = null)
 		{
+			int lJump = 0, lStood = 0;
 			for (int i = 0; i < 4000 && !pUntil(); i++)
 			{
 				Stage lStage = _Stage();
@@ -283,10 +285,12 @@ namespace Game.Tests
 					JumpObject lObject = lPlayer.aJumpObject;
 					JumpMapPlatform lNext = lStage.aJumpRoom.aMap.aPlatformList[lObject.aBottomPlatform.aIdx + 1];
 					int lChargeFrames = !lObject.aIsBottomLanding || lObject.aJumpState != JumpObject.JumpState.None || lObject.aIsHoldingMove ? 0
-						: pWellUntilHeight > 0 ? (lPlayer.aRecordHeight < pWellUntilHeight ? _WellChargeFrames(lStage.aJumpRoom.aMap, lObject) : 0)
+						: pInputs != null ? (lJump < pInputs.Length && lStood++ == pInputs[lJump] ? pInputs[lJump + 1] : 0)
 						: Math.Abs(lObject.aCoordX + lObject.aVelocityX * 55 / 100 - lNext.aCenterX) < lNext.aHalfWidth - 150 ? 2 : 0;
 					if (lChargeFrames > 0)
 					{
+						lJump += 2;
+						lStood = 0;
 						Player.Host.Press(true);
 						Engine.RunFrames(lChargeFrames - 2);
 						Player.Host.Press(false);
@@ -297,54 +301,6 @@ namespace Game.Tests
 			}
 			return pUntil();
 		}
-
-		// The player who plays well takes, now or some frames later, the charge whose jump comes down highest: its frames
-		// when that is now, 0 while it waits.
-		static int _WellChargeFrames(JumpMap pMap, JumpObject pObject)
-		{
-			int lWait = 0, lCharge = 0, lBestY = int.MinValue;
-			bool lIsLater = false;
-			for (int lWaitFrames = 0; lWaitFrames < 20; lWaitFrames += 3)
-				for (int lChargeFrames = 2; lChargeFrames < 33; lChargeFrames += 3)
-				{
-					int lY = _LandingHeight(pMap, pObject, lWaitFrames, lChargeFrames);
-					lIsLater |= lWaitFrames > 0 && lY > int.MinValue;
-					if (lY > lBestY) { lBestY = lY; lWait = lWaitFrames; lCharge = lChargeFrames; }
-				}
-			return lBestY == int.MinValue || lWait > 0 || (lBestY <= pObject.aCoordY && lIsLater) ? 0 : lCharge;
-		}
-
-		// The height of the platform that a jump comes down on after pWait frames standing and pCharge frames of charge;
-		// int.MinValue if it walks off before, or comes down near an edge, on a moving platform or far below its top.
-		static int _LandingHeight(JumpMap pMap, JumpObject pObject, int pWait, int pCharge)
-		{
-			JumpCharacterSpec lSpec = pObject.aCharacterSpec;
-			JumpMapPlatform lOn = pObject.aBottomPlatform;
-			bool lIsSpring = lOn.aType == JumpMapPlatformType.Spring;
-			int lX = pObject.aCoordX, lY = pObject.aCoordY, lTop = lY, lSpeedX = pObject.aVelocityX, lHalf = lSpec.aColliderHalfWidth;
-			int lVy = (lIsSpring ? lSpec.aSpringJumpSpeedMin : lSpec.aNormalJumpSpeedMin) + (lIsSpring ? lSpec.aSpringJumpSpeedMax : lSpec.aNormalJumpSpeedMax) * Math.Min(100, (pCharge - 1) * 10 / 3) / 100;
-			lVy = (lVy + pObject.aPassiveJumpSpeedAdd) * (lIsSpring ? pObject.aSpringJumpBonusPercent : 100) / 100 * lOn.aJumpBonusPercent / 100;
-			for (int f = 0; f < 240 && lY > pObject.aCoordY - 5000; f++)
-			{
-				int lLastY = lY;
-				bool lIsStanding = f < pWait + pCharge;
-				if (!lIsStanding) { lVy += pMap.aGravityAccel * pObject.aMass / 30000; lY += lVy / 30; lTop = Math.Max(lTop, lY); }
-				lX += lSpeedX * (lIsStanding ? lOn.aMoveBonusPercent : 100) / 3000;
-				if (lX > lSpec.aMoveMaxX || lX < lSpec.aMoveMinX) { lSpeedX = -lSpeedX; lX += 2 * lSpeedX / 30; }
-				if (lIsStanding && Math.Abs(lX - lOn.aCenterX) > lOn.aHalfWidth + lHalf - 100) return int.MinValue;
-				for (int i = Math.Max(0, lOn.aIdx - 5); i < Math.Min(pMap.aPlatformList.Count, lOn.aIdx + 15); i++)
-				{
-					JumpMapPlatform lPlatform = pMap.aPlatformList[i];
-					if (lVy >= 0 || Math.Abs(lX - lPlatform.aCenterX) > lPlatform.aHalfWidth + lHalf + 150 || lPlatform.aHeightY > lLastY || lPlatform.aHeightY <= lY) continue;
-					return Math.Abs(lX - lPlatform.aCenterX) < lPlatform.aHalfWidth + lHalf - 150 && !lPlatform.aIsMoving && lTop - lPlatform.aHeightY < 2600 ? lPlatform.aHeightY : int.MinValue;
-				}
-			}
-			return int.MinValue;
-		}
-
-		static bool _Active(string pName) { return Player.Host.FindActive(pName) != null; }
-
-		static string _Label(string pName) { return Player.Host.FindActive(pName).GetComponent<UILabel>().text; }
 
 		// The server's record, through a request of the player's own login (no session: not logged in).
 		JsonElement _ServerUserInfo()

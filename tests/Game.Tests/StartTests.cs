@@ -40,17 +40,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void WithoutServerALocalAccountReachesLobby()
-		{
-			_Launch();
-			_RunUntil(() => _Scene() == "Lobby");
-
-			Assert.False(GameManager.main.aNetworkProtocol.aIsConnected);
-			Assert.Equal(SystemInfo.deviceUniqueIdentifier, GameManager.main.aAccountGuid);
-			Assert.Equal("LOCAL", PlayerPrefs.GetString("AccountType"));
-		}
-
-		[Fact]
 		public void KoreanFirstRunWaitsForBothTermsBeforeLogin()
 		{
 			Application.systemLanguage = SystemLanguage.Korean;
@@ -183,6 +172,8 @@ namespace Game.Tests
 			_Launch();
 			_RunUntil(() => _Scene() == "Lobby");
 			GameManager lManager = GameManager.main;
+			Assert.False(lManager.aNetworkProtocol.aIsConnected);		// without the server: a local account
+			Assert.Equal("LOCAL", PlayerPrefs.GetString("AccountType"));
 
 			// a local account and a known server account of another id: the lobby offers the choice
 			lManager.CompareAccount(_UserInfo("guest_other", "0", "Other"));

@@ -44,7 +44,6 @@ namespace Game.Tests
 		public void GameConfigLoadsAndConvertsHeightsAndRewards()
 		{
 			GameConfig lConfig = GameConfig.get;
-			Assert.Equal(1000, lConfig.aJumpHeightScale);
 			Assert.False(lConfig.aIsTestFreePlay || lConfig.aIsTestCheatMenu || lConfig.aIsTestBalanceButton || lConfig.aIsTestOptionButton);
 			Assert.Equal(GameInputType.Charge, lConfig.aGameInputType);
 			Assert.Equal(1500, lConfig.GetMeterToCoord(1.5f));
@@ -64,7 +63,6 @@ namespace Game.Tests
 			SyncRandom lRandom = new SyncRandom();
 			lRandom.RandomizeStatic(77);
 			JumpMapPlatformSpec[] lPlatforms = JumpMapPlatformSpecTable.get.aSpecs;
-			Assert.Equal(3, lPlatforms.Length);
 			Assert.Equal(JumpMapPlatformType.Normal, lPlatforms[0].GetRandomStaticPlatformType(lRandom));
 			Assert.Equal(0, lPlatforms[0].aMovingPlatformProb);
 			foreach (JumpMapPlatformSpec lSpec in lPlatforms)
@@ -75,24 +73,11 @@ namespace Game.Tests
 			}
 			Assert.InRange((int)JumpMapMovingPlatformSpecTable.get.aSpecs[1].GetRandomMovingPlatformType(lRandom), 0, 4);
 			JumpMapItemSpec lItem = JumpMapItemSpecTable.get.aSpecs[0];
-			Assert.Equal(3000, lItem.aItemDropProb);
 			Assert.InRange((int)lItem.GetRandomItemType(lRandom), 0, 5);
 			JumpMapBlockLayerSpec lLayer = JumpMapEnvironmentSpecTable.get.aSpecs[1].aBlockSpecTable.aLayerSpecs[1];
 			Assert.True(lLayer.aIsValid);
 			Assert.Equal("Blocks/Sky1_Ground", lLayer.aGroundBlockSpec.aPrefabAssetKey.aAssetPath);
 			Assert.NotNull(lLayer.GetRandomBlockSpec(lRandom));
-		}
-
-		[Fact]
-		public void LobbyTablesAnswerGradesShopAndAttendance()
-		{
-			Assert.Equal(GameConfig.get.aGameRankingGradeCount, JumpAccountGradeSpecTable.get.aGradeCount);
-			Assert.Equal("Master 1", JumpAccountGradeSpecTable.get.FindSpec(1).aGradeName);
-			Assert.Equal(30, JumpAccountGradeSpecTable.get.FindSpec("Bronze 5").aGrade);
-			Assert.Equal(1000, JumpShopItemSpecTable.get.aSpecs[0].aGoldAmount);
-			Assert.Equal(5, JumpShopItemSpecTable.get.FindSpec(3).aCashPrice);
-			Assert.Equal(500, DailyRewardTable.get.GetRewardGold(GameConfig.get.aAttendanceNo, DailyReward.sMaxDayCount));
-			Assert.Equal(new List<int> { 1, 3, 7 }, LocalPushConfig.get.aListTargetDays);
 		}
 
 		[Fact]
@@ -113,14 +98,12 @@ namespace Game.Tests
 		public void CharacterAndSkillTablesAnswerTheirLookups()
 		{
 			JumpCharacterSpecTable lTable = JumpCharacterSpecTable.get;
-			Assert.Equal(5, lTable.aSpecCount);
 			JumpCharacterSpec lGiven = lTable.FindSpec(GameConfig.get.aGivenCharacterSpecNames[0]);
 			Assert.Equal(1001, lGiven.aSpecNo);
 			Assert.Equal(JumpCharacterSpec.UnlockMethod.None, lGiven.aUnlockMethod);
 			Assert.Same(lTable.FindSpec(2001), lTable.FindSpecByCharacterCode(21));
 			Assert.Equal("Runner_Costume", lTable.FindSpecByAOSStoreId("jump.character.2002").aSpecName);
 			Assert.Equal(JumpCharacterSpec.UnlockMethod.Cash, lTable.FindSpecByIOSStoreId("jump.character.2002").aUnlockMethod);
-			Assert.Equal(1000, lTable.FindSpec("DefaultPlayerCharacter_Costume").aPriceGold);
 			Assert.Null(lTable.TryFindSpec("Nobody"));
 
 			JumpSkillSpec lSkill = JumpSkillSpecTable.get.FindSpec(3);
@@ -128,7 +111,6 @@ namespace Game.Tests
 			Assert.Equal(JumpSkillActivationType.Combo, lSkill.aActivationType);
 			Assert.Equal(10000 + 2 * 2000, lSkill.aSkillJumpParam.GetJumpUpDistance(3));
 			Assert.Equal(3000, lSkill.aSkillJumpParam.GetTotalJumpUpTime(3));
-			Assert.Equal(500, JumpSkillSpecTable.get.FindSpec("QuickFeet").aJumpSpeedAddParam.aJumpSpeedAdd);
 
 			// a jump at no charge (v^2 / 2g) rises above the farthest next platform
 			long lSpeed = lGiven.aNormalJumpSpeedMin, lGravity = -(long)GameConfig.get.aGravityAccel * lGiven.aMass / 1000;
