@@ -42,12 +42,10 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Engine.Clone(original, null, null, parent, worldPositionStays); }
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null, null, false); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation, null, false); }
-		public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, null, null, parent, false); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!_IsNull(obj)) Engine.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (!_IsNull(obj)) Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 		[Obsolete] public static void DestroyObject(Object obj) { Destroy(obj); }
 		[Obsolete] public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 		public static void DontDestroyOnLoad(Object target)
@@ -68,7 +66,6 @@ namespace UnityEngine
 			foreach (Object lObject in Engine.AllLiveObjects(typeof(T))) lList.Add((T)lObject);
 			return lList.ToArray();
 		}
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.AllLiveObjects(type)).ToArray(); }
 	}
 
 	public partial class GameObject : Object
@@ -106,7 +103,6 @@ namespace UnityEngine
 			}
 		}
 		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public bool CompareTag(string pTag) { return tag == pTag; }
 
 		public void SetActive(bool value)
 		{
@@ -146,16 +142,9 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(lComponent) && !lComponent.mDestroyed) return lComponent;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component lComponent in mComponents) if (lComponent.GetType().Name == type) return lComponent;
-			return null;
-		}
 		public T[] GetComponents<T>() { return _Collect<T>(false, true, false); }
-		public Component[] GetComponents(Type type) { return Array.ConvertAll(_Collect<Component>(false, true, false, type), c => c); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { T[] lAll = _Collect<T>(true, includeInactive, false); return lAll.Length > 0 ? lAll[0] : default(T); }
-		public Component GetComponentInChildren(Type type) { Component[] lAll = _Collect<Component>(true, false, false, type); return lAll.Length > 0 ? lAll[0] : null; }
 		public T[] GetComponentsInChildren<T>() { return _Collect<T>(true, false, false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _Collect<T>(true, includeInactive, false); }
 		public T GetComponentInParent<T>() { T[] lAll = _Collect<T>(false, false, true); return lAll.Length > 0 ? lAll[0] : default(T); }
@@ -226,12 +215,10 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject?.transform; } }
 		public override string name { get { return mGameObject != null ? mGameObject.name : base.name; } set { if (mGameObject != null) mGameObject.name = value; } }
-		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 		public bool CompareTag(string pTag) { return mGameObject.tag == pTag; }
 
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return mGameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
@@ -280,23 +267,11 @@ namespace UnityEngine
 			if (lCoroutine != null) lCoroutine.mMethodName = methodName;
 			return lCoroutine;
 		}
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.mRoutine == routine); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.mMethodName == methodName); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
-	}
-
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
-		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
 	}
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
 	}
 	public sealed class WaitForSeconds : YieldInstruction { internal float mSeconds; public WaitForSeconds(float seconds) { mSeconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -85,7 +84,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return sDown.Contains(KeyCode.Mouse0 + button); }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum SystemLanguage
 	{
 		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
@@ -99,10 +97,8 @@ namespace UnityEngine
 		internal static bool sQuitRequested;
 		public static bool isPlaying { get; set; } = true;
 		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static string version { get; set; } = "1.0.0";
-		public static string productName { get; set; } = "Jump";
 		public static int targetFrameRate { get; set; } = 30;
 		public static bool runInBackground { get; set; }
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
@@ -146,7 +142,6 @@ namespace UnityEngine
 			}
 		}
 		public static string deviceModel { get { return "StandIn Phone"; } }
-		public static string deviceName { get { return "StandIn"; } }
 		public static int systemMemorySize { get { return 4096; } }
 		public static int graphicsShaderLevel { get { return 50; } }
 		public static string graphicsDeviceName { get { return "StandIn GPU"; } }
@@ -154,7 +149,6 @@ namespace UnityEngine
 	public static class Handheld
 	{
 		public static bool PlayFullScreenMovie(string path) { Debug.Log("[Handheld] movie " + path); return true; }
-		public static bool PlayFullScreenMovie(string path, Color bgColor) { return PlayFullScreenMovie(path); }
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return PlayFullScreenMovie(path); }
 	}
 
@@ -169,18 +163,10 @@ namespace UnityEngine
 			lock (typeof(Debug)) Console.Out.WriteLine(lPrefix + lText);
 		}
 		public static void Log(object message) { _Write(LogType.Log, message); }
-		public static void Log(object message, Object context) { _Write(LogType.Log, message); }
 		public static void LogWarning(object message) { _Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { _Write(LogType.Warning, message); }
 		public static void LogError(object message) { _Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { _Write(LogType.Error, message); }
 		public static void LogException(Exception exception) { _Write(LogType.Exception, exception); }
-		public static void LogException(Exception exception, Object context) { _Write(LogType.Exception, exception); }
-		public static void Assert(bool condition) { if (!condition) _Write(LogType.Assert, "Assertion failed"); }
-		public static void Assert(bool condition, object message) { if (!condition) _Write(LogType.Assert, message); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
 	}
 
@@ -209,7 +195,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { _Set(key, value ?? ""); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return _Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out int i) ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return _Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return _Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue; }
@@ -231,7 +216,6 @@ namespace UnityEngine
 		public TextAsset(string text) { mBytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] pBytes) { mBytes = pBytes; }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(mBytes).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return mBytes; } }
 		public override string ToString() { return text; }
 	}
 
@@ -304,7 +288,6 @@ namespace UnityEngine.SceneManagement
 		internal SceneData mData;
 		internal Scene(SceneData pData) { mData = pData; }
 		public string name { get { return mData?.mName; } }
-		public bool IsValid() { return mData != null; }
 		public GameObject[] GetRootGameObjects()
 		{
 			List<GameObject> lList = new List<GameObject>();
@@ -323,8 +306,6 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetActiveScene() { return new Scene(Engine.sActiveScene); }
 		// Like Unity, the scene is loaded at the end of the current frame.
 		public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.RequestScene(sceneName); }
-		public static void LoadScene(int sceneBuildIndex) { Engine.RequestScene(Engine.sSceneOrder[sceneBuildIndex]); }
 	}
 }
 

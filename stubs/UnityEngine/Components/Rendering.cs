@@ -160,12 +160,10 @@ namespace UnityEngine
 
 		T _Get<T>(string pName, T pDefault) { return mProperties.TryGetValue(pName, out object lValue) ? (T)lValue : pDefault; }
 		void _Set(string pName, object pValue) { mProperties = new Dictionary<string, object>(mProperties) { [pName] = pValue }; }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Color GetColor(string name) { return _Get(name, Color.white); }
 		public void SetColor(string name, Color value) { _Set(name, value); }
-		public float GetFloat(string name) { return _Get(name, 0f); }
 		public void SetFloat(string name, float value) { _Set(name, value); }
 		public Texture GetTexture(string name) { return _Get<Texture>(name, null); }
 		public void SetTexture(string name, Texture value) { _Set(name, value); }

@@ -26,10 +26,6 @@ namespace UnityEngine.EventSystems
 	{
 		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
-	public class EventSystem : UIBehaviour
-	{
-		public static EventSystem current { get; set; }
-	}
 
 	// What a tap or a drag on an object sends to its handlers: only to behaviours that are active and enabled.
 	public static class Pointer
