@@ -362,6 +362,7 @@ namespace Player
 			lControl.vCharacterLockButtonInAppStringInApp = _LText(lLockCash, "Price");
 			lControl.vCharacterPriceTexts = new[] { _LText(lLock, "Price") };
 			lControl.vTrialCharacterButton = lTrial;
+			lControl.vLocalizingTexts = new[] { lTrialInfo.vLocalizingText, lUpgradeInfo, lAbilityInfo, lJumpAbilityInfo, lOffline.targetLabel.GetComponent<LocalizingText>() };		// those no panel's list holds
 			lControl.vRankSprites = lRankSprites;
 			foreach (string lStat in new[] { "Jump", "Spring", "Agility" }) Set(lControl, "v" + lStat + "RankImage", _LAdd<Image>(lPlayerInfo, lStat + "Rank"));
 			lControl.vAdRewardGoldText = lPanel[PanalType.commercialReward].transform.Find("RewardGold").GetComponent<Text>();

@@ -258,6 +258,7 @@ namespace Game.Tests
 		public void OptionsSetTogglesVolumesAndLanguage()
 		{
 			_Lobby();
+			_Click("ButtonCharRight");		// a locked character: its trial button shows
 			_Click("ButtonSetup");
 			Assert.Equal(LobbyManager.UiState.Option, Manager.currentState);
 			Assert.False(_Active("ButtonGDPR"));
@@ -285,7 +286,8 @@ namespace Game.Tests
 			_Click("Option/ButtonClose");
 			_Run(10);
 			Assert.True(GameManager.main.aIsAirplaneModeOn);
-			Assert.Equal("점피", _Text("PlayerInfoLobby/CharacterName"));
+			Assert.Equal("러너", _Text("PlayerInfoLobby/CharacterName"));
+			Assert.Equal("무료", _Text("ButtonTrial/Label"));
 			_Click("ButtonSetup");
 			_Click("ButtonLanguage");
 			_Click("Language2");

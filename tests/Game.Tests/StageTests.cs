@@ -38,15 +38,15 @@ namespace Game.Tests
 		[Fact]
 		public void ChargeAndJumpShowHeightGoldAndComboOnTheHud()
 		{
-			_Boot();
+			_Boot(11);
 			JumpPlayer lPlayer = _Player();
-			Assert.True(_Play(() => lPlayer.aComboCount >= 3));
+			Assert.True(_Play(() => lPlayer.aJumpObject.aPlayingSkillSpec != null, true, cWellPlayedSeed11));		// up to the first combo skill, cast standing on a platform
 			Assert.Equal(lPlayer.aRecordHeight + "M", _Text("CurrentHeightLabel"));
 			Assert.Equal(lPlayer.aRewardGold.ToString(), _Text("GoldLabel"));
 			Assert.Equal(lPlayer.aComboCount.ToString(), _Text("ComboACountLabel"));
-			Assert.True(lPlayer.aRecordHeight > 0 && lPlayer.aRewardGold > 0);
+			Assert.True(lPlayer.aRecordHeight > 0 && lPlayer.aRewardGold > 0 && lPlayer.aComboCount >= 3);
 
-			Assert.True(_Play(() => _Active("TouchInputPanel")));		// a combo skill's cast opens its touch window: two taps, two jumps
+			Assert.True(_Play(() => _Active("TouchInputPanel"), false));		// the cast opens its touch window: two taps, two jumps
 			for (int i = 0; i < 2; i++) { Player.Host.Press(true); Player.Host.Press(false); }
 			Assert.True(_Play(() => !_Active("TouchInputPanel") && _Stage().aControlPlayer.aJumpUpCount == 2, false));
 		}
