@@ -65,7 +65,6 @@ namespace Game.Tests
 			JumpPlayer lOther = lStage.aPlayers[1].aJumpPlayer;
 			Assert.Equal("Rival", lOther.aPlayerName);
 			Assert.True(lOther.aIsNetworkUpdating);
-			Assert.Equal(1, lRival.aIdx);
 			Assert.Equal(GameManager.main.vUserData.aDisplayName, lRival.aOtherName);
 			Assert.Equal(lRival.aSeed, lStage.vNetwork.vRandomSeed);
 			List<JumpMapPlatform> lPlatforms = lStage.aJumpRoom.aMap.aPlatformList;

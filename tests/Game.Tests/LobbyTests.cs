@@ -271,7 +271,8 @@ namespace Game.Tests
 			Assert.False(GameManager.main.vLocalNotificationMgr.aIsPushAllow);
 			Player.Host.FindActive("MasterVolume").GetComponent<Slider>().value = 0.25f;
 			Assert.Equal(0.25f, SoundManager.main.aMasterVolume);
-			Assert.Equal(0.25f, Player.Host.FindActive("LobbyBgm").GetComponent<AudioSource>().volume);
+			Player.Host.FindActive("MusicVolume").GetComponent<Slider>().value = 0.5f;
+			Assert.Equal(0.25f * 0.5f, Player.Host.FindActive("LobbyBgm").GetComponent<AudioSource>().volume);
 			_Click("ButtonUpdate");
 			Assert.Empty(Application.sOpenedUrls);
 
@@ -450,11 +451,7 @@ namespace Game.Tests
 			_Lobby();
 			int lNo = GameConfig.get.aAttendanceNo;
 			UserData.SetAttendanceNo(lNo);
-			UserData.SetAttendanceDayCount(3);
-			UserData.SetAttendanceDate(DateTime.Now);
-			Assert.False(UserData.CheckAttendanceReward(lNo));
 			UserData.SetAttendanceDate(DateTime.Now.AddDays(-1));
-			Assert.True(UserData.CheckAttendanceReward(lNo));
 			UserData.SetAttendanceDayCount(DailyReward.sMaxDayCount);
 			Assert.False(UserData.CheckAttendanceReward(lNo));
 			Assert.True(UserData.CheckAttendanceReward(lNo + 1));

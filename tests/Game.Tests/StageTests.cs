@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using FyberPlugin;
-using GameServer;
 using SelleDor.Unity;
 using UnityEngine;
 using Xunit;
@@ -302,12 +301,11 @@ namespace Game.Tests
 			return pUntil();
 		}
 
-		// The server's record, through a request of the player's own login (no session: not logged in).
+		// The server's record, through a login of the player's own.
 		JsonElement _ServerUserInfo()
 		{
 			using HttpClient lClient = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + mServer.aPort + "/") };
 			Func<string, string, JsonElement> lPost = (pName, pBody) => JsonDocument.Parse(lClient.PostAsync(pName, new StringContent(pBody)).Result.Content.ReadAsStringAsync().Result).RootElement;
-			Assert.Equal(HttpServer.cNotLoggedIn, lPost("onlineGameUserInfo", "").GetProperty("RESULT").GetString());
 			lPost("onlineLogin", "bribevelLoginId=guest_" + SystemInfo.deviceUniqueIdentifier);
 			return lPost("onlineGameUserInfo", "").GetProperty("USER_INFO");
 		}

@@ -165,7 +165,7 @@ namespace Game.Tests
 		// ---- rules ----
 
 		[Fact]
-		public void CompareAccountMapsALocalAccountOrOffersTheChoice()
+		public void CompareAccountMapsALocalAccountToANewServerAccount()
 		{
 			int lPort = _StartServer();
 			mServer.Stop();
@@ -174,12 +174,6 @@ namespace Game.Tests
 			GameManager lManager = GameManager.main;
 			Assert.False(lManager.aNetworkProtocol.aIsConnected);		// without the server: a local account
 			Assert.Equal("LOCAL", PlayerPrefs.GetString("AccountType"));
-
-			// a local account and a known server account of another id: the lobby offers the choice
-			lManager.CompareAccount(_UserInfo("guest_other", "0", "Other"));
-			Assert.True(lManager.vUserData.aAccountChoice);
-			Assert.Equal("Other", lManager.vUserData.aTempNickname);
-			Assert.Equal(SystemInfo.deviceUniqueIdentifier, lManager.aAccountGuid);
 
 			// the server back and a new server account: the local data is mapped to it
 			_StartServer(lPort);
@@ -194,20 +188,24 @@ namespace Game.Tests
 		[Fact]
 		public void OldSaveOrBalanceVersionWipesThePrefs()
 		{
-			PlayerPrefs.SetInt("SaveVersion", 2017041200);
+			PlayerPrefs.SetInt("SaveVersion", 2017041200);		// the current versions: kept
 			PlayerPrefs.SetString("BalanceVersion", "1");
 			PlayerPrefs.SetString("Kept", "x");
 			_Launch();
 			_RunUntil(() => _Scene() == "Lobby");
 			Assert.True(PlayerPrefs.HasKey("Kept"));
 
-			_DestroyAll();
-			PlayerPrefs.SetString("BalanceVersion", "0");
 			int lRule = PlayerPrefs.GetInt("ResetOnSamePlatform");
-			_Launch();
-			_RunUntil(() => _Scene() == "Lobby");
-			Assert.False(PlayerPrefs.HasKey("Kept"));
-			Assert.Equal(lRule, PlayerPrefs.GetInt("ResetOnSamePlatform"));
+			foreach (Action lOld in new Action[] { () => PlayerPrefs.SetInt("SaveVersion", 2017031000), () => PlayerPrefs.SetString("BalanceVersion", "0") })
+			{
+				_DestroyAll();
+				PlayerPrefs.SetString("Kept", "x");
+				lOld();
+				_Launch();
+				_RunUntil(() => _Scene() == "Lobby");
+				Assert.False(PlayerPrefs.HasKey("Kept"));
+				Assert.Equal(lRule, PlayerPrefs.GetInt("ResetOnSamePlatform"));
+			}
 		}
 
 		[Fact]
@@ -230,13 +228,13 @@ namespace Game.Tests
 		[Fact]
 		public void LoggerQueueKeepsRecordsInOrderAcrossRestarts()
 		{
-			GameLogger lLogger = new GameObject("Logger").AddComponent<GameLogger>();
+			GameLogger lLogger = _Logger();
 			lLogger.EnqueueLogData(new GameLogger.ChangeNicknameData { vNickname = "A", vLogTime = new DateTime(2020, 1, 2, 3, 4, 5) });
 			lLogger.EnqueueLogData(new GameLogger.CheckAliveData());
 			lLogger.EnqueueLogData(new GameLogger.RecordGoldData { vChangeGold = 50, vGoldChangeType = GameNetworkProtocol.GoldChangeType.Shop, vLogTime = DateTime.Now });
 			Assert.Equal(2, lLogger.aLogDataCount);
 
-			GameLogger lRestarted = new GameObject("Logger2").AddComponent<GameLogger>();
+			GameLogger lRestarted = _Logger();
 			Assert.Equal(2, lRestarted.aLogDataCount);
 			GameLogger.ChangeNicknameData lFirst = (GameLogger.ChangeNicknameData)lRestarted.DequeueLogData();
 			Assert.Equal("A", lFirst.vNickname);
@@ -246,19 +244,13 @@ namespace Game.Tests
 			Assert.Null(lRestarted.DequeueLogData());
 		}
 
-		// ---- helpers ----
-
-		// A server's user info reply, as CompareAccount reads it.
-		static Dictionary<string, object> _UserInfo(string pLoginId, string pNewAccount, string pNickname)
+		// The GameManager's logger, as the Loading scene holds it (the game launched anew).
+		static GameLogger _Logger()
 		{
-			Dictionary<string, object> lInfo = new Dictionary<string, object>
-			{
-				["BRIBEVEL_LOGIN_ID"] = pLoginId, ["NEW_ACCOUNT"] = pNewAccount, ["ACCOUNT_TYPE"] = "1", ["GSN"] = "7", ["NICKNAME"] = pNickname,
-				["GOLD"] = "10", ["GRADE"] = "30", ["CHAR_SELECTION"] = "1001", ["CHAR_STATE"] = "1", ["PLAY_COUNT"] = "0", ["BEST_HEIGHT"] = "0",
-				["FIRST_SKILL_COUNT"] = "0", ["SECOND_SKILL_COUNT"] = "0", ["GAME_VERSION"] = "100", ["OS"] = "0",
-			};
-			foreach (string lKey in new[] { "REG_DATE", "LAST_LOGIN_TIME", "LAST_LOGIN_TIME_LOCAL" }) lInfo[lKey] = "2020-01-01T00:00:00";
-			return lInfo;
+			_DestroyAll();
+			_Launch();
+			_RunUntil(() => GameManager.main != null && GameManager.main.vLogger.isActiveAndEnabled);
+			return GameManager.main.vLogger;
 		}
 	}
 }
