@@ -215,7 +215,7 @@ public static class PhotonNetwork
 {
 	public delegate void EventCallback(byte eventCode, object content, int senderId);
 
-	public static PhotonClient sClient = new PhotonClient();
+	internal static PhotonClient sClient = new PhotonClient();
 
 	public static EventCallback OnEventCall { get { return sClient.aOnEvent; } set { sClient.aOnEvent = value; } }
 	public static string playerName;

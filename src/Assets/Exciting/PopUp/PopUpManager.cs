@@ -85,7 +85,6 @@ public class PopUpManager : MonoBehaviour
         if ((mItemStack.Count <= 0) || (mItemStack.Peek() != pItem))
         {
             Debug.LogError("RemoveItem() invalid item");
-            return;
         }
 
         mItemStack.Pop();

@@ -43,15 +43,4 @@ public class SliderTouchInput : MonoBehaviour, IBeginDragHandler, IDragHandler, 
         isDrag = false;
         StartCoroutine("Inertia");
     }
-
-    private System.Collections.IEnumerator Inertia()
-    {
-        Speed = calcPos * 0.1f;
-        while (Mathf.Abs(Speed) > 0.0001f)
-        {
-            targetScroll.value = Mathf.Clamp01(targetScroll.value + Speed);
-            Speed *= 0.8f;
-            yield return null;
-        }
-    }
 }

@@ -79,18 +79,18 @@ public class GoogleLeaderboard : MonoBehaviour, IGameCenter
 
 		// achievements
 		vAchievementIds									= new string[Enum.GetValues(typeof(GameCenter.Achievement)).Length];
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_500]		= "ACHIEVEMENT_ID_RECORD_OVER_500";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_600]		= "ACHIEVEMENT_ID_RECORD_OVER_600";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_700]		= "ACHIEVEMENT_ID_RECORD_OVER_700";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_800]	= "ACHIEVEMENT_ID_RECORD_OVER_800";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_900]	= "ACHIEVEMENT_ID_RECORD_OVER_900";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1000]	= "ACHIEVEMENT_ID_RECORD_OVER_1000";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1100]	= "ACHIEVEMENT_ID_RECORD_OVER_1100";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1200]	= "ACHIEVEMENT_ID_RECORD_OVER_1200";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1300]		= "ACHIEVEMENT_ID_RECORD_OVER_1300";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1400]		= "ACHIEVEMENT_ID_RECORD_OVER_1400";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1500]		= "ACHIEVEMENT_ID_RECORD_OVER_1500";
-		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1600]		= "ACHIEVEMENT_ID_RECORD_OVER_1600";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_500]		= "ACHIEVEMENT_ID_SCORE_500";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_600]		= "ACHIEVEMENT_ID_SCORE_2000";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_700]		= "ACHIEVEMENT_ID_SCORE_5000";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_800]	= "ACHIEVEMENT_ID_SCORE_20000";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_900]	= "ACHIEVEMENT_ID_SCORE_50000";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1000]	= "ACHIEVEMENT_ID_SCORE_100000";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1100]	= "ACHIEVEMENT_ID_SCORE_200000";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1200]	= "ACHIEVEMENT_ID_SCORE_500000";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1300]		= "ACHIEVEMENT_ID_COMBO_30";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1400]		= "ACHIEVEMENT_ID_COMBO_50";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1500]		= "ACHIEVEMENT_ID_COMBO_100";
+		vAchievementIds[(int)GameCenter.Achievement.RecordOver_1600]		= "ACHIEVEMENT_ID_COMBO_200";
 		for(int iAchivement = 0; iAchivement < vAchievementIds.Length; iAchivement++)
 		{
 			if(vAchievementIds[iAchivement] == null)
@@ -101,7 +101,7 @@ public class GoogleLeaderboard : MonoBehaviour, IGameCenter
 
 		// leaderboards
 		vLeaderboardIds									= new string[Enum.GetValues(typeof(GameCenter.Leaderboard)).Length];
-		vLeaderboardIds[(int)GameCenter.Leaderboard.BestHeight]	= "LEADERBOARD_ID_BEST_HEIGHT";
+		vLeaderboardIds[(int)GameCenter.Leaderboard.BestHeight]		= "LEADERBOARD_ID_SCORE";
 		for(int iLeaderboard = 0; iLeaderboard < vLeaderboardIds.Length; iLeaderboard++)
 		{
 			if(vLeaderboardIds[iLeaderboard] == null)

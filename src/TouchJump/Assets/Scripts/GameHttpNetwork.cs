@@ -750,9 +750,9 @@ public class GameHttpNetwork : MonoBehaviour, IGameNetworkProtocol
         lWWWForm.AddField("os", _GetOsCode());
         lWWWForm.AddField("attendanceNo", lAccountMapping.vAttendanceNo);
         lWWWForm.AddField("dayCount", lAccountMapping.vDayCount);
-        lWWWForm.AddField("facebookLogin", lAccountMapping.vFaceBookLogin);
+        lWWWForm.AddField("facebookLogin", 0);
         lWWWForm.AddField("facebookFeed", NodeUtil.GetLocalJavaScriptMilliseconds(lAccountMapping.vFaceBookFeed).ToString());
-        lWWWForm.AddField("facebookFeedCount", lAccountMapping.vFaceBookFeedCount);
+        lWWWForm.AddField("facebookFeedCount", 0);
         lWWWForm.AddField("logTimeLocal", NodeUtil.GetLocalJavaScriptMilliseconds(DateTime.Now).ToString());
         lWWWForm.AddField("regDate", NodeUtil.GetLocalJavaScriptMilliseconds(DateTime.Parse(lAccountMapping.vStartDay)).ToString());
         lWWWForm.AddField("tag", (!string.IsNullOrEmpty(lAccountMapping.vTag) ? lAccountMapping.vTag : string.Empty));

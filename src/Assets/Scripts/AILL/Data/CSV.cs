@@ -5,8 +5,8 @@ using System.Text;
 using UnityEngine;
 using DALTETEC.Table;
 
-// CSV tables: a header row of column names, then data rows addressed by column name.
-// Values: milli = decimal x 1000 ("1.5" -> 1500), centi = x 100, percent = x 100 (1/10000 units).
+// CSV 테이블: 첫 행은 컬럼 이름, 이후 행은 컬럼 이름으로 읽는 데이터
+// 값: milli = 소수 x 1000 ("1.5" -> 1500), centi = x 100, percent = x 100 (1/10000 단위)
 
 public interface ICSVLoader {
     string LoadCSVText(string pCSVTablePath);
@@ -117,34 +117,44 @@ public class CSVRow {
         return _GetValue<int>(pColumn, _ParseCenti);
     }
 
-    // "r,g,b[,a]" in 0..1
+    // "r,g,b[,a]" (0..1 범위)
     public Color GetColorValue(string pColumn) {
         string[] lParts = GetStringSplitValue(pColumn);
         float[] lRGBA = { 0f, 0f, 0f, 1f };
         for (int i = 0; lParts != null && i < lParts.Length && i < 4; i++) {
-            if (!_ParseFloat(lParts[i], out lRGBA[i])) _LogError(pColumn, GetStringValue(pColumn));
+            if (!_ParseFloat(lParts[i], out lRGBA[i])) {
+                _LogError(pColumn, GetStringValue(pColumn));
+            }
         }
         return new Color(lRGBA[0], lRGBA[1], lRGBA[2], lRGBA[3]);
     }
 
-    // "a|b|c" (or , ;) -> { "a", "b", "c" }; null for an empty cell
+    // "a|b|c" (또는 , ;) -> { "a", "b", "c" }, 빈 셀은 null
     public string[] GetStringSplitValue(string pColumn) {
         string lText = GetStringValue(pColumn);
-        if (lText.Length == 0) return null;
+        if (lText.Length == 0) {
+            return null;
+        }
         string[] lParts = lText.Split(new[] { '|', ',', ';' });
-        for (int i = 0; i < lParts.Length; i++) lParts[i] = lParts[i].Trim();
+        for (int i = 0; i < lParts.Length; i++) {
+            lParts[i] = lParts[i].Trim();
+        }
         return lParts;
     }
 
     private string _GetCell(string pColumn) {
         int lIdx;
-        if (!mColumns.TryGetValue(pColumn, out lIdx)) return null;
+        if (!mColumns.TryGetValue(pColumn, out lIdx)) {
+            return null;
+        }
         return lIdx < mCells.Length ? mCells[lIdx] : string.Empty;
     }
 
     private bool _TryValue<T>(string pColumn, ParseDelegate<T> pParse, out T pValue, T pDefault) {
         string lCell = _GetCell(pColumn);
-        if (!string.IsNullOrEmpty(lCell) && pParse(lCell, out pValue)) return true;
+        if (!string.IsNullOrEmpty(lCell) && pParse(lCell, out pValue)) {
+            return true;
+        }
         pValue = pDefault;
         return false;
     }
@@ -152,7 +162,9 @@ public class CSVRow {
     private T _GetValue<T>(string pColumn, ParseDelegate<T> pParse) {
         string lCell = _GetCell(pColumn);
         T lValue;
-        if (lCell != null && pParse(lCell, out lValue)) return lValue;
+        if (lCell != null && pParse(lCell, out lValue)) {
+            return lValue;
+        }
         _LogError(pColumn, lCell);
         return default(T);
     }
@@ -191,9 +203,13 @@ public class CSVRow {
     private static bool _ParseScaled(string pText, int pScale, out int pValue) {
         decimal lValue;
         pValue = 0;
-        if (!decimal.TryParse(pText, NumberStyles.Float, CultureInfo.InvariantCulture, out lValue)) return false;
+        if (!decimal.TryParse(pText, NumberStyles.Float, CultureInfo.InvariantCulture, out lValue)) {
+            return false;
+        }
         lValue = Math.Round(lValue * pScale, MidpointRounding.AwayFromZero);
-        if (lValue < int.MinValue || lValue > int.MaxValue) return false;
+        if (lValue < int.MinValue || lValue > int.MaxValue) {
+            return false;
+        }
         pValue = (int)lValue;
         return true;
     }
@@ -206,14 +222,16 @@ public class CSVTable {
     public CSVTable() {
     }
 
-    // rows keyed by the name column
+    // 이름 컬럼의 값을 키로 하는 행
     public void Load(string pCSVText, string pNameColumnName) {
         mCSVObject.LoadCSV(pCSVText, 0);
         mRows.Clear();
         for (int i = 0; i < mCSVObject.RowNum; i++) {
             CSVRow lRow = mCSVObject.GetRow(i);
             string lName;
-            if (!lRow.TryStringValue(pNameColumnName, out lName)) continue;
+            if (!lRow.TryStringValue(pNameColumnName, out lName)) {
+                continue;
+            }
             lRow.SetParsingLogPrefix(pRowInfo => "CSVTable[" + pRowInfo + "]", lName);
             mRows[lName] = lRow;
         }
@@ -224,7 +242,7 @@ public class CSVTable {
         return mRows.TryGetValue(pRowName, out lRow) ? lRow : null;
     }
 
-    // a missing row gives the default value
+    // 없는 행은 기본값
     public string GetStringValue(CSVRow pRow, string pColumn) {
         return pRow == null ? string.Empty : pRow.GetStringValue(pColumn);
     }
@@ -263,7 +281,7 @@ public class CSVTable {
 }
 
 namespace DALTETEC.Table {
-    // RFC 4180 text -> lines of trimmed cells; quoted cells may hold commas, "" and line breaks; a BOM and blank lines are skipped
+    // RFC 4180 텍스트 -> 앞뒤 공백을 뺀 셀의 줄 목록 (따옴표 셀은 쉼표, "", 줄바꿈 포함 가능, BOM과 빈 줄은 건너뜀)
     public static class CSVParser {
         public static List<string[]> Parse(string pText) {
             List<string[]> lLines = new List<string[]>();
@@ -274,24 +292,32 @@ namespace DALTETEC.Table {
             for (int i = pText.Length > 0 && pText[0] == '\uFEFF' ? 1 : 0; i <= pText.Length; i++) {
                 char lChar = i < pText.Length ? pText[i] : '\n';
                 if (lIsQuoted && i < pText.Length) {
-                    if (lChar != '"') lCell.Append(lChar);
-                    else if (i + 1 < pText.Length && pText[i + 1] == '"') lCell.Append(pText[++i]);
-                    else lIsQuoted = false;
-                }
-                else if (lChar == '"') lIsQuoted = true;
-                else if (lChar == ',') {
+                    if (lChar != '"') {
+                        lCell.Append(lChar);
+                    } else if (i + 1 < pText.Length && pText[i + 1] == '"') {
+                        lCell.Append(pText[++i]);
+                    } else {
+                        lIsQuoted = false;
+                    }
+                } else if (lChar == '"') {
+                    lIsQuoted = true;
+                } else if (lChar == ',') {
                     lCells.Add(lCell.ToString().Trim());
                     lCell.Length = 0;
-                }
-                else if (lChar == '\n' || lChar == '\r') {
-                    if (lChar == '\r' && i + 1 < pText.Length && pText[i + 1] == '\n') i++;
+                } else if (lChar == '\n' || lChar == '\r') {
+                    if (lChar == '\r' && i + 1 < pText.Length && pText[i + 1] == '\n') {
+                        i++;
+                    }
                     lCells.Add(lCell.ToString().Trim());
                     lCell.Length = 0;
                     lIsQuoted = false;
-                    if (lCells.Exists(pCell => pCell.Length > 0)) lLines.Add(lCells.ToArray());
+                    if (lCells.Exists(pCell => pCell.Length > 0)) {
+                        lLines.Add(lCells.ToArray());
+                    }
                     lCells.Clear();
+                } else {
+                    lCell.Append(lChar);
                 }
-                else lCell.Append(lChar);
             }
             return lLines;
         }

@@ -132,7 +132,7 @@ public class AStarPathFinder<T_Tile> where T_Tile : AStarNode {
             if (zGetWeight(mNodePaths[zToRow, zToCol]) == cMaxWeight)
                 continue;
 
-            mNodeValue[zToRow, zToCol].mG = zGetWeight(mNodePaths[zToRow, zToCol]);
+            mNodeValue[zToRow, zToCol].mG = zGetWeight(mNodePaths[pStartNode.aRow, pStartNode.aCol]);
 
             int zHeuristic = _GetHeuristic(mNodeValue[zToRow, zToCol], mNodeValue[pTargetNode.aRow, pTargetNode.aCol]);
             mNodeValue[zToRow, zToCol].mF = zHeuristic + mNodeValue[zToRow, zToCol].mG;
