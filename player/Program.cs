@@ -18,7 +18,9 @@ namespace Player
 			string lLine;
 			while (!Application.isQuitRequested && (lLine = Console.In.ReadLine()) != null)
 			{
-				string lReply = Command(lLine);
+				string lReply;
+				try { lReply = Command(lLine); }
+				catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException) { lReply = "bad argument: " + e.Message; }
 				if (lReply != null) Console.Out.WriteLine(lReply);
 			}
 			if (!Application.isQuitRequested) Application.Quit();
@@ -41,7 +43,7 @@ namespace Player
 			switch (lParts[0])
 			{
 			case "frames": Engine.RunFrames(lParts.Length > 1 ? int.Parse(lParts[1]) : 1); return null;
-			case "seconds": Engine.RunFrames((int)Math.Ceiling(float.Parse(lArg) / Engine.sFrameSeconds)); return null;
+			case "seconds": Engine.RunFrames((int)Math.Ceiling(float.Parse(lArg, System.Globalization.CultureInfo.InvariantCulture) / Engine.sFrameSeconds)); return null;
 			case "click": return Host.Click(lArg) ? null : "no active object named '" + lArg + "'";
 			case "press": Host.Press(true); return null;
 			case "release": Host.Press(false); return null;
