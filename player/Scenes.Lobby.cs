@@ -41,7 +41,7 @@ namespace Player
 			// what an unwired uGUI/animation field points at: a hidden placeholder, not a visible label
 			GameObject lUnwired = new GameObject("Unwired");
 			foreach (Type lType in new[] { typeof(Text), typeof(Image), typeof(RawImage), typeof(Animator), typeof(AudioSource), typeof(Slider), typeof(Scrollbar), typeof(InputField), typeof(ScrollRect), typeof(CanvasScaler) })
-				lUnwired.AddComponent(lType);
+				(lType == typeof(Text) ? lUnwired : _LChild(lUnwired, lType.Name)).AddComponent(lType);
 			lUnwired.AddComponent<LocalizingText>().vLocalizingKey = "OptionPanel_LanguageName";
 			lUnwired.SetActive(false);
 
