@@ -12,6 +12,7 @@ public class CountdownTimer : MonoBehaviour
     float mTimer;
     bool mIsPaused;
     bool mIsUpdating;
+    Coroutine mCoroutine;
 
     OnCountdownEndDelegate mOnCountdownEndDelegate;
 
@@ -76,12 +77,17 @@ public class CountdownTimer : MonoBehaviour
 
         if (!mIsUpdating)
         {
-            StartCoroutine(_UpdateTimer());
+            mCoroutine = StartCoroutine(_UpdateTimer());
         }
     }
 
     public void StopCountdown()
     {
+        if (mCoroutine != null)
+        {
+            StopCoroutine(mCoroutine);
+            mCoroutine = null;
+        }
         mIsUpdating = false;
     }
     
