@@ -149,7 +149,10 @@ public class SpriteObject : MonoBehaviour
             }
         }
 
-        mSpriteTransform = vSpriteAnimator.transform;
+        if (vSpriteAnimator != null)
+        {
+            mSpriteTransform = vSpriteAnimator.transform;
+        }
 
         if (vBillboardType == BillboardType.YAxisCameraPitchCorrection && Application.isPlaying)
         {
@@ -438,7 +441,7 @@ public class SpriteObject : MonoBehaviour
             {
                 for (int childIdx = 0; childIdx < vUnflippableChilds.Length; ++childIdx)
                 {
-                    if (vUnflippableChilds[childIdx].localScale.x < 0)
+                    if (vUnflippableChilds[childIdx] != null && vUnflippableChilds[childIdx].localScale.x < 0)
                     {
                         vUnflippableChilds[childIdx].localScale = new Vector3(-vUnflippableChilds[childIdx].localScale.x, vUnflippableChilds[childIdx].localScale.y, vUnflippableChilds[childIdx].localScale.z);
                     }
@@ -456,7 +459,7 @@ public class SpriteObject : MonoBehaviour
             {
                 for (int childIdx = 0; childIdx < vUnflippableChilds.Length; ++childIdx)
                 {
-                    if (vUnflippableChilds[childIdx].localScale.x > 0)
+                    if (vUnflippableChilds[childIdx] != null && vUnflippableChilds[childIdx].localScale.x > 0)
                     {
                         vUnflippableChilds[childIdx].localScale = new Vector3(-vUnflippableChilds[childIdx].localScale.x, vUnflippableChilds[childIdx].localScale.y, vUnflippableChilds[childIdx].localScale.z);
                     }
