@@ -85,6 +85,10 @@ public class PopUpManager : MonoBehaviour
         if ((mItemStack.Count <= 0) || (mItemStack.Peek() != pItem))
         {
             Debug.LogError("RemoveItem() invalid item");
+            if (mItemStack.Count <= 0)
+            {
+                return;
+            }
         }
 
         mItemStack.Pop();
