@@ -283,6 +283,8 @@ public class VirtualStick : MonoBehaviour
 
         if (vIsHideOnIdle == true)
         {
+            StopAllCoroutines();
+
             vPadWidget.alpha = 1.0f;
             vLeverWidget.alpha = 1.0f;
 
@@ -364,7 +366,7 @@ public class VirtualStick : MonoBehaviour
 
         if (vIsStaticPosition == true)
         {
-            vLeverRoot.localPosition = vPadRoot.localPosition + ((Vector3)tDirection * mPadRadius);
+            vLeverRoot.localPosition = vPadRoot.localPosition + ((Vector3)tDirection * Mathf.Min(tDistance, mPadRadius));
         }
         else if (tDistance <= mPadRadius)
         {
@@ -379,7 +381,7 @@ public class VirtualStick : MonoBehaviour
         if (mIsLockLever == false)
         {
             mLeverVector = tDirection;
-            mLeverTilt = (tDistance / mPadRadius);
+            mLeverTilt = Mathf.Clamp01(tDistance / mPadRadius);
         }
     }
 
