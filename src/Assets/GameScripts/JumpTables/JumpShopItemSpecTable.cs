@@ -157,13 +157,13 @@ public class JumpShopItemSpecTable
 				Debug.LogError(string.Format("JumpShopItemSpecTable[{0}] duplicate SpecNo '{1}'",_specNo,_specNo));
 				continue;
 			} // endif
-			mNoToRowDictionary.Add(_specNo,rowIndex);
+			mNoToRowDictionary.Add(_specNo,_specIdx);
 			if(mNameToRowDictionary.ContainsKey(_specName))
 			{
 				Debug.LogError(string.Format("JumpShopItemSpecTable[{0}] duplicate Name '{1}'",_specNo,_specName));
 				continue;
 			} // endif
-			mNameToRowDictionary.Add(_specName,rowIndex);
+			mNameToRowDictionary.Add(_specName,_specIdx);
 			
 			// Load Spec
 			aSpecs[_specIdx]		= _LoadSpec(_row,_specIdx);
@@ -184,7 +184,7 @@ public class JumpShopItemSpecTable
 		if (null == mCSVObject) return;
 		
 		int			_rowNum					= mCSVObject.RowNum;
-		for(int rowIndex = 0; rowIndex < _rowNum; ++rowIndex)
+		for(int rowIndex = 0; rowIndex < _rowNum && rowIndex < aSpecs.Length; ++rowIndex)
 		{
 			if (null == aSpecs[rowIndex])	aSpecs[rowIndex]	= _LoadSpec(mCSVObject.GetRow(rowIndex),rowIndex);
 		}
