@@ -59,7 +59,7 @@ public class RankInfo : MonoBehaviour
         lobbyManager.lobbyControl.UpdateGradeIcon(aPreGrade);
 
         if (aPreGrade != aCurrentGrade)
-            aPreTableIdx = 9;
+            aPreTableIdx = aPreGrade > aCurrentGrade ? GameConfig.@get.aGameRankingDataCount - 1 : 0;
 
         int ranking = 1;
         int prevHeight = 0;
