@@ -20,6 +20,7 @@ public class RankPanel : MonoBehaviour
     public GameObject canvasRoot;
 
     private Animator anim;
+    private Material[] pannalMaterials;
     #endregion
 
     #region Methods
@@ -37,10 +38,12 @@ public class RankPanel : MonoBehaviour
 
     public void SetPannalColor(bool isMine)
     {
+        if (pannalMaterials == null)
+            pannalMaterials = pannalRend.sharedMaterials;
         if (isMine)
-            pannalRend.material = pannalRend.materials[1];
+            pannalRend.sharedMaterial = pannalMaterials[1];
         else
-            pannalRend.material = pannalRend.materials[0];
+            pannalRend.sharedMaterial = pannalMaterials[0];
     }
 
     public void StartAction(bool isMine)
