@@ -261,6 +261,8 @@ public class JumpMapPlatform : PoolingObject
 		
 		_SetGenerationCenterX(pCoordX);
 		
+		if(aTrapType != JumpMapPlatformTrapType.None) _SetTrapInfo();
+		
 		if(aOnUpdatePosition != null) aOnUpdatePosition.Invoke();
 	}
 	
