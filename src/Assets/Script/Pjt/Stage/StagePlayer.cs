@@ -898,7 +898,7 @@ public class StagePlayer : MonoBehaviour
 		{
 			case "SuperJump": aComboSkill = vSuperSkill; break;
 			case "HyperJump": aComboSkill = vHyperSkill; break;
-			default: return;
+			default: aComboSkill = null; break;
 		}
 
 		if (aComboSkill != null)
@@ -910,7 +910,7 @@ public class StagePlayer : MonoBehaviour
 			StagePlayerSkill.CastSkill(aStage, this, pJumpSkillSpec, string.Empty, null);
 		}
 
-		if (aComboSkill.aIsHyperSkill)
+		if (aComboSkill != null && aComboSkill.aIsHyperSkill)
 		{
 			if (aIsSyncUpdating == false)
 			{
