@@ -41,7 +41,7 @@ public class RectClampText : MonoBehaviour
         if (lRectWidth < lTextPreferredWidth)
         {
             char[] lTextCharArray = pText.ToCharArray();
-            int lTextCharCount = (int)((float)lTextCharArray.Length * (lRectWidth - vClampEndingWidth) / lTextPreferredWidth);
+            int lTextCharCount = Mathf.Max(0, (int)((float)lTextCharArray.Length * (lRectWidth - vClampEndingWidth) / lTextPreferredWidth));
             vText.text = new string(lTextCharArray, 0, lTextCharCount);
             vText.text += vClampEnding;
         }
