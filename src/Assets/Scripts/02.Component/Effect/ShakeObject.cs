@@ -33,6 +33,16 @@ public class ShakeObject : MonoBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        if (mIsShaking == true)
+        {
+            mTransform.localPosition = mShakePosition;
+            mIsShaking = false;
+            mShakeTimer = 0.0f;
+        }
+    }
+
 //--- Methods ---
     public void Shake()
     {
