@@ -89,7 +89,7 @@ public class StampSprite : MonoBehaviour
 //--- Methods ---
     public void Show(Vector2 pShowPosition)
     {
-        mTransform.localPosition = pShowPosition;
+        transform.localPosition = pShowPosition;
         gameObject.SetActive(true);
     }
 }
