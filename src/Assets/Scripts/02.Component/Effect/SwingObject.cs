@@ -44,13 +44,13 @@ public class SwingObject : MonoBehaviour
         float lCycleValue = mSwingTimer - (int)(mSwingTimer / vSwingDelay) * vSwingDelay;
 
         float lSwingFactor;
-        if (lCycleValue < 0.5f)
+        if (lCycleValue < vSwingDelay * 0.5f)
         {
-            lSwingFactor = lCycleValue / 0.5f;
+            lSwingFactor = lCycleValue / (vSwingDelay * 0.5f);
         }
         else
         {
-            lSwingFactor = 1.0f - (lCycleValue - 0.5f) / 0.5f;
+            lSwingFactor = 1.0f - (lCycleValue - vSwingDelay * 0.5f) / (vSwingDelay * 0.5f);
         }        
 
         Vector3 lSwingFactorVector = Vector3.Lerp(vSwingStart, vSwingEnd, lSwingFactor);
