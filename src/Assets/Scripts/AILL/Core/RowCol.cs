@@ -74,15 +74,15 @@ public struct RowCol {
     }
 
     public static Vector2 ToVector2(RowCol pRowCol) {
-        return new Vector2((float)pRowCol.row, (float)pRowCol.col);
+        return new Vector2((float)pRowCol.col, (float)pRowCol.row);
     }
 
     public static Vector3 ToVectorXY(RowCol pRowCol) {
-        return new Vector3((float)pRowCol.row, (float)pRowCol.col);
+        return new Vector3((float)pRowCol.col, (float)pRowCol.row);
     }
 
     public static Vector3 ToVectorXZ(RowCol pRowCol) {
-        return new Vector3((float)pRowCol.row, 0.0f, (float)pRowCol.col);
+        return new Vector3((float)pRowCol.col, 0.0f, (float)pRowCol.row);
     }
 
     public const float cToRowCol = 100.0f;
@@ -145,8 +145,8 @@ public struct RowCol {
 
     public static RowCol GetDirectionVector(float pDirectionY, int pSize) {
         return new RowCol(
-            (int)(pSize * Mathf.Sin(pDirectionY * Mathf.Deg2Rad)),
-            (int)(pSize * Mathf.Cos(pDirectionY * Mathf.Deg2Rad)));
+            (int)(pSize * Mathf.Cos(pDirectionY * Mathf.Deg2Rad)),
+            (int)(pSize * Mathf.Sin(pDirectionY * Mathf.Deg2Rad)));
     }
 
     public override string ToString() {
