@@ -10,7 +10,10 @@ public class Spline {
         int PointLength = pCurvePoints.Length - 1;
         for (int zSplineIdx = 0; zSplineIdx < pWeightPoints.Length; zSplineIdx++) {
             for (int zCurveIndex = 0; zCurveIndex < pCurvePoints.Length; zCurveIndex++) {
-                float i = (float)zCurveIndex / (float)PointLength;
+                float u = (float)zCurveIndex * (pWeightPoints.Length - 1) / (float)PointLength;
+                int zSeg = Mathf.Min((int)u, pWeightPoints.Length - 2);
+                if (zSeg != (zSplineIdx == pWeightPoints.Length - 1 ? zSplineIdx - 1 : zSplineIdx)) continue;
+                float i = u - zSeg;
                 A = i * i;
                 B = 1.0f - i;
                 Q = 2.0f * i;
