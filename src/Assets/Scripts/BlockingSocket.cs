@@ -241,8 +241,9 @@ public class BlockingSocket
 			{
 				ConnectionReset(se.ErrorCode);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Debug.LogException(ex);
 			}
 		}
 	}
@@ -274,7 +275,7 @@ public class BlockingSocket
 			if (m_packetHandlers.ContainsKey(packetKey))
 			{
 				object obj = m_packetHandlers[packetKey].Target;
-				if (obj.ToString() != "null")
+				if (obj == null || obj.ToString() != "null")
 					m_packetHandlers[packetKey](recvedPacket);
 			}
 		}
