@@ -93,6 +93,7 @@ public class JumpSkillSpecTable
     private CSVObject mCSVObject;
     private Dictionary<int, int> mSpecNoToRowDictionary;
     private Dictionary<string, int> mNameToRowDictionary;
+    private Dictionary<int, int> mRowToSpecIdxDictionary;
     private Dictionary<string, JumpSkillActivationType> mSkillActivationTypeDictionary;
     private Dictionary<string, JumpSkillMovementType> mSkillMovementTypeDictionary;
     private Dictionary<string, JumpSkillEffectFunction> mEffectFunctionDictionary;
@@ -164,6 +165,7 @@ public class JumpSkillSpecTable
         // dictionary
         mSpecNoToRowDictionary = new Dictionary<int, int>();
         mNameToRowDictionary = new Dictionary<string, int>();
+        mRowToSpecIdxDictionary = new Dictionary<int, int>();
 
         int lRowNum = mCSVObject.RowNum;
         int lDefaultCount = 0;
@@ -259,6 +261,7 @@ public class JumpSkillSpecTable
             mNameToRowDictionary.Add(lSpecName, lRowIdx);
 
             aSpecs[lSpecIdx] = _LoadSpec(lCSVRow, lSpecIdx);
+            mRowToSpecIdxDictionary.Add(lRowIdx, lSpecIdx);
             ++lSpecIdx;
         }
     }
@@ -281,12 +284,13 @@ public class JumpSkillSpecTable
         int lRowCount = mCSVObject.RowNum;
         for (int lRowIdx = 0; lRowIdx < lRowCount; ++lRowIdx)
         {
-            if (aSpecs[lRowIdx] != null)
+            int lSpecIdx;
+            if (!mRowToSpecIdxDictionary.TryGetValue(lRowIdx, out lSpecIdx) || (aSpecs[lSpecIdx] != null))
             {
                 continue;
             }
 
-            aSpecs[lRowIdx] = _LoadSpec(mCSVObject.GetRow(lRowIdx), lRowIdx);
+            aSpecs[lSpecIdx] = _LoadSpec(mCSVObject.GetRow(lRowIdx), lSpecIdx);
         }
         mCSVObject.UnloadCSV();
         mCSVObject = null;
@@ -311,11 +315,18 @@ public class JumpSkillSpecTable
             return null;
         }
 
-        if (aSpecs[lSpecRowIdx] == null)
+        int lSpecIdx;
+        if (mRowToSpecIdxDictionary.TryGetValue(lSpecRowIdx, out lSpecIdx) == false)
         {
-            aSpecs[lSpecRowIdx] = _LoadSpec(mCSVObject.GetRow(lSpecRowIdx), lSpecRowIdx);
+            Debug.LogError("can't find pSpecNo:" + pSpecNo + " - " + this);
+            return null;
         }
-        return aSpecs[lSpecRowIdx];
+
+        if (aSpecs[lSpecIdx] == null)
+        {
+            aSpecs[lSpecIdx] = _LoadSpec(mCSVObject.GetRow(lSpecRowIdx), lSpecIdx);
+        }
+        return aSpecs[lSpecIdx];
     }
 
     public JumpSkillSpec FindSpec(string pSpecName)
@@ -327,11 +338,18 @@ public class JumpSkillSpecTable
             return null;
         }
 
-        if (aSpecs[lSpecRowIdx] == null)
+        int lSpecIdx;
+        if (mRowToSpecIdxDictionary.TryGetValue(lSpecRowIdx, out lSpecIdx) == false)
         {
-            aSpecs[lSpecRowIdx] = _LoadSpec(mCSVObject.GetRow(lSpecRowIdx), lSpecRowIdx);
+            Debug.LogError("can't find pSpecName:" + pSpecName + " - " + this);
+            return null;
         }
-        return aSpecs[lSpecRowIdx];
+
+        if (aSpecs[lSpecIdx] == null)
+        {
+            aSpecs[lSpecIdx] = _LoadSpec(mCSVObject.GetRow(lSpecRowIdx), lSpecIdx);
+        }
+        return aSpecs[lSpecIdx];
     }
 
     public JumpSkillActivationType ParseJumpSkillActivationType(string pToken)
