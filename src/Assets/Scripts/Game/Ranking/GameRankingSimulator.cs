@@ -271,11 +271,11 @@ public class GameRankingSimulator : MonoBehaviour
 		// 등급, 순위 갱신
 		for (int i = 0; i < GameConfig.get.aGameRankingGradeCount; ++i) {
 			int gradeStart = i * GameConfig.get.aGameRankingDataCount;
-			mUserDataPool[gradeStart].aGrade = GameConfig.get.aGameRankingGradeCount - i;
+			mUserDataPool[gradeStart].aGrade = i + 1;
 			mUserDataPool[gradeStart].aRanking = 1;
 			for (int j = 1; j < GameConfig.get.aGameRankingDataCount; ++j) {
 				int idx = gradeStart + j;
-				mUserDataPool[idx].aGrade = GameConfig.get.aGameRankingGradeCount - i;
+				mUserDataPool[idx].aGrade = i + 1;
 				if (mUserDataPool[idx].aRecord.aBestHeight < mUserDataPool[idx-1].aRecord.aBestHeight) {
 					mUserDataPool[idx].aRanking = j + 1;
 				}
