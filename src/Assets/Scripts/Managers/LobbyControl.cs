@@ -1731,6 +1731,7 @@ public class LobbyControl : MonoBehaviour
 		Debug.Log("CallAchievement");
 		if (!GameManager.main.vGameCenter.aInterface.aIsLogined)
 		{
+			mOnGameCenterLogined = _ShowAchievements;
 			_LoginGameCenter();
 		}
 		else
@@ -1752,6 +1753,7 @@ public class LobbyControl : MonoBehaviour
 		Debug.Log("CallLeaderboard");
 		if (!GameManager.main.vGameCenter.aInterface.aIsLogined)
 		{
+			mOnGameCenterLogined = _ShowLeaderboard;
 			_LoginGameCenter();
 		}
 		else
@@ -1766,6 +1768,8 @@ public class LobbyControl : MonoBehaviour
 		GameManager.main.vGameCenter.aInterface.ShowLeaderboardUi();
 	}
 
+	private Func<IEnumerator> mOnGameCenterLogined;
+
 	void _LoginGameCenter()
 	{
 		GameManager.main.vGameCenter.aInterface.aOnAuthenticateDelegate += _OnAuthenticate;
@@ -1778,7 +1782,10 @@ public class LobbyControl : MonoBehaviour
 		if (pIsSuccess)
 		{
 			Debug.LogWarning("GameManager.main.vGameCenter.aInterface.aLoginName" + GameManager.main.vGameCenter.aInterface.aLoginName);
-			StartCoroutine(_ShowAchievements());
+			if (mOnGameCenterLogined != null)
+			{
+				StartCoroutine(mOnGameCenterLogined());
+			}
 		}
 	}
 
@@ -1787,6 +1794,7 @@ public class LobbyControl : MonoBehaviour
 		Debug.Log("CallLogin");
 		if (!GameManager.main.vGameCenter.aInterface.aIsLogined)
 		{
+			mOnGameCenterLogined = null;
 			_LoginGameCenter();
 		}
 	}
