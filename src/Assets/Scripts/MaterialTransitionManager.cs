@@ -176,6 +176,8 @@ public class MaterialTransitionManager : MonoBehaviour {
 
     public void TryApplyTransition(Renderer pFindingRenderer) {                             // 전환 가능하면 렌더러 Material 을 대체한다
         Material lMaterial = pFindingRenderer.sharedMaterial;
+        if (lMaterial == null)
+            return;
         MaterialTransitionSet lMaterialTransitionSet;
         if (mMaterialTransitionSetDictionary.TryGetValue(lMaterial, out lMaterialTransitionSet)) {
             pFindingRenderer.material = lMaterialTransitionSet.aSceneMaterial;
