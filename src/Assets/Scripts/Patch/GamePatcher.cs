@@ -54,8 +54,9 @@ public class GamePatcher : MonoBehaviour
         TextAsset lPatchVersion = Resources.Load<TextAsset>(vPatchVersionPath);
         aPatchVersionInfo = lPatchVersion == null ? aInstalledVersionInfo : new VersionInfo(lPatchVersion.text.Trim());
         aIsLatestVersion = aInstalledVersionInfo.vAppVersionNumber == aPatchVersionInfo.vAppVersionNumber
-            && aInstalledVersionInfo.vAppMajorPatchVersion >= aPatchVersionInfo.vAppMajorPatchVersion
-            && aInstalledVersionInfo.vAppMinorPatchVersion >= aPatchVersionInfo.vAppMinorPatchVersion;
+            && (aInstalledVersionInfo.vAppMajorPatchVersion > aPatchVersionInfo.vAppMajorPatchVersion
+                || (aInstalledVersionInfo.vAppMajorPatchVersion == aPatchVersionInfo.vAppMajorPatchVersion
+                    && aInstalledVersionInfo.vAppMinorPatchVersion >= aPatchVersionInfo.vAppMinorPatchVersion));
         Debug.Log("GamePatcher : installed " + Application.version + " patch " + (lPatchVersion == null ? "-" : lPatchVersion.text.Trim()) + " latest " + aIsLatestVersion);
 
         if (aOnVersionCheckDelegate != null)
