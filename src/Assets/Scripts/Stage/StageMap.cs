@@ -332,9 +332,9 @@ public class StageMap : MonoBehaviour
     } // if : 생성되지 않는 경우
 
     lNewPlatform = vPlatformPool.CreatePlatform(this, lJumpMapPlatform, vPlatformRoot);
-    foreach (Transform lLinkObjectRoot in lStageMapPlatform.aLinkObjectRoot)
+    while (lStageMapPlatform.aLinkObjectRoot.childCount > 0)
     {
-      lLinkObjectRoot.parent = lNewPlatform.aLinkObjectRoot;
+      lStageMapPlatform.aLinkObjectRoot.GetChild(0).parent = lNewPlatform.aLinkObjectRoot;
     } // loop '연결된 다른 개체'
     vPlatformPool.DestroyPlatform(aPlatformList[pPlatformIdx]);
     aPlatformList[pPlatformIdx] = lNewPlatform;
