@@ -60,7 +60,7 @@ public class StageMapRankingPanelManager : MonoBehaviour
 		mScrollUpCursorIdx			= _GetScrollIdx(mPlayerDataIdx);
 		mScrollUpGameRankingData	= mGameRankingDatas[_GetRankingDataIdx(mScrollUpCursorIdx)];
 
-		if (mScrollUpGameRankingData.aRecord.aBestHeight <= 0) {
+		if (mScrollUpGameRankingData.aRecord.aBestHeight <= 0 && mScrollUpCursorIdx + 1 < mGameRankingDatas.Length) {
 			++mScrollUpCursorIdx;
 			mScrollUpGameRankingData	= mGameRankingDatas[_GetRankingDataIdx(mScrollUpCursorIdx)];
 		}
