@@ -213,6 +213,10 @@ public class StagePlayerHud : MonoBehaviour {
 
 		yield return new WaitForSeconds(cDirectionArrowHideDelay);
 
+		if (aIsShowDirectionArrow) {
+			yield break;
+		}
+
 		vLeftArrowObject.SetActive(false);
 		vRightArrowObject.SetActive(false);
 	}
