@@ -132,8 +132,8 @@ public class JumpMapEnvironmentSpecTable
 		for (int i = 0; i < (int)JumpMapEnvironmentEvent.Count; i++)
 		{
 			spec.aEventRatios[i] = pCSVRow.GetIntValue(aEventRatioColumnNames[i]);
-			spec.mEventRatioSums[i] += spec.aEventRatios[i];
-			sumRatio += spec.mEventRatioSums[i];
+			sumRatio += spec.aEventRatios[i];
+			spec.mEventRatioSums[i] = sumRatio;
 		}
 
 		return spec;
