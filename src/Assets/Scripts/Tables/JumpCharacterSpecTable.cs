@@ -273,7 +273,7 @@ public class JumpCharacterSpecTable
                 continue;
             }
 
-            mNoToRowDictionary.Add(lSpecNo, i);
+            mNoToRowDictionary.Add(lSpecNo, lSpecIdx);
 
             if (mNameToRowDictionary.ContainsKey(lSpecName))
             {
@@ -281,7 +281,7 @@ public class JumpCharacterSpecTable
                 continue;
             }
 
-            mNameToRowDictionary.Add(lSpecName, i);
+            mNameToRowDictionary.Add(lSpecName, lSpecIdx);
 
             if (mAOSStoreNameToRowDictionary.ContainsKey(lAOSProductKey))
             {
@@ -289,7 +289,7 @@ public class JumpCharacterSpecTable
                 continue;
             }
 
-            mAOSStoreNameToRowDictionary.Add(lAOSProductKey, i);
+            mAOSStoreNameToRowDictionary.Add(lAOSProductKey, lSpecIdx);
                 
             if (mIOSStoreNameToRowDictionary.ContainsKey(lIOSProductKey))
             {
@@ -297,11 +297,16 @@ public class JumpCharacterSpecTable
                 continue;
             }
 
-            mIOSStoreNameToRowDictionary.Add(lIOSProductKey, i);
+            mIOSStoreNameToRowDictionary.Add(lIOSProductKey, lSpecIdx);
 
             aSpecs[lSpecIdx] = _LoadSpec(lCSVRow, lSpecIdx);
             lSpecIdx++;
         }
+
+        JumpCharacterSpec[] lLoadedSpecs = aSpecs;
+        Array.Resize(ref lLoadedSpecs, lSpecIdx);
+        aSpecs = lLoadedSpecs;
+        aSpecCount = lSpecIdx;
     }
 
     public void LoadBalance(int pBalanceNo)
@@ -321,7 +326,7 @@ public class JumpCharacterSpecTable
 
         int lRowNum = mCSVObject.RowNum;
 
-        for (int i = 0; i < lRowNum; i++)
+        for (int i = 0; i < aSpecCount; i++)
         {
             if (aSpecs[i] == null)
             {
