@@ -257,8 +257,6 @@ public class QuaterViewCameraSet : MonoBehaviour
 			vViewPlaneCenter.z = Mathf.Lerp(vViewPlaneCenter.z, vLinkTransform.position.z, vLinkApproachFactor * Time.deltaTime);
 		}
 		vViewPlaneCenter = _GetClippedViewPlanePosition(mCurrentViewArea, vViewPlaneCenter);
-		vViewPlaneCenter.x += vViewOffset.x;
-		vViewPlaneCenter.z += vViewOffset.z;
 
 		if(mShakeTimer > 0.0f)
 		{
@@ -674,8 +672,8 @@ public class QuaterViewCameraSet : MonoBehaviour
 		mTransform.rotation = Quaternion.Euler(vViewAngles); 
 		Vector3 lCameraDistance = new Vector3(0, 0, -vOrthographicZoomInfo.vCameraDistance);
 
-		mCameraCenter = vViewPlaneCenter;
-		mTransform.position = vViewPlaneCenter + (mTransform.rotation * lCameraDistance);
+		mCameraCenter = vViewPlaneCenter + new Vector3(vViewOffset.x, 0.0f, vViewOffset.z);
+		mTransform.position = mCameraCenter + (mTransform.rotation * lCameraDistance);
 
 		if(Application.isPlaying && TimeUtil.@get.aIsTimePaused == false)
 		{
@@ -719,9 +717,10 @@ public class QuaterViewCameraSet : MonoBehaviour
 
 		if(vIsLinkTransformY && vLinkTransform != null)
 		{
-			mCameraCenter.y = Mathf.Lerp(mCameraCenter.y, vLinkTransform.position.y, vLinkApproachFactor * Time.deltaTime);
+			vViewPlaneCenter.y = Mathf.Lerp(vViewPlaneCenter.y, vLinkTransform.position.y, vLinkApproachFactor * Time.deltaTime);
+			mCameraCenter.y = vViewPlaneCenter.y;
 		}
-		mCameraCenter.y += vViewOffset.y;
+		mCameraCenter += vViewOffset;
 
 		mTransform.position = mCameraCenter + (mTransform.rotation * lCameraDistance);
 
