@@ -22,6 +22,7 @@ public class UvPanner : MonoBehaviour {
 	}
     
 	void OnEnable(){
+		StopCoroutine("UVPanning");
 		StartCoroutine("UVPanning");
 	}
 
