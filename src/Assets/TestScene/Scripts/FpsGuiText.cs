@@ -9,6 +9,6 @@ public class FpsGuiText : MonoBehaviour {
 	}
 
 	void Update () {
-        GetComponent<GUIText>().text = "FPS " + 1.0f / Time.smoothDeltaTime;
+        vGUIText.text = "FPS " + 1.0f / Time.smoothDeltaTime;
 	}
 }
