@@ -367,7 +367,13 @@ namespace Game.Tests
 		public void AccountChoiceTakesTheServerAccount()
 		{
 			_StartServer();
-			_LaunchToLobby();
+			_Lobby();
+			UserData.ChangeGold(GameNetworkProtocol.GoldChangeType.Shop, 1500);		// the server account owns both variants of one character
+			_Run(30);
+			_Click("ButtonUpgrade");
+			_Click("ButtonBuyGold");
+			_Click("PopUp_Char_Purchase/ButtonBuy");
+			_RunUntil(() => _Active("PopUp_PurchaseComp"));
 			mServer.Stop();
 			_DestroyAll();
 			File.Delete(mPrefs);		// the app's data wiped, the device kept
@@ -378,6 +384,7 @@ namespace Game.Tests
 			_RunUntil(() => _Active("Account") && !_Active("Shop"));
 			Assert.Equal("Guest1", _Text("ServerInfo/Name"));
 			Assert.Equal(UserData.aDisplayName, _Text("LocalInfo/Name"));
+			Assert.Equal("2", _Text("ServerInfo/Characters"));
 			_Click("ButtonAccount");
 			Assert.False(_Active("AccountPopup"));
 			_Click("ToggleServer");

@@ -254,10 +254,11 @@ public class GameUserData : MonoBehaviour
 		{
 			aTempPlayerCharacterName = _CharacterSpec.aSpecName;
 		}
+		aTempCharacterCount = 0;
 		int _RestState = aTempCharState;
 		do
 		{
-			aTempCharacterCount += _RestState % 10;
+			aTempCharacterCount += ( _RestState % 10 ) % 2 + ( _RestState % 10 > 1 ? 1 : 0 );
 			_RestState /= 10;
 		}while(_RestState > 0);
 
