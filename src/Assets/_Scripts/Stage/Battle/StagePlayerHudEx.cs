@@ -416,6 +416,7 @@ public class StagePlayerHudEx : MonoBehaviour
 		}
 		
 		yield return new WaitForSeconds(cDirectionArrowHideDelay);
+		if (aIsShowDirectionArrow) yield break;
 
 		vLeftArrowObject.SetActive(false);
 		vRightArrowObject.SetActive(false);
@@ -434,6 +435,7 @@ public class StagePlayerHudEx : MonoBehaviour
 			holdTimeValue = 0.0f;
 		
 		yield return new WaitForSeconds(holdTimeValue);
+		if (aIsShowGauge != pIsShow) yield break;
 		
 		if (!aJumpPlayer.aIsNetworkUpdating)	{ vGaugeRoot.gameObject.SetActive(pIsShow); }		
 	}
