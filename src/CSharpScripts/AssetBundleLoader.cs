@@ -141,6 +141,7 @@ public class AssetBundleLoader : MonoBehaviour
 
 			if (www.error != null)
 			{
+				mIsDownloading = false;
 				throw new Exception("WWW download had an error:" + www.error);
 			}
 			else
