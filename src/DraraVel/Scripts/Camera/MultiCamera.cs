@@ -85,7 +85,7 @@ public class MultiCamera : MonoBehaviour
       Debug.LogError("vMainCamera is empty - " + this);
     }
     for(int i=0;i<vComponentCameras.Length; i++) {
-      if (vComponentCameras[i] != null)
+      if (vMainCamera == null && vComponentCameras[i] != null)
       {
         vMainCamera = vComponentCameras[i];
       }
@@ -107,6 +107,7 @@ public class MultiCamera : MonoBehaviour
   {
     for (int i = 0; i < vComponentCameras.Length; i++) {
       var vComponentCamera = vComponentCameras[i];
+      if (vComponentCamera == null) continue;
       var vTransform = vComponentCamera.transform;
       vTransform.parent = aTransform;
       vTransform.position = aTransform.position;
@@ -119,6 +120,7 @@ public class MultiCamera : MonoBehaviour
   {
     for (int i = 0; i < vComponentCameras.Length; i++) {
       var vComponentCamera = vComponentCameras[i];
+      if (vComponentCamera == null) continue;
       vComponentCamera.orthographic = vMainCamera.orthographic;
       if (vComponentCamera.orthographic) {
         vComponentCamera.orthographicSize = vMainCamera.orthographicSize;
