@@ -16,7 +16,7 @@ public class ResourceUtil {
     }
 
     public static T_Object Load<T_Object>(string pResourcePath) where T_Object : UnityEngine.Object {
-        UnityEngine.Object lObject = Resources.Load(pResourcePath);
+        UnityEngine.Object lObject = Resources.Load(pResourcePath, typeof(T_Object));
 
         if (lObject == null) {
             Debug.LogError("can't load resource \"" + pResourcePath + "\"");
