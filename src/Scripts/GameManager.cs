@@ -639,7 +639,7 @@ public class GameManager : MonoBehaviour
         vGameFaceBook.SetServerData(pUserInfo);
         vUserData.SetServerData(pUserInfo);
         int lGsn = int.Parse(lDict["GSN"].ToString());
-        SetBalance(lGsn % GameConfig.get.aBalanceVariationSeed);
+        SetBalance(GameConfig.get.aBalanceVariationSeed != 0 ? lGsn % GameConfig.get.aBalanceVariationSeed : 0);
         if (SceneManager.GetActiveScene().name == vLobbySceneName)
         {
             LoadLobby();
@@ -674,7 +674,7 @@ public class GameManager : MonoBehaviour
                 vGameFaceBook.SetServerData(lUserInfo);
                 vUserData.SetServerData(lUserInfo);
                 int lGsn = int.Parse(lDict["GSN"].ToString());
-                SetBalance(lGsn % GameConfig.get.aBalanceVariationSeed);
+                SetBalance(GameConfig.get.aBalanceVariationSeed != 0 ? lGsn % GameConfig.get.aBalanceVariationSeed : 0);
                 LoadLobby();
             }
         });
