@@ -55,6 +55,13 @@ namespace FingerNetworkModule {
 				// 처리가 완료된 상태이면 버퍼를 지운다.
 				Clear();
 			}
+			else if (Position > 0)
+			{
+				// 처리하지 않은 데이터를 버퍼 앞으로 옮긴다.
+				Array.Copy(m_Buff, Position, m_Buff, 0, Length - Position);
+				Length -= Position;
+				Position = 0;
+			}
 
 			Array.Copy(bytes, 0, m_Buff, Length, length);
 			Length += length;
