@@ -56,7 +56,7 @@ public class StatTableModifier<T_Stat> where T_Stat : struct, IConvertible, ICom
 		if (mMaxLevel > 1) {
 			mLevelModifyValues[1][i] = pModifyIntValue;
 			for (int j = 2; j <= mMaxLevel; ++j) {
-				mLevelModifyValues[j][i] = (int)((long)mLevelModifyValues[j - 1][i] * (long)pModifyIntValue / 10000);
+				mLevelModifyValues[j][i] = (pModifyType == StatModifyType.Ratio) ? (int)((long)mLevelModifyValues[j - 1][i] * (long)pModifyIntValue / 10000) : pModifyIntValue;
 			}
 		}
 		else {
