@@ -127,13 +127,14 @@ public class JumpAccountGradeSpecTable
 				Debug.LogError(string.Format("JumpAccountGradeSpecTable[{0}] duplicate Grade '{1}'", value3, value3));
 				continue;
 			}
-			mGradeToRowDictionary.Add(value3, j);
+			mGradeToRowDictionary.Add(value3, num4);
 			if (mNameToRowDictionary.ContainsKey(value4))
 			{
 				Debug.LogError(string.Format("JumpAccountGradeSpecTable[{0}] duplicate Name '{1}'", value3, value4));
+				mGradeToRowDictionary.Remove(value3);
 				continue;
 			}
-			mNameToRowDictionary.Add(value4, j);
+			mNameToRowDictionary.Add(value4, num4);
 			aSpecs[num4] = _LoadGrade(row2, num4);
 			num4++;
 		}
@@ -151,7 +152,7 @@ public class JumpAccountGradeSpecTable
 		if (mCSVObject != null)
 		{
 			int rowNum = mCSVObject.RowNum;
-			for (int i = 0; i < rowNum; i++)
+			for (int i = 0; i < rowNum && i < aSpecs.Length; i++)
 			{
 				if (aSpecs[i] == null)
 				{
