@@ -49,6 +49,11 @@ public class GameHttpNetwork : MonoBehaviour, IGameNetworkProtocol
     private Coroutine mConnectNetworkCoroutine;
 
     /// <summary>
+    /// 패킷 전송 코루틴
+    /// </summary>
+    private Coroutine mSendPacketCoroutine;
+
+    /// <summary>
     /// 로그 대기 큐
     /// </summary>
     private Queue<HttpPacket> mLogQueue;
@@ -110,7 +115,15 @@ public class GameHttpNetwork : MonoBehaviour, IGameNetworkProtocol
     private void Update()
     {
         UpdateIndicator(Time.deltaTime);
-        StartCoroutine(_SendPacket());
+        if (mSendPacketCoroutine == null && mLogQueue.Count > 0)
+        {
+            mSendPacketCoroutine = StartCoroutine(_SendPacket());
+        }
+    }
+
+    private void OnDisable()
+    {
+        mSendPacketCoroutine = null;
     }
 
     private void OnApplicationQuit()
@@ -750,9 +763,9 @@ public class GameHttpNetwork : MonoBehaviour, IGameNetworkProtocol
         lWWWForm.AddField("os", _GetOsCode());
         lWWWForm.AddField("attendanceNo", lAccountMapping.vAttendanceNo);
         lWWWForm.AddField("dayCount", lAccountMapping.vDayCount);
-        lWWWForm.AddField("facebookLogin", 0);
+        lWWWForm.AddField("facebookLogin", lAccountMapping.vFaceBookLogin);
         lWWWForm.AddField("facebookFeed", NodeUtil.GetLocalJavaScriptMilliseconds(lAccountMapping.vFaceBookFeed).ToString());
-        lWWWForm.AddField("facebookFeedCount", 0);
+        lWWWForm.AddField("facebookFeedCount", lAccountMapping.vFaceBookFeedCount);
         lWWWForm.AddField("logTimeLocal", NodeUtil.GetLocalJavaScriptMilliseconds(DateTime.Now).ToString());
         lWWWForm.AddField("regDate", NodeUtil.GetLocalJavaScriptMilliseconds(DateTime.Parse(lAccountMapping.vStartDay)).ToString());
         lWWWForm.AddField("tag", (!string.IsNullOrEmpty(lAccountMapping.vTag) ? lAccountMapping.vTag : string.Empty));
@@ -1031,6 +1044,8 @@ public class GameHttpNetwork : MonoBehaviour, IGameNetworkProtocol
         }
 
         yield return null;
+
+        mSendPacketCoroutine = null;
     }
 
     /// <summary>
