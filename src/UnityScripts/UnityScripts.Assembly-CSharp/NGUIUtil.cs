@@ -53,6 +53,10 @@ public class NGUIUtil
 				Debug.LogError("can't find pParentTransform:" + pParentTransform + " from pChildTransform:" + pChildTransform);
 				return lLocalPosition;
 			}
+			if (lTransform == lParentTransform)
+			{
+				break;
+			}
 			lLocalPosition += lTransform.localPosition;
 		}
 		return lLocalPosition;
