@@ -1595,8 +1595,7 @@ public class LobbyControl : MonoBehaviour
 	
 	private void SetCostumeLobbyInfoOnOff(int characterId)
 	{
-		int num = characterId % 2;
-		if (num != 0)
+		if (characterId % 2 != 0)
 		{
 			this.vCharacterUpgradeText.vLocalizingKey = "UpgradeInfo";
 			this.vCharacterUpgradeText.UpdateText();
@@ -1625,13 +1624,12 @@ public class LobbyControl : MonoBehaviour
 			this.vCharacterLockButtonInApp.SetActive(false);
 			this.vCharacterLockButtonInAppNGold.SetActive(false);
 			this.vCharacterLockButtonGold.SetActive(true);
-			string text = LocalizingTable.get.GetLocalizingText("ShopPurchasePanel_Free");
+			string lGoldPriceText = LocalizingTable.get.GetLocalizingText("ShopPurchasePanel_Free");
 			if (this.aSelectedCharacterSpec.aPriceGold > 0)
 			{
-				int num = this.aSelectedCharacterSpec.aPriceGold;
-				text = num.ToString();
+				lGoldPriceText = this.aSelectedCharacterSpec.aPriceGold.ToString();
 			}
-			this.vCharacterLockButtonGoldStringGold.text = text;
+			this.vCharacterLockButtonGoldStringGold.text = lGoldPriceText;
 			break;
 		case JumpCharacterSpec.UnlockMethod.Cash:
 			this.vCharacterLockButtonInApp.SetActive(true);
@@ -1645,12 +1643,12 @@ public class LobbyControl : MonoBehaviour
 			this.vCharacterLockButtonGold.SetActive(false);
 			this.vCharacterLockButtonInAppNGoldStringInApp.text = this.aSelectedCharacterSpec.aPriceCashText;
 			{
-				string text2 = LocalizingTable.get.GetLocalizingText("ShopPurchasePanel_Free");
+				string lInAppGoldPriceText = LocalizingTable.get.GetLocalizingText("ShopPurchasePanel_Free");
 				if (this.aSelectedCharacterSpec.aPriceGold > 0)
 				{
-					text2 = this.aSelectedCharacterSpec.aPriceGold.ToString();
+					lInAppGoldPriceText = this.aSelectedCharacterSpec.aPriceGold.ToString();
 				}
-				this.vCharacterLockButtonInAppNGoldStringGold.text = text2;
+				this.vCharacterLockButtonInAppNGoldStringGold.text = lInAppGoldPriceText;
 			}
 			break;
 		}
