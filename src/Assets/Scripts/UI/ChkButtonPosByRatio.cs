@@ -27,19 +27,19 @@ public class ChkButtonPosByRatio : MonoBehaviour {
 	public Vector2 GetAspectRatio(int x, int y)
 	{
 		Vector2 vector2ret = new Vector2(0f, 0f);
-		float num = ((float)x) / ((float)y);
-		int num2 = 0;
+		float aspect = (float)x / y;
+		int multiplier = 0;
 		do
 		{
 			
-			num2++;
-			if (System.Math.Round((double) (num * num2), 2) == Mathf.RoundToInt(num * num2))
+			multiplier++;
+			if (System.Math.Round(aspect * multiplier, 2) == Mathf.RoundToInt(aspect * multiplier))
 			{
 				break;
 			}
 		}
 		while (true);
-		vector2ret = new Vector2((float) System.Math.Round((double) (num * num2),2), (float) num2);
+		vector2ret = new Vector2((float) System.Math.Round(aspect * multiplier, 2), multiplier);
 		if (vector2ret.y > 16f)
 		{
 			Mathf.Floor(vector2ret.x *= 0.5f);
