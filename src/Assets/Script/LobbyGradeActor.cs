@@ -45,11 +45,11 @@ public class LobbyGradeActor : MonoBehaviour {
     {
         if (isPreGrade)
         {
-            SetRenderer(30 - rankInfo.aPreGrade);
+            SetRenderer(GameConfig.get.aGameRankingGradeCount - rankInfo.aPreGrade);
             anim.SetBool("isPre", true);
         }
         else
-            SetRenderer(30 - rankInfo.aCurrentGrade);
+            SetRenderer(GameConfig.get.aGameRankingGradeCount - rankInfo.aCurrentGrade);
     }
 
     void SetRenderer(int grade)
@@ -94,7 +94,7 @@ public class LobbyGradeActor : MonoBehaviour {
 
     public void SetPreGradeActor()
     {
-       SetRenderer(30 - rankInfo.aCurrentGrade);
+       SetRenderer(GameConfig.get.aGameRankingGradeCount - rankInfo.aCurrentGrade);
     }
 
     public void GradeAction()

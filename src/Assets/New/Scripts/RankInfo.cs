@@ -147,7 +147,7 @@ public class RankInfo : MonoBehaviour
         for (int grade = 1; grade <= GameConfig.@get.aGameRankingGradeCount - 1; grade++)
         {
             JumpAccountGradeSpec spec = JumpAccountGradeSpecTable.@get.FindSpec(grade);
-            int height = GameManager.main.vRankingSimulator.GetData(grade, 10).aRecord.aBestHeight;
+            int height = GameManager.main.vRankingSimulator.GetData(grade, GameConfig.@get.aGameRankingDataCount).aRecord.aBestHeight;
             LobbyRankRewardPanel rewardPanel = pRankRewardPanelList[grade - 1];
 
             rewardPanel.gradeIconImage.sprite = AssetManager.@get.Load<Sprite>(spec.aIconAssetKey);

@@ -234,7 +234,7 @@ public class GameConfig
 
     public AssetKey GetGradeIconAssetKey(int pGrade)
     {
-        int aNumber = 30 - pGrade + 1;
+        int aNumber = aGameRankingGradeCount - pGrade + 1;
         string aNumberString = aNumber >= 10 ? aNumber.ToString() : "0" + aNumber;
         AssetKey aKey = AssetManager.@get.CreateAssetKey(mGradeIconBundle, mGradeIconPathPrefix + aNumberString);
         return aKey;

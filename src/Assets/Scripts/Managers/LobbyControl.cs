@@ -1708,7 +1708,7 @@ public class LobbyControl : MonoBehaviour
 		LocalizingText.UpdateLocalizingFont(uIAccountControll.accountInfoLocal.storeName);
 		uIAccountControll.accountInfoLocal.name.text = data.aDisplayName;
 		LocalizingText.UpdateLocalizingFont(uIAccountControll.accountInfoLocal.name);
-		uIAccountControll.accountInfoLocal.level.text = (Math.Abs(data.aGrade-30)+1).ToString();
+		uIAccountControll.accountInfoLocal.level.text = (Math.Abs(data.aGrade-GameConfig.get.aGameRankingGradeCount)+1).ToString();
 		uIAccountControll.accountInfoLocal.maxHeight.text = data.aPlayerRecord.aBestHeight.ToString();
 		uIAccountControll.accountInfoLocal.goldCount.text = data.aGold.ToString();
 		uIAccountControll.accountInfoLocal.characterCount.text = data.aCharacterSpecList.Count.ToString();
@@ -1718,7 +1718,7 @@ public class LobbyControl : MonoBehaviour
 		LocalizingText.UpdateLocalizingFont(uIAccountControll.accountInfoServer.storeName);
 		uIAccountControll.accountInfoServer.name.text = data.aTempNickname;
 		LocalizingText.UpdateLocalizingFont(uIAccountControll.accountInfoServer.name);
-		uIAccountControll.accountInfoServer.level.text = (Math.Abs(data.aTempGrade-30)+1).ToString();
+		uIAccountControll.accountInfoServer.level.text = (Math.Abs(data.aTempGrade-GameConfig.get.aGameRankingGradeCount)+1).ToString();
 		uIAccountControll.accountInfoServer.maxHeight.text = data.aTempBestHeight.ToString();
 		uIAccountControll.accountInfoServer.goldCount.text = data.aTempGold.ToString();
 		uIAccountControll.accountInfoServer.characterCount.text = data.aTempCharacterCount.ToString();

@@ -84,7 +84,7 @@ public class GameUserData : MonoBehaviour
 	public int aMigrationGrade
 	{
 		get {
-			return UnityEngine.PlayerPrefs.GetInt ("Test_" + GameUserData.cGradePrefKey, 30);
+			return UnityEngine.PlayerPrefs.GetInt ("Test_" + GameUserData.cGradePrefKey, GameConfig.get.aGameRankingGradeCount);
 		}
 	}
 	public int aMigrationGold
