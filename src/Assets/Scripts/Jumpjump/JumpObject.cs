@@ -499,9 +499,9 @@ public class JumpObject : PoolingObject
 		{
 			return 0;
 		}
-		long num = (long)this.mMap.aGravityAccel * (long)this.aMass / 1000L;
-		long num2 = (long)pVelocityY * 1000L / -num;
-		return (int)(((num2 * (long)pVelocityY) + (num * num2 * num2 / 2000L)) / 1000L);
+		long lGravityForce = (long)this.mMap.aGravityAccel * (long)this.aMass / 1000L;
+		long lJumpUpTime = (long)pVelocityY * 1000L / -lGravityForce;
+		return (int)(((lJumpUpTime * (long)pVelocityY) + (lGravityForce * lJumpUpTime * lJumpUpTime / 2000L)) / 1000L);
 	}
 
 	private void _InitNormalJump(int pChargePercent, bool pIsForceJump)
@@ -524,20 +524,20 @@ public class JumpObject : PoolingObject
 			}
 		}
 		this.mPreLandingJumpTimer = 0;
-		int num = (this.aBottomPlatform.aType != JumpMapPlatformType.Spring) ? this.aCharacterSpec.aNormalJumpSpeedMin : this.aCharacterSpec.aSpringJumpSpeedMin;
-		int num2 = (this.aBottomPlatform.aType != JumpMapPlatformType.Spring) ? this.aCharacterSpec.aNormalJumpSpeedMax : this.aCharacterSpec.aSpringJumpSpeedMax;
-		int num3 = num + num2 * pChargePercent * GameConfig.get.aJumpGaugePercent / 10000 + this.aPassiveJumpSpeedAdd + this.aBuffJumpSpeedAdd;
-		num3 = num3 * this.aBuffJumpSpeedScale / 1000;
-		if (num3 < 0)
+		int lJumpSpeedMin = (this.aBottomPlatform.aType != JumpMapPlatformType.Spring) ? this.aCharacterSpec.aNormalJumpSpeedMin : this.aCharacterSpec.aSpringJumpSpeedMin;
+		int lJumpSpeedMax = (this.aBottomPlatform.aType != JumpMapPlatformType.Spring) ? this.aCharacterSpec.aNormalJumpSpeedMax : this.aCharacterSpec.aSpringJumpSpeedMax;
+		int lJumpSpeed = lJumpSpeedMin + lJumpSpeedMax * pChargePercent * GameConfig.get.aJumpGaugePercent / 10000 + this.aPassiveJumpSpeedAdd + this.aBuffJumpSpeedAdd;
+		lJumpSpeed = lJumpSpeed * this.aBuffJumpSpeedScale / 1000;
+		if (lJumpSpeed < 0)
 		{
-			num3 = 0;
+			lJumpSpeed = 0;
 		}
 		if (this.aBottomPlatform.aType == JumpMapPlatformType.Spring)
 		{
-			num3 = num3 * this.aSpringJumpBonusPercent / 100;
+			lJumpSpeed = lJumpSpeed * this.aSpringJumpBonusPercent / 100;
 		}
-		int num4 = (int)((long)num3 * (long)this.aBottomPlatform.aJumpBonusPercent / 100L);
-		this.aVelocityY = num4;
+		int lJumpVelocityY = (int)((long)lJumpSpeed * (long)this.aBottomPlatform.aJumpBonusPercent / 100L);
+		this.aVelocityY = lJumpVelocityY;
 		this.aJumpUpDistance = this.GetJumpUpDistance(this.aVelocityY);
 		this.aJumpUpExpectationY = this.mCoord.y + this.aJumpUpDistance;
 		this.mConveyerXExtra1000 = 0;
@@ -574,17 +574,17 @@ public class JumpObject : PoolingObject
 			return;
 		}
 		int jumpUpDistance = pSkillSpec.aSkillJumpParam.GetJumpUpDistance(this.mSkillJumpCount);
-		int num = pSkillSpec.aSkillJumpParam.GetTotalJumpUpTime(this.mSkillJumpCount);
+		int lJumpUpTime = pSkillSpec.aSkillJumpParam.GetTotalJumpUpTime(this.mSkillJumpCount);
 		this.mIsLandingJump = (pSkillSpec.aMovementType == JumpSkillMovementType.AcceleratedLanding || pSkillSpec.aMovementType == JumpSkillMovementType.ConstantLanding);
 		if (this.mIsLandingJump)
 		{
-			int num2 = this.mJumpStartY + jumpUpDistance;
-			JumpMapPlatform jumpMapPlatform = this.mMap.SearchNextHighestStaticPlatform(this.mCoord.x, num2, this.mLastBottomPlatform);
+			int lJumpUpTargetY = this.mJumpStartY + jumpUpDistance;
+			JumpMapPlatform jumpMapPlatform = this.mMap.SearchNextHighestStaticPlatform(this.mCoord.x, lJumpUpTargetY, this.mLastBottomPlatform);
 			jumpUpDistance = jumpMapPlatform.aHeightY - this.mJumpStartY;
 		}
-		this.aVelocityY = jumpUpDistance * 1000 / num;
+		this.aVelocityY = jumpUpDistance * 1000 / lJumpUpTime;
 		this.mSkillJumpUpDistance = jumpUpDistance;
-		this.mSkillJumpUpDelay = num;
+		this.mSkillJumpUpDelay = lJumpUpTime;
 		this.mSkillJumpUpTimer = this.mSkillJumpUpDelay;
 		this.aJumpUpDistance = this.mSkillJumpUpDistance;
 		this.aJumpUpExpectationY = this.mCoord.y + this.aJumpUpDistance;
@@ -608,34 +608,34 @@ public class JumpObject : PoolingObject
 	{
 		if (this.aJumpState != JumpObject.JumpState.SkillJump)
 		{
-			int num = (this.aVelocityX >= 0) ? this.aVelocityX : (-this.aVelocityX);
-			num += this.aBuffMoveSpeedAdd;
-			if (num < 0)
+			int lMoveSpeed = (this.aVelocityX >= 0) ? this.aVelocityX : (-this.aVelocityX);
+			lMoveSpeed += this.aBuffMoveSpeedAdd;
+			if (lMoveSpeed < 0)
 			{
-				num = 0;
+				lMoveSpeed = 0;
 			}
-			num = num * this.aBottomPlatform.aSpeedScale / 1000;
+			lMoveSpeed = lMoveSpeed * this.aBottomPlatform.aSpeedScale / 1000;
 			if (this.aIsBottomLanding)
 			{
-				num = num * this.aBottomPlatform.aMoveBonusPercent / 100;
+				lMoveSpeed = lMoveSpeed * this.aBottomPlatform.aMoveBonusPercent / 100;
 			}
-			this.aObjectSpeedX = num * this.aBuffMoveSpeedScale / 1000;
-			int num2 = this.aObjectSpeedX * pUpdateDelta;
-			int num3 = num2 / 1000;
-			this.mSpeedXExtra1000 += num2 - num3 * 1000;
+			this.aObjectSpeedX = lMoveSpeed * this.aBuffMoveSpeedScale / 1000;
+			int lMoveDistance1000 = this.aObjectSpeedX * pUpdateDelta;
+			int lMoveDistance = lMoveDistance1000 / 1000;
+			this.mSpeedXExtra1000 += lMoveDistance1000 - lMoveDistance * 1000;
 			if (this.mSpeedXExtra1000 > 1000)
 			{
-				int num4 = this.mSpeedXExtra1000 / 1000;
-				num3 += num4;
-				this.mSpeedXExtra1000 -= num4 * 1000;
+				int lExtraMoveDistance = this.mSpeedXExtra1000 / 1000;
+				lMoveDistance += lExtraMoveDistance;
+				this.mSpeedXExtra1000 -= lExtraMoveDistance * 1000;
 			}
 			if (this.aVelocityX >= 0)
 			{
-				this.mCoord.x += num3;
+				this.mCoord.x += lMoveDistance;
 			}
 			else
 			{
-				this.mCoord.x -= num3;
+				this.mCoord.x -= lMoveDistance;
 			}
 			if (this.aVelocityX > 0)
 			{
@@ -685,36 +685,36 @@ public class JumpObject : PoolingObject
 		{
 			this.aBottomPlatform = this.mMap.SearchNextHighestPlatform(this.mCoord.y, this.aBottomPlatform);
 		}
-		int num = this.aVelocityY;
+		int lLastVelocityY = this.aVelocityY;
 		if (this.mSkillJumpUpTimer <= 0)
 		{
-			long num2 = -(long)this.mMap.aGravityAccel * (long)this.aMass * (long)pUpdateDelta;
-			long num3 = num2 / 1000000L;
-			this.mGravityAccelExtra1000000 += (int)(num2 - num3 * 1000000L);
+			long lGravityDelta1000000 = -(long)this.mMap.aGravityAccel * (long)this.aMass * (long)pUpdateDelta;
+			long lGravityDelta = lGravityDelta1000000 / 1000000L;
+			this.mGravityAccelExtra1000000 += (int)(lGravityDelta1000000 - lGravityDelta * 1000000L);
 			if (this.mGravityAccelExtra1000000 > 1000000)
 			{
-				long num4 = (long)this.mGravityAccelExtra1000000 / 1000000L;
-				num3 += num4;
-				this.mGravityAccelExtra1000000 -= (int)(num4 * 1000000L);
+				long lExtraGravityDelta = (long)this.mGravityAccelExtra1000000 / 1000000L;
+				lGravityDelta += lExtraGravityDelta;
+				this.mGravityAccelExtra1000000 -= (int)(lExtraGravityDelta * 1000000L);
 			}
-			this.aVelocityY -= (int)num3;
-			int num5 = (this.aVelocityY >= 0) ? this.aVelocityY : (-this.aVelocityY);
-			int num6 = num5 * pUpdateDelta;
-			int num7 = num6 / 1000;
-			this.mSpeedYExtra1000 += num6 - num7 * 1000;
+			this.aVelocityY -= (int)lGravityDelta;
+			int lMoveSpeed = (this.aVelocityY >= 0) ? this.aVelocityY : (-this.aVelocityY);
+			int lMoveDistance1000 = lMoveSpeed * pUpdateDelta;
+			int lMoveDistance = lMoveDistance1000 / 1000;
+			this.mSpeedYExtra1000 += lMoveDistance1000 - lMoveDistance * 1000;
 			if (this.mSpeedYExtra1000 > 1000)
 			{
-				int num8 = this.mSpeedYExtra1000 / 1000;
-				num7 += num8;
-				this.mSpeedYExtra1000 -= num8 * 1000;
+				int lExtraMoveDistance = this.mSpeedYExtra1000 / 1000;
+				lMoveDistance += lExtraMoveDistance;
+				this.mSpeedYExtra1000 -= lExtraMoveDistance * 1000;
 			}
 			if (this.aVelocityY >= 0)
 			{
-				this.mCoord.y += num7;
+				this.mCoord.y += lMoveDistance;
 			}
 			else
 			{
-				this.mCoord.y -= num7;
+				this.mCoord.y -= lMoveDistance;
 			}
 		}
 		else
@@ -736,17 +736,17 @@ public class JumpObject : PoolingObject
 				case JumpSkillMovementType.Accelerated:
 				case JumpSkillMovementType.AcceleratedLanding:
 				{
-					float num9 = 1f - (float)this.mSkillJumpUpTimer / (float)this.mSkillJumpUpDelay;
-					float num10 = num9 - 1f;
-					float num11 = -num10 * num10 + 1f;
-					this.mCoord.y = this.mJumpStartY + (int)(num11 * (float)this.mSkillJumpUpDistance);
+					float lXFactor = 1f - (float)this.mSkillJumpUpTimer / (float)this.mSkillJumpUpDelay;
+					float lXMinusOne = lXFactor - 1f;
+					float lYFactor = -lXMinusOne * lXMinusOne + 1f;
+					this.mCoord.y = this.mJumpStartY + (int)(lYFactor * (float)this.mSkillJumpUpDistance);
 					break;
 				}
 				case JumpSkillMovementType.Constant:
 				case JumpSkillMovementType.ConstantLanding:
 				{
-					int num12 = this.mSkillJumpUpDistance - this.mSkillJumpUpDistance * this.mSkillJumpUpTimer / this.mSkillJumpUpDelay;
-					this.mCoord.y = this.mJumpStartY + num12;
+					int lCurrentJumpUpDistance = this.mSkillJumpUpDistance - this.mSkillJumpUpDistance * this.mSkillJumpUpTimer / this.mSkillJumpUpDelay;
+					this.mCoord.y = this.mJumpStartY + lCurrentJumpUpDistance;
 					break;
 				}
 				}
@@ -762,9 +762,9 @@ public class JumpObject : PoolingObject
 		}
 		while (this.aVelocityY < 0)
 		{
-			if (num >= 0)
+			if (lLastVelocityY >= 0)
 			{
-				num = this.aVelocityY;
+				lLastVelocityY = this.aVelocityY;
 				if (this.aOnFallingDelegate != null)
 				{
 					this.aOnFallingDelegate();
@@ -772,11 +772,11 @@ public class JumpObject : PoolingObject
 			}
 			if (!this.mIsPreLandingInvoked)
 			{
-				int num13 = this.mCoord.y - this.aCharacterSpec.aPreLandingDistance;
-				if (num13 <= this.aBottomPlatform.aHeightY)
+				int lPreLandingY = this.mCoord.y - this.aCharacterSpec.aPreLandingDistance;
+				if (lPreLandingY <= this.aBottomPlatform.aHeightY)
 				{
-					int num14 = this.mCoord.x;
-					if (num14 + this.aCharacterSpec.aColliderHalfWidth >= this.aBottomPlatform.aMinX && num14 - this.aCharacterSpec.aColliderHalfWidth <= this.aBottomPlatform.aMaxX)
+					int lCoordX = this.mCoord.x;
+					if (lCoordX + this.aCharacterSpec.aColliderHalfWidth >= this.aBottomPlatform.aMinX && lCoordX - this.aCharacterSpec.aColliderHalfWidth <= this.aBottomPlatform.aMaxX)
 					{
 						this.mIsPreLandingInvoked = true;
 						if (this.aOnPreLandingDelegate != null)
@@ -792,14 +792,14 @@ public class JumpObject : PoolingObject
 			}
 			if (this.mCoord.y <= this.aBottomPlatform.aHeightY)
 			{
-				JumpMapPlatformTrapEvent jumpMapPlatformTrapEvent2 = (this.aBottomPlatform.aTrapType == JumpMapPlatformTrapType.None || this.mIsLandingJump) ? JumpMapPlatformTrapEvent.None : this.aBottomPlatform.CheckTrapEvent(this);
-				if (jumpMapPlatformTrapEvent2 != JumpMapPlatformTrapEvent.None)
+				JumpMapPlatformTrapEvent lLandingTrapEvent = (this.aBottomPlatform.aTrapType == JumpMapPlatformTrapType.None || this.mIsLandingJump) ? JumpMapPlatformTrapEvent.None : this.aBottomPlatform.CheckTrapEvent(this);
+				if (lLandingTrapEvent != JumpMapPlatformTrapEvent.None)
 				{
-					if (jumpMapPlatformTrapEvent2 == this.aMapPlatformTrapEvent)
+					if (lLandingTrapEvent == this.aMapPlatformTrapEvent)
 					{
 						return;
 					}
-					if (this._ProcessTrapEvent(jumpMapPlatformTrapEvent2, this.aBottomPlatform))
+					if (this._ProcessTrapEvent(lLandingTrapEvent, this.aBottomPlatform))
 					{
 						return;
 					}
@@ -807,7 +807,7 @@ public class JumpObject : PoolingObject
 				if (this.mCoord.x + this.aCharacterSpec.aColliderHalfWidth >= this.aBottomPlatform.aMinX && this.mCoord.x - this.aCharacterSpec.aColliderHalfWidth <= this.aBottomPlatform.aMaxX)
 				{
 					JumpObject.JumpState jumpState = this.aJumpState;
-					bool flag = this.aPlayingSkillSpec == null || this.aPlayingSkillSpec.aIsComboUpJump;
+					bool lIsComboUpJump = this.aPlayingSkillSpec == null || this.aPlayingSkillSpec.aIsComboUpJump;
 					this.mCoord.y = this.aBottomPlatform.aHeightY;
 					this.aIsBottomLanding = true;
 					this.mIsLandingJump = false;
@@ -837,7 +837,7 @@ public class JumpObject : PoolingObject
 					}
 					if (this.aOnBottomPlatformLandingDelegate != null)
 					{
-						this.aOnBottomPlatformLandingDelegate(this.mLastBottomPlatform, this.aBottomPlatform, jumpState, flag);
+						this.aOnBottomPlatformLandingDelegate(this.mLastBottomPlatform, this.aBottomPlatform, jumpState, lIsComboUpJump);
 					}
 					this.mLastBottomPlatform = this.aBottomPlatform;
 					break;
@@ -863,23 +863,23 @@ public class JumpObject : PoolingObject
 		}
 		if (this.aBottomPlatform.aConveyerSpeed != 0)
 		{
-			int num = (this.aBottomPlatform.aConveyerSpeed >= 0) ? this.aBottomPlatform.aConveyerSpeed : (-this.aBottomPlatform.aConveyerSpeed);
-			int num2 = num * pUpdateDelta;
-			int num3 = num2 / 1000;
-			this.mConveyerXExtra1000 += num2 - num3 * 1000;
+			int lConveyerSpeed = (this.aBottomPlatform.aConveyerSpeed >= 0) ? this.aBottomPlatform.aConveyerSpeed : (-this.aBottomPlatform.aConveyerSpeed);
+			int lMoveDistance1000 = lConveyerSpeed * pUpdateDelta;
+			int lMoveDistance = lMoveDistance1000 / 1000;
+			this.mConveyerXExtra1000 += lMoveDistance1000 - lMoveDistance * 1000;
 			if (this.mConveyerXExtra1000 > 1000)
 			{
-				int num4 = this.mConveyerXExtra1000 / 1000;
-				num3 += num4;
-				this.mConveyerXExtra1000 -= num4 * 1000;
+				int lExtraMoveDistance = this.mConveyerXExtra1000 / 1000;
+				lMoveDistance += lExtraMoveDistance;
+				this.mConveyerXExtra1000 -= lExtraMoveDistance * 1000;
 			}
 			if (this.aBottomPlatform.aConveyerSpeed >= 0)
 			{
-				this.mCoord.x += num3;
+				this.mCoord.x += lMoveDistance;
 			}
 			else
 			{
-				this.mCoord.x -= num3;
+				this.mCoord.x -= lMoveDistance;
 			}
 		}
 		int tileIdx = this.aBottomPlatform.GetTileIdx(this.mCoord.x, this.aCharacterSpec);
