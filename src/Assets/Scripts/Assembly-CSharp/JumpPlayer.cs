@@ -109,12 +109,12 @@ public class JumpPlayer : PoolingObject
 		aPlayerName = pPlayerName;
 		aCharacterSpec = pCharacterSpec;
 		aIsNetworkUpdating = pIsNetworkUpdating;
-		int num = aCharacterSpec.aMoveSpeed;
+		int lMoveSpeed = aCharacterSpec.aMoveSpeed;
 		if (pSpawnCoord.x > GameConfig.get.aCenterX)
 		{
-			num = -num;
+			lMoveSpeed = -lMoveSpeed;
 		}
-		aJumpObject = aRoom.CreateObject(aCharacterSpec, pSpawnCoord, num, pIsNetworkUpdating);
+		aJumpObject = aRoom.CreateObject(aCharacterSpec, pSpawnCoord, lMoveSpeed, pIsNetworkUpdating);
 		aJumpObject.aOnBottomPlatformLandingDelegate = new JumpObject.OnBottomPlatformLandingDelegate(this._OnBottomPlatformLanding);
 		aMaxJumpHeight = aJumpObject.aCoordY;
 		aRecordHeight = GameConfig.get.GetRecordHeight(aMaxJumpHeight);
@@ -238,17 +238,17 @@ public class JumpPlayer : PoolingObject
 		}
 		if (this.aJumpObject.aJumpState != JumpObject.JumpState.SkillJump && !this.aJumpObject.aIsHoldingMove && this.aGameOverState == JumpPlayer.GameOverState.None)
 		{
-			int num = this.aJumpObject.aBottomPlatform.aIdx - 1;
-			if (num < 0)
+			int lMinPlatformIdx = this.aJumpObject.aBottomPlatform.aIdx - 1;
+			if (lMinPlatformIdx < 0)
 			{
-				num = 0;
+				lMinPlatformIdx = 0;
 			}
-			int num2 = this.aJumpObject.aBottomPlatform.aIdx + 1;
-			if (num2 >= this.mPlatformList.Count)
+			int lMaxPlatformIdx = this.aJumpObject.aBottomPlatform.aIdx + 1;
+			if (lMaxPlatformIdx >= this.mPlatformList.Count)
 			{
-				num2 = this.mPlatformList.Count - 1;
+				lMaxPlatformIdx = this.mPlatformList.Count - 1;
 			}
-			for (int i = num; i <= num2; i++)
+			for (int i = lMinPlatformIdx; i <= lMaxPlatformIdx; i++)
 			{
 				if (this.mPlatformList[i].aDropItem != null)
 				{
@@ -257,10 +257,10 @@ public class JumpPlayer : PoolingObject
 					{
 						if (aDropItem.aCoordY + aDropItem.aHeight >= this.aJumpObject.aCoordY)
 						{
-							int num3 = aDropItem.aCoordX;
-							if (num3 - aDropItem.aHalfWidth <= this.aJumpObject.aCoordX + this.aJumpObject.aHalfWidth)
+							int lItemCoordX = aDropItem.aCoordX;
+							if (lItemCoordX - aDropItem.aHalfWidth <= this.aJumpObject.aCoordX + this.aJumpObject.aHalfWidth)
 							{
-								if (num3 + aDropItem.aHalfWidth >= this.aJumpObject.aCoordX - this.aJumpObject.aHalfWidth)
+								if (lItemCoordX + aDropItem.aHalfWidth >= this.aJumpObject.aCoordX - this.aJumpObject.aHalfWidth)
 								{
 									this.UseItem(aDropItem);
 								}
@@ -329,13 +329,13 @@ public class JumpPlayer : PoolingObject
 		{
 			return 0;
 		}
-		int num = this.aRoom.aSyncTime - this.mChargeStartTime;
-		int num2 = num * 100 / aCharacterSpec.aGaugeTime;
-		if (num2 > 100)
+		int lChargeTime = this.aRoom.aSyncTime - this.mChargeStartTime;
+		int lGaugePercent = lChargeTime * 100 / aCharacterSpec.aGaugeTime;
+		if (lGaugePercent > 100)
 		{
-			num2 = 100;
+			lGaugePercent = 100;
 		}
-		return num2;
+		return lGaugePercent;
 	}
 
 	public void UseItem(JumpMapItem pMapItem)
@@ -387,12 +387,12 @@ public class JumpPlayer : PoolingObject
 
 	public void UpdateComboCount(int pChange)
 	{
-		int num = this.aComboCount + pChange;
-		if (num < 0)
+		int lNewComboCount = this.aComboCount + pChange;
+		if (lNewComboCount < 0)
 		{
-			num = 0;
+			lNewComboCount = 0;
 		}
-		this._UpdateComboCount(num);
+		this._UpdateComboCount(lNewComboCount);
 	}
 
 	public void SetTimeUp()
@@ -444,17 +444,17 @@ public class JumpPlayer : PoolingObject
 			this.aMaxComboCount = pUpdateComboCount;
 			this._UpdateRewardGold();
 		}
-		int num = this.aComboCount;
+		int lLastComboCount = this.aComboCount;
 		this.aComboCount = pUpdateComboCount;
-		int num2 = this._UpdateNextComboCount(num);
+		int lSkillIdx = this._UpdateNextComboCount(lLastComboCount);
 		if (this.aOnComboCountUpdateDelegate != null)
 		{
 			this.aOnComboCountUpdateDelegate();
 		}
-		if (num2 >= 0)
+		if (lSkillIdx >= 0)
 		{
-			this._PlaySkill(this.aCharacterSpec.aComboSkillSpecs[num2]);
-			this.aSkillCounts[num2]++;
+			this._PlaySkill(this.aCharacterSpec.aComboSkillSpecs[lSkillIdx]);
+			this.aSkillCounts[lSkillIdx]++;
 		}
 	}
 
@@ -470,17 +470,17 @@ public class JumpPlayer : PoolingObject
 			pLastComboCount = this.aComboCount;
 		}
 		int result = -1;
-		int num = 0;
+		int lMaxSkillComboCount = 0;
 		for (int i = pLastComboCount + 1; i <= this.aComboCount; i++)
 		{
 			for (int j = 0; j < this.aCharacterSpec.aComboSkillSpecs.Length; j++)
 			{
 				if (this.aCharacterSpec.aComboSkillSpecs[j] != null)
 				{
-					if (i % aCharacterSpec.aComboSkillSpecs[j].aComboCount == 0 && num <= aCharacterSpec.aComboSkillSpecs[j].aComboCount)
+					if (i % aCharacterSpec.aComboSkillSpecs[j].aComboCount == 0 && lMaxSkillComboCount <= aCharacterSpec.aComboSkillSpecs[j].aComboCount)
 					{
 						result = j;
-						num = aCharacterSpec.aComboSkillSpecs[j].aComboCount;
+						lMaxSkillComboCount = aCharacterSpec.aComboSkillSpecs[j].aComboCount;
 						this.aPrevComboCount = i;
 					}
 				}
