@@ -94,9 +94,9 @@ public class JumpPlayerSync : IJumpPlayerSync
 
 	public void UpdateFrameDelta(float pDeltaTime)
 	{
-		float num = pDeltaTime;
-		this.mClientTime += num;
-		this.aCoordRecordTimer -= num;
+		float lDeltaTime = pDeltaTime;
+		this.mClientTime += lDeltaTime;
+		this.aCoordRecordTimer -= lDeltaTime;
 		if (!this.aIsNetworkUpdating)
 		{
 			this.aSyncTime = this.mClientTime;
@@ -108,15 +108,15 @@ public class JumpPlayerSync : IJumpPlayerSync
 	public void UpdateNetworkSyncTime(float pNetworkTime)
 	{
 		this.aNetworkTime = pNetworkTime;
-		float num = this.aNetworkTime - this.mClientTime;
+		float lSyncTimeDelta = this.aNetworkTime - this.mClientTime;
 		if (!this.mIsSyncTimeStarted)
 		{
 			this.mIsSyncTimeStarted = true;
-			this.aSyncTimeDelta = num;
+			this.aSyncTimeDelta = lSyncTimeDelta;
 		}
 		else
 		{
-			this.aSyncTimeDelta = Mathf.Lerp(this.aSyncTimeDelta, num, 0.1f);
+			this.aSyncTimeDelta = Mathf.Lerp(this.aSyncTimeDelta, lSyncTimeDelta, 0.1f);
 		}
 	}
 
@@ -151,76 +151,76 @@ public class JumpPlayerSync : IJumpPlayerSync
 		{
 			return this.mLastCoordRecord.aCoord;
 		}
-		float num = this.aSyncTime - JumpPlayerSync.cDeadReckoningDelta;
-		JumpPlayerSync.CoordRecord coordRecord = this.mLastCoordRecord;
-		JumpPlayerSync.CoordRecord coordRecord2 = coordRecord;
-		int num2 = -1;
-		if (this.aCoordRecordBuffer[0].aFrameTime >= num)
+		float lPlaybackTime = this.aSyncTime - JumpPlayerSync.cDeadReckoningDelta;
+		JumpPlayerSync.CoordRecord lNextRecord = this.mLastCoordRecord;
+		JumpPlayerSync.CoordRecord lPrevRecord = lNextRecord;
+		int lRemoveCount = -1;
+		if (this.aCoordRecordBuffer[0].aFrameTime >= lPlaybackTime)
 		{
-			coordRecord = this.aCoordRecordBuffer[0];
+			lNextRecord = this.aCoordRecordBuffer[0];
 		}
-		else if (this.aCoordRecordBuffer[this.aCoordRecordCount - 1].aFrameTime <= num)
+		else if (this.aCoordRecordBuffer[this.aCoordRecordCount - 1].aFrameTime <= lPlaybackTime)
 		{
 			if (this.aCoordRecordCount >= 2)
 			{
-				coordRecord2 = this.aCoordRecordBuffer[this.aCoordRecordCount - 2];
+				lPrevRecord = this.aCoordRecordBuffer[this.aCoordRecordCount - 2];
 			}
-			coordRecord = this.aCoordRecordBuffer[this.aCoordRecordCount - 1];
-			num2 = this.aCoordRecordCount;
+			lNextRecord = this.aCoordRecordBuffer[this.aCoordRecordCount - 1];
+			lRemoveCount = this.aCoordRecordCount;
 		}
 		else
 		{
 			for (int i = 0; i < this.aCoordRecordCount; i++)
 			{
-				coordRecord2 = coordRecord;
-				coordRecord = this.aCoordRecordBuffer[i];
-				if (this.aCoordRecordBuffer[i].aFrameTime >= num)
+				lPrevRecord = lNextRecord;
+				lNextRecord = this.aCoordRecordBuffer[i];
+				if (this.aCoordRecordBuffer[i].aFrameTime >= lPlaybackTime)
 				{
-					num2 = i;
+					lRemoveCount = i;
 					break;
 				}
 			}
 		}
-		if (coordRecord2.aFrameTime == coordRecord.aFrameTime)
+		if (lPrevRecord.aFrameTime == lNextRecord.aFrameTime)
 		{
-			this.mLastCoordRecord.aFrameTime = coordRecord.aFrameTime;
-			this.mLastCoordRecord.aCoord = coordRecord.aCoord;
+			this.mLastCoordRecord.aFrameTime = lNextRecord.aFrameTime;
+			this.mLastCoordRecord.aCoord = lNextRecord.aCoord;
 		}
 		else
 		{
-			if (num <= coordRecord2.aFrameTime)
+			if (lPlaybackTime <= lPrevRecord.aFrameTime)
 			{
-				num = coordRecord2.aFrameTime;
-				this.mLastCoordRecord.aCoord = coordRecord2.aCoord;
+				lPlaybackTime = lPrevRecord.aFrameTime;
+				this.mLastCoordRecord.aCoord = lPrevRecord.aCoord;
 			}
 			else
 			{
-				if (num >= coordRecord.aFrameTime)
+				if (lPlaybackTime >= lNextRecord.aFrameTime)
 				{
-					num = coordRecord.aFrameTime;
-					this.mLastCoordRecord.aCoord = coordRecord.aCoord;
+					lPlaybackTime = lNextRecord.aFrameTime;
+					this.mLastCoordRecord.aCoord = lNextRecord.aCoord;
 				}
 				else
 				{
-					float num3 = (num - coordRecord2.aFrameTime) / (coordRecord.aFrameTime - coordRecord2.aFrameTime);
-					float x = Mathf.Lerp((float)coordRecord2.aCoord.x, (float)coordRecord.aCoord.x, num3);
-					float y = Mathf.Lerp((float)coordRecord2.aCoord.y, (float)coordRecord.aCoord.y, num3);
+					float lLerpFactor = (lPlaybackTime - lPrevRecord.aFrameTime) / (lNextRecord.aFrameTime - lPrevRecord.aFrameTime);
+					float x = Mathf.Lerp((float)lPrevRecord.aCoord.x, (float)lNextRecord.aCoord.x, lLerpFactor);
+					float y = Mathf.Lerp((float)lPrevRecord.aCoord.y, (float)lNextRecord.aCoord.y, lLerpFactor);
 					this.mLastCoordRecord.aCoord = new CoordXY(Mathf.RoundToInt(x), Mathf.RoundToInt(y));
 				}
 			}
-			this.mLastCoordRecord.aFrameTime = num;
+			this.mLastCoordRecord.aFrameTime = lPlaybackTime;
 		}
-		if (num2 >= this.aCoordRecordCount)
+		if (lRemoveCount >= this.aCoordRecordCount)
 		{
 			this.aCoordRecordCount = 0;
 		}
-		else if (num2 > 0)
+		else if (lRemoveCount > 0)
 		{
-			for (int i = num2; i < this.aCoordRecordCount; i++)
+			for (int i = lRemoveCount; i < this.aCoordRecordCount; i++)
 			{
-				this.aCoordRecordBuffer[i - num2].Copy(this.aCoordRecordBuffer[i]);
+				this.aCoordRecordBuffer[i - lRemoveCount].Copy(this.aCoordRecordBuffer[i]);
 			}
-			this.aCoordRecordCount -= num2;
+			this.aCoordRecordCount -= lRemoveCount;
 		}
 		return this.mLastCoordRecord.aCoord;
 	}
@@ -247,9 +247,9 @@ public class JumpPlayerSync : IJumpPlayerSync
 		{
 			return JumpPlayerActionEvent.None;
 		}
-		float num = this.aSyncTime - JumpPlayerSync.cDeadReckoningDelta;
+		float lPlaybackTime = this.aSyncTime - JumpPlayerSync.cDeadReckoningDelta;
 		JumpPlayerSync.ActionEventRecord actionEventRecord = this.aActionEventRecordBuffer[0];
-		if (actionEventRecord.aFrameTime > num)
+		if (actionEventRecord.aFrameTime > lPlaybackTime)
 		{
 			return JumpPlayerActionEvent.None;
 		}
