@@ -252,17 +252,17 @@ public class JumpPlayer : PoolingObject
 			{
 				if (this.mPlatformList[i].aDropItem != null)
 				{
-					JumpMapItem aDropItem = this.mPlatformList[i].aDropItem;
-					if (aDropItem.aCoordY <= this.aJumpObject.aCoordY + this.aJumpObject.aHeight)
+					JumpMapItem lDropItem = this.mPlatformList[i].aDropItem;
+					if (lDropItem.aCoordY <= this.aJumpObject.aCoordY + this.aJumpObject.aHeight)
 					{
-						if (aDropItem.aCoordY + aDropItem.aHeight >= this.aJumpObject.aCoordY)
+						if (lDropItem.aCoordY + lDropItem.aHeight >= this.aJumpObject.aCoordY)
 						{
-							int lItemCoordX = aDropItem.aCoordX;
-							if (lItemCoordX - aDropItem.aHalfWidth <= this.aJumpObject.aCoordX + this.aJumpObject.aHalfWidth)
+							int lItemCoordX = lDropItem.aCoordX;
+							if (lItemCoordX - lDropItem.aHalfWidth <= this.aJumpObject.aCoordX + this.aJumpObject.aHalfWidth)
 							{
-								if (lItemCoordX + aDropItem.aHalfWidth >= this.aJumpObject.aCoordX - this.aJumpObject.aHalfWidth)
+								if (lItemCoordX + lDropItem.aHalfWidth >= this.aJumpObject.aCoordX - this.aJumpObject.aHalfWidth)
 								{
-									this.UseItem(aDropItem);
+									this.UseItem(lDropItem);
 								}
 							}
 						}

@@ -823,9 +823,9 @@ public class JumpObject : PoolingObject
 					{
 						this.aBottomPlatform.aOnObjectLandTile(this.mLastBottomPlatformTileIdx);
 					}
-					int pHoldMoveDelay = (this.aPlayingSkillSpec == null) ? this.aCharacterSpec.aHoldMoveDelayOnLanding : this.aPlayingSkillSpec.aPostActivationDelay;
-					bool pIsHoldMoveOnPlatform = this.aPlayingSkillSpec == null && this.aCharacterSpec.aIsPlatformMoveOnJumping;
-					this._SetHoldMoveTimer(pHoldMoveDelay, pIsHoldMoveOnPlatform);
+					int lHoldMoveDelay = (this.aPlayingSkillSpec == null) ? this.aCharacterSpec.aHoldMoveDelayOnLanding : this.aPlayingSkillSpec.aPostActivationDelay;
+					bool lIsHoldMoveOnPlatform = this.aPlayingSkillSpec == null && this.aCharacterSpec.aIsPlatformMoveOnJumping;
+					this._SetHoldMoveTimer(lHoldMoveDelay, lIsHoldMoveOnPlatform);
 					this.mIsJumpHoldMoveTimer = (this.aPlayingSkillSpec != null && this.aPlayingSkillSpec.aIsLandingMovement);
 					if (this.aOnLandingDelegate != null)
 					{
