@@ -199,15 +199,15 @@ public class JumpRoom
 		LinkedListNode<JumpBuff> next;
 		for (LinkedListNode<JumpBuff> linkedListNode = aBuffList.First; linkedListNode != null; linkedListNode = next)
 		{
-			JumpBuff value = linkedListNode.Value;
+			JumpBuff lBuff = linkedListNode.Value;
 			next = linkedListNode.Next;
-			if (value.aType == pBuffType && (pExclusiveTargetPlayer == null || value.aExclusiveTargetPlayer == pExclusiveTargetPlayer))
+			if (lBuff.aType == pBuffType && (pExclusiveTargetPlayer == null || lBuff.aExclusiveTargetPlayer == pExclusiveTargetPlayer))
 			{
 				if (pPlayerBuffRemoveType != 0)
 				{
-					_CallPlayerBuffRemoveDelegates(value, pPlayerBuffRemoveType);
+					_CallPlayerBuffRemoveDelegates(lBuff, pPlayerBuffRemoveType);
 				}
-				value.Dispose();
+				lBuff.Dispose();
 			}
 		}
 	}
@@ -217,15 +217,15 @@ public class JumpRoom
 		LinkedListNode<JumpBuff> next;
 		for (LinkedListNode<JumpBuff> linkedListNode = aBuffList.First; linkedListNode != null; linkedListNode = next)
 		{
-			JumpBuff value = linkedListNode.Value;
+			JumpBuff lBuff = linkedListNode.Value;
 			next = linkedListNode.Next;
-			if (value.aExclusiveTargetPlayer == pPlayer)
+			if (lBuff.aExclusiveTargetPlayer == pPlayer)
 			{
 				if (pPlayerBuffRemoveType != 0)
 				{
-					_CallPlayerBuffRemoveDelegates(value, pPlayerBuffRemoveType);
+					_CallPlayerBuffRemoveDelegates(lBuff, pPlayerBuffRemoveType);
 				}
-				value.Dispose();
+				lBuff.Dispose();
 			}
 		}
 	}
@@ -234,8 +234,8 @@ public class JumpRoom
 	{
 		for (LinkedListNode<JumpBuff> linkedListNode = aBuffList.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
 		{
-			JumpBuff value = linkedListNode.Value;
-			if (value.aType == pBuffType && (value.aExclusiveTargetPlayer == pTargetPlayer || value.aExclusiveTargetPlayer == null))
+			JumpBuff lBuff = linkedListNode.Value;
+			if (lBuff.aType == pBuffType && (lBuff.aExclusiveTargetPlayer == pTargetPlayer || lBuff.aExclusiveTargetPlayer == null))
 			{
 				return true;
 			}
@@ -253,17 +253,17 @@ public class JumpRoom
 
 	private int _UpdateSyncTime(float pSecondUpdateDelta)
 	{
-		int num = aSyncTime;
-		float num2 = pSecondUpdateDelta * 1000f;
-		int num3 = (int)num2;
-		aSyncTime += num3;
-		mExtraMilliUpdateDelta += num2 - (float)num3;
+		int lPrevSyncTime = aSyncTime;
+		float lMilliUpdateDelta = pSecondUpdateDelta * 1000f;
+		int lIntMilliUpdateDelta = (int)lMilliUpdateDelta;
+		aSyncTime += lIntMilliUpdateDelta;
+		mExtraMilliUpdateDelta += lMilliUpdateDelta - (float)lIntMilliUpdateDelta;
 		while (mExtraMilliUpdateDelta >= 1f)
 		{
 			aSyncTime++;
 			mExtraMilliUpdateDelta -= 1f;
 		}
-		int result = aSyncTime - num;
+		int result = aSyncTime - lPrevSyncTime;
 		return result;
 	}
 
@@ -271,10 +271,10 @@ public class JumpRoom
 	{
 		for (LinkedListNode<JumpObject> linkedListNode = mObjectList.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
 		{
-			JumpObject value = linkedListNode.Value;
-			if (!value.aIsValid || !value.Update(pUpdateDelta))
+			JumpObject lObject = linkedListNode.Value;
+			if (!lObject.aIsValid || !lObject.Update(pUpdateDelta))
 			{
-				mObjectDestroyQueue.Enqueue(value);
+				mObjectDestroyQueue.Enqueue(lObject);
 			}
 		}
 		while (mObjectDestroyQueue.Count > 0)
@@ -286,8 +286,8 @@ public class JumpRoom
 
 	private void _UpdatePlayer(int pUpdateDelta, JumpPlayer pControlPlayer)
 	{
-		long num = 0L;
-		int num2 = 0;
+		long lPlayerHeightSum = 0L;
+		int lPlayerCount = 0;
 		aPlayerHeightMin = int.MaxValue;
 		aPlayerHeightMax = int.MinValue;
 		for (int i = 0; i < aPlayers.Length; i++)
@@ -300,8 +300,8 @@ public class JumpRoom
 					mPlayerBuffUpdateFlags[i] = false;
 				}
 				aPlayers[i].Update(pUpdateDelta);
-				num += aPlayers[i].aJumpObject.aCoordY;
-				num2++;
+				lPlayerHeightSum += aPlayers[i].aJumpObject.aCoordY;
+				lPlayerCount++;
 				if (aPlayerHeightMin > aPlayers[i].aJumpObject.aCoordY)
 				{
 					aPlayerHeightMin = aPlayers[i].aJumpObject.aCoordY;
@@ -312,7 +312,7 @@ public class JumpRoom
 				}
 			}
 		}
-		aPlayerHeightAverage = (int)(num / num2);
+		aPlayerHeightAverage = (int)(lPlayerHeightSum / lPlayerCount);
 		if (pControlPlayer != null && !pControlPlayer.aJumpObject.aIsBigJump && (pControlPlayer.aJumpObject.aPlayingSkillSpec == null || !pControlPlayer.aJumpObject.aIsHoldingMove))
 		{
 			if (pControlPlayer.aJumpObject.aPlayingSkillSpec == null)
@@ -413,56 +413,56 @@ public class JumpRoom
 
 	private float _GetPvpTimeScale()
 	{
-		int num;
-		int num2;
-		JumpObject jumpObject;
-		JumpObject jumpObject2;
+		int lLowerMaxJumpHeight;
+		int lUpperMaxJumpHeight;
+		JumpObject lLowerObject;
+		JumpObject lUpperObject;
 		if (aPlayers[0].aMaxJumpHeight < aPlayers[1].aMaxJumpHeight)
 		{
-			num = aPlayers[0].aMaxJumpHeight;
-			num2 = aPlayers[1].aMaxJumpHeight;
-			jumpObject = aPlayers[0].aJumpObject;
-			jumpObject2 = aPlayers[1].aJumpObject;
+			lLowerMaxJumpHeight = aPlayers[0].aMaxJumpHeight;
+			lUpperMaxJumpHeight = aPlayers[1].aMaxJumpHeight;
+			lLowerObject = aPlayers[0].aJumpObject;
+			lUpperObject = aPlayers[1].aJumpObject;
 		}
 		else
 		{
-			num = aPlayers[1].aMaxJumpHeight;
-			num2 = aPlayers[0].aMaxJumpHeight;
-			jumpObject = aPlayers[1].aJumpObject;
-			jumpObject2 = aPlayers[0].aJumpObject;
+			lLowerMaxJumpHeight = aPlayers[1].aMaxJumpHeight;
+			lUpperMaxJumpHeight = aPlayers[0].aMaxJumpHeight;
+			lLowerObject = aPlayers[1].aJumpObject;
+			lUpperObject = aPlayers[0].aJumpObject;
 		}
 		if (mPvpSlowPassingObject == null)
 		{
-			if (jumpObject.aVelocityY <= 0)
+			if (lLowerObject.aVelocityY <= 0)
 			{
 				return 1f;
 			}
-			int num3 = num - aPvpSlowCheckRange;
-			int num4 = num + aPvpSlowCheckRange;
-			if (num2 < num3 || num2 > num4)
+			int lCheckMinHeight = lLowerMaxJumpHeight - aPvpSlowCheckRange;
+			int lCheckMaxHeight = lLowerMaxJumpHeight + aPvpSlowCheckRange;
+			if (lUpperMaxJumpHeight < lCheckMinHeight || lUpperMaxJumpHeight > lCheckMaxHeight)
 			{
 				return 1f;
 			}
-			if (jumpObject.aVelocityY <= aPvpSlowVelocityLimit)
+			if (lLowerObject.aVelocityY <= aPvpSlowVelocityLimit)
 			{
-				Debug.Log("아래 오브젝트가 속도가 느림 lLowerObject.aVelocityY=" + jumpObject.aVelocityY);
+				Debug.Log("아래 오브젝트가 속도가 느림 lLowerObject.aVelocityY=" + lLowerObject.aVelocityY);
 				return 1f;
 			}
-			if (jumpObject.aJumpUpExpectationY < num2 + aPvpSlowCheckRange)
+			if (lLowerObject.aJumpUpExpectationY < lUpperMaxJumpHeight + aPvpSlowCheckRange)
 			{
-				Debug.Log("시야 안에서 멈출 것 같음 lLowerObject.aJumpUpExpectationY=" + jumpObject.aJumpUpExpectationY);
+				Debug.Log("시야 안에서 멈출 것 같음 lLowerObject.aJumpUpExpectationY=" + lLowerObject.aJumpUpExpectationY);
 				return 1f;
 			}
-			mPvpSlowPassingObject = jumpObject;
-			aPvpSlowTimeScale = (float)aPvpSlowVelocityLimit / (float)jumpObject.aVelocityY;
+			mPvpSlowPassingObject = lLowerObject;
+			aPvpSlowTimeScale = (float)aPvpSlowVelocityLimit / (float)lLowerObject.aVelocityY;
 			Debug.Log("시간 느려짐 aPvpSlowTimeScale=" + aPvpSlowTimeScale);
 			return aPvpSlowTimeScale;
 		}
 		if (mPvpSlowPassingObject.aVelocityY > 0)
 		{
-			int num5 = num - aPvpSlowCheckRange;
-			int num6 = num + aPvpSlowCheckRange;
-			if (num2 >= num5 && num2 <= num6)
+			int lCheckMinHeight = lLowerMaxJumpHeight - aPvpSlowCheckRange;
+			int lCheckMaxHeight = lLowerMaxJumpHeight + aPvpSlowCheckRange;
+			if (lUpperMaxJumpHeight >= lCheckMinHeight && lUpperMaxJumpHeight <= lCheckMaxHeight)
 			{
 				return aPvpSlowTimeScale;
 			}
