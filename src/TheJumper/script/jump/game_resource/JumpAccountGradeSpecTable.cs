@@ -84,59 +84,59 @@ public class JumpAccountGradeSpecTable
 		mCSVObject.LoadCSV(cSVText, 0);
 		mGradeToRowDictionary = new Dictionary<int, int>();
 		mNameToRowDictionary = new Dictionary<string, int>();
-		int num = mCSVObject.RowNum;
-		int num2 = 0;
-		int num3 = 0;
-		for (int i = 0; i < num; i++)
+		int lRowNum = mCSVObject.RowNum;
+		int lGlobalSpecCount = 0;
+		int lLocalSpecCount = 0;
+		for (int i = 0; i < lRowNum; i++)
 		{
-			CSVRow row = mCSVObject.GetRow(i);
-			if (!row.TryIntValue(cGradeColumnName, out var value))
+			CSVRow lRow = mCSVObject.GetRow(i);
+			if (!lRow.TryIntValue(cGradeColumnName, out var lGrade))
 			{
 				continue;
 			}
-			if (!row.TryStringValue(cGradeNameColumnName, out var value2))
+			if (!lRow.TryStringValue(cGradeNameColumnName, out var lGradeName))
 			{
 				continue;
 			}
-			num2++;
+			lGlobalSpecCount++;
 		}
-		if (num3 > 0)
+		if (lLocalSpecCount > 0)
 		{
-			aGradeCount = num3;
+			aGradeCount = lLocalSpecCount;
 		}
 		else
 		{
 			aBalanceNo = 0;
-			aGradeCount = num2;
+			aGradeCount = lGlobalSpecCount;
 		}
 		aSpecs = new JumpAccountGradeSpec[aGradeCount];
-		int num4 = 0;
-		for (int j = 0; j < num; j++)
+		int lSpecIdx = 0;
+		for (int j = 0; j < lRowNum; j++)
 		{
-			CSVRow row2 = mCSVObject.GetRow(j);
-			if (!row2.TryIntValue(cGradeColumnName, out var value3))
+			CSVRow lCSVRow = mCSVObject.GetRow(j);
+			if (!lCSVRow.TryIntValue(cGradeColumnName, out var lGrade))
 			{
 				continue;
 			}
-			if (!row2.TryStringValue(cGradeNameColumnName, out var value4))
+			if (!lCSVRow.TryStringValue(cGradeNameColumnName, out var lGradeName))
 			{
 				continue;
 			}
-			if (mGradeToRowDictionary.ContainsKey(value3))
+			if (mGradeToRowDictionary.ContainsKey(lGrade))
 			{
-				Debug.LogError(string.Format("JumpAccountGradeSpecTable[{0}] duplicate Grade '{1}'", value3, value3));
+				Debug.LogError(string.Format("JumpAccountGradeSpecTable[{0}] duplicate Grade '{1}'", lGrade, lGrade));
 				continue;
 			}
-			mGradeToRowDictionary.Add(value3, num4);
-			if (mNameToRowDictionary.ContainsKey(value4))
+			mGradeToRowDictionary.Add(lGrade, lSpecIdx);
+			if (mNameToRowDictionary.ContainsKey(lGradeName))
 			{
-				Debug.LogError(string.Format("JumpAccountGradeSpecTable[{0}] duplicate Name '{1}'", value3, value4));
-				mGradeToRowDictionary.Remove(value3);
+				Debug.LogError(string.Format("JumpAccountGradeSpecTable[{0}] duplicate Name '{1}'", lGrade, lGradeName));
+				mGradeToRowDictionary.Remove(lGrade);
 				continue;
 			}
-			mNameToRowDictionary.Add(value4, num4);
-			aSpecs[num4] = _LoadGrade(row2, num4);
-			num4++;
+			mNameToRowDictionary.Add(lGradeName, lSpecIdx);
+			aSpecs[lSpecIdx] = _LoadGrade(lCSVRow, lSpecIdx);
+			lSpecIdx++;
 		}
 	}
 
@@ -175,13 +175,13 @@ public class JumpAccountGradeSpecTable
 
 	public JumpAccountGradeSpec FindSpec(int pSpecGrade)
 	{
-		if (mGradeToRowDictionary.TryGetValue(pSpecGrade, out var value))
+		if (mGradeToRowDictionary.TryGetValue(pSpecGrade, out var lSpecIdx))
 		{
-			if (aSpecs[value] == null)
+			if (aSpecs[lSpecIdx] == null)
 			{
-				aSpecs[value] = _LoadGrade(mCSVObject.GetRow(value), value);
+				aSpecs[lSpecIdx] = _LoadGrade(mCSVObject.GetRow(lSpecIdx), lSpecIdx);
 			}
-			return aSpecs[value];
+			return aSpecs[lSpecIdx];
 		}
 		Debug.LogError("can't find pSpec:" + pSpecGrade + " - " + this);
 		return null;
@@ -189,13 +189,13 @@ public class JumpAccountGradeSpecTable
 
 	public JumpAccountGradeSpec FindSpec(string pSpecName)
 	{
-		if (mNameToRowDictionary.TryGetValue(pSpecName, out var value))
+		if (mNameToRowDictionary.TryGetValue(pSpecName, out var lSpecIdx))
 		{
-			if (aSpecs[value] == null)
+			if (aSpecs[lSpecIdx] == null)
 			{
-				aSpecs[value] = _LoadGrade(mCSVObject.GetRow(value), value);
+				aSpecs[lSpecIdx] = _LoadGrade(mCSVObject.GetRow(lSpecIdx), lSpecIdx);
 			}
-			return aSpecs[value];
+			return aSpecs[lSpecIdx];
 		}
 		Debug.LogError("can't find pSpecName:" + pSpecName + " - " + this);
 		return null;
@@ -203,13 +203,13 @@ public class JumpAccountGradeSpecTable
 
 	public JumpAccountGradeSpec TryFindSpec(string pSpecName)
 	{
-		if (mNameToRowDictionary.TryGetValue(pSpecName, out var value))
+		if (mNameToRowDictionary.TryGetValue(pSpecName, out var lSpecIdx))
 		{
-			if (aSpecs[value] == null)
+			if (aSpecs[lSpecIdx] == null)
 			{
-				aSpecs[value] = _LoadGrade(mCSVObject.GetRow(value), value);
+				aSpecs[lSpecIdx] = _LoadGrade(mCSVObject.GetRow(lSpecIdx), lSpecIdx);
 			}
-			return aSpecs[value];
+			return aSpecs[lSpecIdx];
 		}
 		return null;
 	}
