@@ -122,11 +122,11 @@ public class JumpRoom
 	{
 		float deltaTime = Time.deltaTime;
 		mLastUpdateTime = Time.timeSinceLevelLoad;
-		int pSyncUpdateDelta = _UpdateSyncTime(deltaTime);
-		aMap.Update(pSyncUpdateDelta);
-		_UpdateObjectList(pSyncUpdateDelta);
-		_UpdatePlayer(pSyncUpdateDelta, pControlPlayer);
-		_UpdateBuff(pSyncUpdateDelta);
+		int lSyncUpdateDelta = _UpdateSyncTime(deltaTime);
+		aMap.Update(lSyncUpdateDelta);
+		_UpdateObjectList(lSyncUpdateDelta);
+		_UpdatePlayer(lSyncUpdateDelta, pControlPlayer);
+		_UpdateBuff(lSyncUpdateDelta);
 	}
 
 	public JumpObject CreateObject(JumpCharacterSpec pCharacterSpec, CoordXY pCoord, int pVelocityX, bool pIsNetworkUpdating)
@@ -152,9 +152,9 @@ public class JumpRoom
 		{
 			Debug.LogError("CreatePlayer() aPlayers[" + pPlayerIdx + "] is not empty");
 		}
-		CoordXY pStartCoordXY = (pPlayerIdx != 0) ? aMap.GetPlayerSpawnMaxCoord(pCharacterSpec) : aMap.GetPlayerSpawnMinCoord(pCharacterSpec);
+		CoordXY lStartCoordXY = (pPlayerIdx != 0) ? aMap.GetPlayerSpawnMaxCoord(pCharacterSpec) : aMap.GetPlayerSpawnMinCoord(pCharacterSpec);
 		JumpPlayer jumpPlayer = ObjectPool<JumpPlayer>.get.Allocate();
-		jumpPlayer.OnCreatePlayer(this, pPlayerIdx, pPlayerName, pCharacterSpec, pStartCoordXY, pIsNetworkUpdating);
+		jumpPlayer.OnCreatePlayer(this, pPlayerIdx, pPlayerName, pCharacterSpec, lStartCoordXY, pIsNetworkUpdating);
 		aPlayerCount++;
 		if (aPlayerCount >= 2)
 		{
@@ -328,15 +328,15 @@ public class JumpRoom
 
 	private void _UpdateBuff(int pUpdateDelta)
 	{
-		foreach (JumpBuff aBuff in aBuffList)
+		foreach (JumpBuff lBuff in aBuffList)
 		{
-			if (aBuff.aExclusiveTargetPlayer == null || aBuff.aExclusiveTargetPlayer.aJumpObject.aPlayingSkillSpec == null)
+			if (lBuff.aExclusiveTargetPlayer == null || lBuff.aExclusiveTargetPlayer.aJumpObject.aPlayingSkillSpec == null)
 			{
-				aBuff.Update(pUpdateDelta);
-				if (aBuff.aAlarmTime > 0 && aBuff.aAlarmTime >= aBuff.aDurationTime)
+				lBuff.Update(pUpdateDelta);
+				if (lBuff.aAlarmTime > 0 && lBuff.aAlarmTime >= lBuff.aDurationTime)
 				{
-					_CallPlayerBuffAlarmDelegates(aBuff);
-					aBuff.SetAlarmed();
+					_CallPlayerBuffAlarmDelegates(lBuff);
+					lBuff.SetAlarmed();
 				}
 			}
 		}
