@@ -460,7 +460,8 @@ namespace Player
 			JumpArenaBanner lBanner = pObject.AddComponent<JumpArenaBanner>();
 			lBanner.vArrBannerSprites = _LSprites("Banner", 4);
 			lBanner.vRewardValue = _LText(pObject, "RewardValue");
-			_LButton(pObject, "Banner", lBanner.OnClickBanner);
+			lBanner.vBannerImg = _LAdd<Image>(pObject, "Banner");
+			lBanner.vBannerImg.gameObject.AddComponent<Button>().onClick.AddListener(lBanner.OnClickBanner);
 			// its two popups, hidden until the banner shows them
 			lBanner.vRewardResultPopup = _LChild(pObject, "RewardResultPopup");
 			lBanner.vRewardPopupText = _LText(lBanner.vRewardResultPopup, "Reward");

@@ -255,6 +255,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DailyBannerShowsSimplifiedChineseInMainlandChina()
+		{
+			_StartServer();
+			mMoreGames = new MoreGamesServer();
+			mMoreGames.Start(0);
+			WWW.sHosts = "more-api.example,moregames-api.example=127.0.0.1:" + mMoreGames.aPort;
+			PPPlugController.sLocale = "CN";
+			_LaunchToLobby();
+			_RunUntil(() => _Active("Popup_Attendance") && Manager.currentState == LobbyManager.UiState.attendance);
+			Image lBanner = Player.Host.FindActive("DailyBanner/Banner").GetComponent<Image>();
+			Assert.Equal("Banner" + (int)JumpArenaBanner.BANNER_SPRITE_TYPE.CHINESE_SIMPLIFIED, lBanner.sprite.name);
+		}
+
+		[Fact]
 		public void OptionsSetTogglesVolumesAndLanguage()
 		{
 			_Lobby();

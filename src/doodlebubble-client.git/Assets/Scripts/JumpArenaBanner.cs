@@ -50,9 +50,9 @@ public class JumpArenaBanner : MonoBehaviour
 			{
 				string lLocale = GameManager.main.vSelleDor.aGDPRLocale.ToUpper();
 				if(lLocale == "CN")
-					aBannerSpriteType = BANNER_SPRITE_TYPE.CHINESE_TRADITIONAL;
-				else if(lLocale == "TW" || lLocale == "HK")
 					aBannerSpriteType = BANNER_SPRITE_TYPE.CHINESE_SIMPLIFIED;
+				else if(lLocale == "TW" || lLocale == "HK")
+					aBannerSpriteType = BANNER_SPRITE_TYPE.CHINESE_TRADITIONAL;
 				else
 					aBannerSpriteType = BANNER_SPRITE_TYPE.GLOBAL;
 				
