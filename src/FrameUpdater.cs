@@ -305,8 +305,8 @@ public class FrameUpdater {
 			FrameTask lReservationTask = lReservationTaskQueue.Dequeue();
 		
 			if (lReservationTask.mObjectLink.Get() != null) {
-				lReservationTask.mObjectLink.Get().aTaskCount--;
 				if (lReservationTask.mReservationDelay <= 0) {
+					lReservationTask.mObjectLink.Get().aTaskCount--;
 					lReservationTask.mTaskDelegate(lReservationTask, -(lReservationTask.mReservationDelay));
 					mStatistics.IncrementReservationTaskUpdateCount();
 					lReservationTask.Cancel();
