@@ -230,12 +230,7 @@ namespace Game.Tests
 		[Fact]
 		public void MoreGamesServiceFillsTheListAndTheDailyBannerPaysOnce()
 		{
-			_StartServer();
-			mMoreGames = new MoreGamesServer();
-			mMoreGames.Start(0);
-			WWW.sHosts = "more-api.example,moregames-api.example=127.0.0.1:" + mMoreGames.aPort;
-			_LaunchToLobby();
-			_RunUntil(() => _Active("Popup_Attendance") && Manager.currentState == LobbyManager.UiState.attendance);
+			_LaunchWithMoreGamesToAttendance();
 			_Run(10);
 			int lGold = UserData.aGold;
 			_Click("DailyBanner/Banner");
@@ -257,13 +252,8 @@ namespace Game.Tests
 		[Fact]
 		public void DailyBannerShowsSimplifiedChineseInMainlandChina()
 		{
-			_StartServer();
-			mMoreGames = new MoreGamesServer();
-			mMoreGames.Start(0);
-			WWW.sHosts = "more-api.example,moregames-api.example=127.0.0.1:" + mMoreGames.aPort;
 			PPPlugController.sLocale = "CN";
-			_LaunchToLobby();
-			_RunUntil(() => _Active("Popup_Attendance") && Manager.currentState == LobbyManager.UiState.attendance);
+			_LaunchWithMoreGamesToAttendance();
 			Image lBanner = Player.Host.FindActive("DailyBanner/Banner").GetComponent<Image>();
 			Assert.Equal("Banner" + (int)JumpArenaBanner.BANNER_SPRITE_TYPE.CHINESE_SIMPLIFIED, lBanner.sprite.name);
 		}
@@ -500,6 +490,17 @@ namespace Game.Tests
 		{
 			_Launch();
 			_RunUntil(() => _Scene() == "Lobby" && Manager != null);
+		}
+
+		// The game server and the more-games service on loopback, then Launch to the day's attendance popup.
+		void _LaunchWithMoreGamesToAttendance()
+		{
+			_StartServer();
+			mMoreGames = new MoreGamesServer();
+			mMoreGames.Start(0);
+			WWW.sHosts = "more-api.example,moregames-api.example=127.0.0.1:" + mMoreGames.aPort;
+			_LaunchToLobby();
+			_RunUntil(() => _Active("Popup_Attendance") && Manager.currentState == LobbyManager.UiState.attendance);
 		}
 
 		// The lobby from Launch, its first popups (attendance, mission) closed.
